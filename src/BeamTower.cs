@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to EnemyTargetTower; its Start and Update are empty.
+/// </summary>
+public abstract class BeamTower : EnemyTargetTower
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

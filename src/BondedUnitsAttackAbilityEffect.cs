@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Ability/Effect/Untargeted/BondedUnitsAttack")]
+public class BondedUnitsAttackAbilityEffect : AbilityEffect
+{
+	[SerializeField]
+	private int count = 1;
+
+	public override void DoEffect(AbilityInstance info)
+	{
+		IEnumerable<Unit> bonds = info.unit.bonds;
+		foreach (Unit bond in bonds)
+		{
+			Tower towerIfSpawned = Singleton<FightManager>.instance.GetTowerIfSpawned(bond);
+			// Bonded units with no spawned tower are skipped, so only units on the battlefield
+			// attack.
+			if ((bool)towerIfSpawned)
+			{
+				towerIfSpawned.TriggerBonusAttack(count);
+			}
+		}
+	}
+}

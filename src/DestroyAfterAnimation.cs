@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DestroyAfterAnimation : MonoBehaviour
+{
+    public void Destroy()
+    {
+        Destroy(gameObject);
+    }
+}

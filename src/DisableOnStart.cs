@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DisableOnStart : MonoBehaviour
+{
+    private void Start()
+    {
+        gameObject.SetActive(false);
+    }
+}

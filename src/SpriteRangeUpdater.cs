@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members; any behaviour comes from the editor setup.
+/// </summary>
+public class SpriteRangeUpdater : MonoBehaviour
+{
+ 
+}

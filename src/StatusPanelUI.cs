@@ -1,0 +1,23 @@
+using UnityEngine;
+using TMPro;
+
+public class StatusPanelUI : MonoBehaviour
+{
+    [SerializeField]
+    private TextMeshProUGUI status_text;
+
+    [SerializeField]
+    private TextMeshProUGUI enemy_count_text;
+
+
+    public void UpdateWaveText(FightSpawnInfo info, Wave wave, int i)
+    {
+        // i is zero-based, so the first wave reads "Wave 1/N".
+        status_text.text = "Wave " + (i + 1) + "/" + info.wave_count;
+    }
+
+    public void UpdateEnemyCount(int count)
+    {
+        enemy_count_text.text = count + " Enemies Remaining";
+    }
+}

@@ -66,10 +66,10 @@ public class Damage
         }
     }
 
-    public Damage(IDamageSource source, Enemy target, float amount, Type damage_type, bool is_crit = false)
+    public Damage(IDamageSource source, Enemy target, float base_damage, Type damage_type, bool is_crit = false)
     {
         this.source = source;
-        this.base_damage = amount;
+        this.base_damage = base_damage;
         this.target = target;
         this.damage_type = damage_type;
         this.is_crit = is_crit;

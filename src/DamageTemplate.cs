@@ -10,10 +10,10 @@ public class DamageTemplate
     public Damage.Type damage_type;
     public bool is_crit;
 
-    public DamageTemplate(IDamageSource source, float amount, Damage.Type damage_type, bool is_crit = false)
+    public DamageTemplate(IDamageSource source, float base_damage, Damage.Type damage_type, bool is_crit = false)
     {
         this.source = source;
-        this.amount = amount;
+        this.amount = base_damage;
         this.damage_type = damage_type;
         this.is_crit = is_crit;
     }

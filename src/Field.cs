@@ -14,6 +14,9 @@ public class Field : Attack, IAOEAttack
     private List<Enemy> enemies;
     Dictionary<Enemy, float> next_hit;
 
+    public event System.Action<Field, Enemy> onFieldEnterGeneral;
+    public event System.Action<Field, Enemy> onFieldExitGeneral;
+
     [SerializeField] float timer = 1f/3f;
 
     public void SetRadius(float radius)
@@ -67,6 +70,7 @@ public class Field : Attack, IAOEAttack
         if (!enemy) return;
         enemies.Add(enemy);
         on_enter?.Invoke(enemy);
+        onFieldEnterGeneral?.Invoke(this, enemy);
     }
 
     private void Hit(Enemy enemy)
@@ -83,6 +87,7 @@ public class Field : Attack, IAOEAttack
         if (!enemy) return;
         enemies.Remove(enemy);
         on_leave?.Invoke(enemy);
+        onFieldExitGeneral?.Invoke(this, enemy);
     }
 
     private void OnTriggerEnter2D(Collider2D collision)

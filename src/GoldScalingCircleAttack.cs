@@ -1,4 +1,3 @@
-using DPSCalculatorIW;
 using UnityEngine;
 
 /// <summary>

@@ -15,36 +15,36 @@ public class Lob : Attack
     public delegate void OnExplode(Vector2 position);
     public event OnExplode onExplode;
 
-    public void Launch(Enemy target, OnHit on_hit_delegate, float radius, float travel_time)
+    public void Launch(Enemy target, OnHit on_hit, float size, float duration = 0.5f)
     {
         // Only the first Launch counts; repeated calls are ignored.
         if (is_launched) { return; }
 
-        this.radius = radius;
+        this.radius = size;
         // travel_time is set before LeadEnemy, which uses it to predict the landing spot.
-        this.travel_time = travel_time;
+        this.travel_time = duration;
 
         time = 0;
         start_position = transform.position;
         LeadEnemy(target);
         is_launched = true;
-        on_hit = on_hit_delegate;
+        this.on_hit = on_hit;
 
         transform.up = (target_position - transform.position).normalized;
     }
 
-    public void Launch(Vector2 target, OnHit on_hit_delegate, float radius, float travel_time)
+    public void Launch(Vector2 target, OnHit on_hit, float size, float duration)
     {
         if (is_launched) { return; }
 
-        this.radius = radius;
-        this.travel_time = travel_time;
+        this.radius = size;
+        this.travel_time = duration;
 
         time = 0;
         start_position = transform.position;
         target_position = target;
         is_launched = true;
-        on_hit = on_hit_delegate;
+        this.on_hit = on_hit;
 
         transform.up = (target_position - transform.position).normalized;
     }

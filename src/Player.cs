@@ -299,7 +299,7 @@ public class Player : MonoBehaviour {
 	/// <summary>
 	/// Each 10 silver becomes 1 gold, so silver stays between 0 and 9 when it is not negative.
 	/// </summary>
-	public void AddGold(int gold, int silver) {
+	public void AddGold(int gold, int silver = 0) {
 		this.gold += gold;
 		this.silver += silver;
 

@@ -8,7 +8,7 @@ public class Projectile : Attack
     protected Enemy target;
     protected Vector3 target_position;
     float angle_variance;
-    bool is_launched = false;
+    public bool is_launched { get; private set; } = false;
     float spawn_time;
 
     public delegate void OnTargetReached(Enemy target, Vector2 target_position);

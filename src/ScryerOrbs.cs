@@ -1,4 +1,3 @@
-using DPSCalculatorIW;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -69,6 +69,6 @@ public class ShadowAI : MonoBehaviour {
 	}
 
 	private void Reward(Enemy e, Damage d) {
-		GameManager.player.AddGold(reward, GoldSource.None);
+		GameManager.player.AddGold(reward);
 }
 }

@@ -29,21 +29,21 @@ public class Shockwave : Attack
 
     private HashSet<Enemy> enemies;
 
-    public void Launch(Vector3 direction, OnHit on_hit_delegate, int max_hits = 0, float max_range = 0f)
+    public void Launch(Vector3 target, OnHit on_hit, int max_targets = 0, float range = 0f)
     {
         // Launch only takes effect once, so a second call cannot reset the hit set or the timeout
         // mid-flight.
         if (is_launched) return;
         is_launched = true;
 
-        this.direction = direction;
-        this.max_hits = max_hits;
-        this.on_hit = on_hit_delegate;
+        this.direction = target;
+        this.max_hits = max_targets;
+        this.on_hit = on_hit;
 
-        // A max_range of zero means no range limit. Otherwise range becomes a lifetime: range 10
+        // A range of zero means no range limit. Otherwise range becomes a lifetime: range 10
         // at speed 5 ends the wave 2 seconds after launch.
-        if (max_range == 0f) time_out = float.MaxValue;
-        else time_out = Time.time + max_range / speed;
+        if (range == 0f) time_out = float.MaxValue;
+        else time_out = Time.time + range / speed;
 
         transform.up = direction;
 

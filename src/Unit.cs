@@ -234,7 +234,7 @@ public class Unit : ScriptableObject, IUnitBuffSource
         bonded.Clear();
     }
 
-    public void AddSilence(int count)
+    public void AddSilence(int count = 1)
     {
         if (count > 0)
         {
@@ -247,7 +247,7 @@ public class Unit : ScriptableObject, IUnitBuffSource
     /// Counts below 1 are ignored. Removing at least the current count sets it to zero and raises
     /// the event; removing less only lowers the count without an event.
     /// </summary>
-    public void RemoveSilence(int count)
+    public void RemoveSilence(int count = 1)
     {
         if (count < 1)
         {
@@ -264,7 +264,7 @@ public class Unit : ScriptableObject, IUnitBuffSource
         }
     }
 
-    public void AddStun(int count)
+    public void AddStun(int count = 1)
     {
         if (count > 0)
         {
@@ -277,7 +277,7 @@ public class Unit : ScriptableObject, IUnitBuffSource
     /// Same rules as RemoveSilence: counts below 1 are ignored, and the removal event fires only
     /// when stuns reach zero.
     /// </summary>
-    public void RemoveStun(int count)
+    public void RemoveStun(int count = 1)
     {
         if (count < 1) { 
             return; 

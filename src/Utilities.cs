@@ -30,6 +30,19 @@ public static class Utilities
         return ((1 << obj.gameObject.layer) & layermask) != 0;
     }
 
+    public static Enemy GetEnemy(this GameObject obj)
+    {
+        return FightManager.GetEnemy(obj);
+    }
+
+    /// <summary>
+    /// The angle is in degrees, counter-clockwise from the x axis: 90 gives (0, 1).
+    /// </summary>
+    public static Vector2 GetUnitVector(this float angle)
+    {
+        return new Vector2((float)Math.Cos(angle * Math.PI / 180.0), (float)Math.Sin(angle * Math.PI / 180.0));
+    }
+
     public static Rect GetPaddedRect(this Rect rect, float pad)
     {
 

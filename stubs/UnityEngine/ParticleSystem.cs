@@ -1,0 +1,108 @@
+// A stand-in for the Unity engine, written from the game's calls: not Unity's code.
+// ParticleSystem holds its settings and a playing state; no particle is ever made, so
+// GetParticles finds none. As in Unity, main and emission are views of the system: a module
+// copied into a local and changed changes the system.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class ParticleSystem : Component
+    {
+        [SerializeField] float m_Duration = 5f;
+        [SerializeField] bool m_Looping = true;
+        [SerializeField] MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
+        [SerializeField] MinMaxCurve m_StartSize = new MinMaxCurve(1f);
+        [SerializeField] Burst[] m_Bursts = new Burst[0];
+
+        [NonSerialized] bool m_Playing;
+        [NonSerialized] float m_PlayStartTime;
+
+        public MainModule main => new MainModule(this);
+        public EmissionModule emission => new EmissionModule(this);
+
+        /// <summary>True from Play until Stop, or until duration has passed (game time) when the
+        /// system does not loop.</summary>
+        public bool isPlaying => m_Playing && (m_Looping || Time.time - m_PlayStartTime < m_Duration);
+
+        /// <summary>Starts playing; a system already playing carries on.</summary>
+        public void Play()
+        {
+            if (isPlaying) return;
+            m_Playing = true;
+            m_PlayStartTime = Time.time;
+        }
+
+        public void Stop() { m_Playing = false; }
+
+        /// <summary>Copies the live particles into the array; there are none here, so 0.</summary>
+        public int GetParticles(Particle[] particles)
+        {
+            if (particles == null) throw new ArgumentNullException(nameof(particles));
+            return 0;
+        }
+
+        public struct MainModule
+        {
+            readonly ParticleSystem m_System;
+            internal MainModule(ParticleSystem system) { m_System = system; }
+
+            public float duration { get => m_System.m_Duration; set => m_System.m_Duration = value; }
+            public bool loop { get => m_System.m_Looping; set => m_System.m_Looping = value; }
+            public MinMaxGradient startColor { get => m_System.m_StartColor; set => m_System.m_StartColor = value; }
+            public MinMaxCurve startSize { get => m_System.m_StartSize; set => m_System.m_StartSize = value; }
+        }
+
+        public struct EmissionModule
+        {
+            readonly ParticleSystem m_System;
+            internal EmissionModule(ParticleSystem system) { m_System = system; }
+
+            public Burst GetBurst(int index)
+            {
+                Burst[] bursts = m_System.m_Bursts;
+                if (index < 0 || index >= bursts.Length)
+                    throw new ArgumentOutOfRangeException(nameof(index), "The particle system has " + bursts.Length + " bursts.");
+                return bursts[index];
+            }
+
+            /// <summary>Replaces the bursts (Unity's SetBursts; the host sets up prefabs with it).</summary>
+            public void SetBursts(Burst[] bursts)
+            {
+                m_System.m_Bursts = bursts == null ? new Burst[0] : (Burst[])bursts.Clone();
+            }
+        }
+
+        [Serializable]
+        public struct MinMaxCurve
+        {
+            [SerializeField] float m_Constant;
+            public MinMaxCurve(float constant) { m_Constant = constant; }
+            public float constant { get => m_Constant; set => m_Constant = value; }
+        }
+
+        [Serializable]
+        public struct MinMaxGradient
+        {
+            [SerializeField] Color m_Color;
+            public MinMaxGradient(Color color) { m_Color = color; }
+            public Color color { get => m_Color; set => m_Color = value; }
+            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
+        }
+
+        [Serializable]
+        public struct Burst
+        {
+            [SerializeField] float m_Time;
+            [SerializeField] MinMaxCurve m_Count;
+            public Burst(float time, MinMaxCurve count) { m_Time = time; m_Count = count; }
+            public float time { get => m_Time; set => m_Time = value; }
+            public MinMaxCurve count { get => m_Count; set => m_Count = value; }
+        }
+
+        public struct Particle
+        {
+            Vector3 m_Position;
+            public Vector3 position { get => m_Position; set => m_Position = value; }
+        }
+    }
+}

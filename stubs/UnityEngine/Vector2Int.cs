@@ -1,0 +1,36 @@
+// A stand-in for the Unity engine, written from the game's calls: not Unity's code.
+// Vector2Int as Unity defines it (exact equality, usable as a dictionary key).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Vector2Int : IEquatable<Vector2Int>
+    {
+        public int x;
+        public int y;
+
+        public Vector2Int(int x, int y) { this.x = x; this.y = y; }
+
+        public static Vector2Int up => new Vector2Int(0, 1);
+        public static Vector2Int down => new Vector2Int(0, -1);
+        public static Vector2Int left => new Vector2Int(-1, 0);
+        public static Vector2Int right => new Vector2Int(1, 0);
+
+        public static Vector2Int operator +(Vector2Int a, Vector2Int b) => new Vector2Int(a.x + b.x, a.y + b.y);
+        public static Vector2Int operator -(Vector2Int a, Vector2Int b) => new Vector2Int(a.x - b.x, a.y - b.y);
+        public static Vector2Int operator -(Vector2Int a) => new Vector2Int(-a.x, -a.y);
+        public static Vector2Int operator *(Vector2Int a, int b) => new Vector2Int(a.x * b, a.y * b);
+        public static Vector2Int operator *(int a, Vector2Int b) => new Vector2Int(a * b.x, a * b.y);
+        public static bool operator ==(Vector2Int a, Vector2Int b) => a.x == b.x && a.y == b.y;
+        public static bool operator !=(Vector2Int a, Vector2Int b) => !(a == b);
+
+        public static implicit operator Vector2(Vector2Int v) => new Vector2(v.x, v.y);
+
+        public bool Equals(Vector2Int other) => x == other.x && y == other.y;
+        public override bool Equals(object other) => other is Vector2Int v && Equals(v);
+        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0}, {1})", x, y);
+    }
+}

@@ -1,0 +1,156 @@
+// The demo's enemy prefabs and elite bonuses (wiring.md, Part 1 "Enemy prefab", Part 3 "Enemy
+// special behaviours" and "Elite bonuses").
+//
+// Values are per prefab; WaveManager multiplies health, speed and armor by GameManager's
+// enemy_scale (encounter + wave curves). Speed is in tiles per second; armor a reduces damage by
+// 100 / (100 + a). Tuned for an enemy_scale whose encounter curves start at 1 and wave curves at 0
+// (first wave x1), with a few percent of growth per wave: two tier-1 towers (strength about 10,
+// one attack a second) hold the first encounter.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GameHost
+{
+    public static class Enemies
+    {
+        /// <summary>
+        /// Fills content.enemies (Grunt, Runner, Brute), content.specials (Beacon, Shadow, Vulture:
+        /// Tier.Special, so the fight never waits for them), content.bosses (Spider Queen, Ogre) and
+        /// content.elite_buffs (one each of EliteBuffBonus, EliteHealthBonus, EliteShieldBonus).
+        /// </summary>
+        public static void Build(Content content)
+        {
+            ContentLayers.Ensure();
+
+            Enemy grunt = Walker("Grunt", Enemy.Tier.Normal, health: 12f, speed: 1f, armor: 0f, min: 3, max: 5,
+                "A plain walker.");
+            Enemy runner = Walker("Runner", Enemy.Tier.Normal, health: 7f, speed: 1.8f, armor: 0f, min: 3, max: 6,
+                "Fast and frail.");
+            Enemy brute = Walker("Brute", Enemy.Tier.Normal, health: 30f, speed: 0.7f, armor: 20f, min: 1, max: 2,
+                "Slow, tough and armored.");
+            content.enemies = new List<Enemy> { grunt, runner, brute };
+
+            content.specials = new List<Enemy> { Beacon(), Shadow(), Vulture() };
+
+            Enemy spiderling = Walker("Spiderling", Enemy.Tier.Normal, health: 5f, speed: 1.5f, armor: 0f, min: 1, max: 1,
+                "Hatched by the Spider Queen.");
+            Enemy ogre = Walker("Ogre", Enemy.Tier.Boss, health: 150f, speed: 0.6f, armor: 20f, min: 1, max: 1,
+                "A boss that walks to the goal.");
+            content.bosses = new List<Enemy> { SpiderQueen(spiderling), ogre };
+
+            content.elite_buffs = new List<EliteBonus>
+            {
+                Make.Asset<EliteBuffBonus>("Elite Haste", "buff", Buffs.EnemySpeed("Elite Haste Buff", 0.25f)),
+                Make.Asset<EliteHealthBonus>("Elite Health", "percent_bonus", 0.5f),
+                Make.Asset<EliteShieldBonus>("Elite Shield", "count", 1),
+            };
+        }
+
+        /// <summary>
+        /// The common body: the root on layer Enemy with Enemy, one trigger circle and a kinematic
+        /// Rigidbody2D, the pathfinder P on the root turning the "Pivot" child (the sprite), and a
+        /// "Hover" child on the hover layer with EnemyHover.
+        /// </summary>
+        static Enemy Body<P>(string name, Enemy.Tier tier, float health, float speed, float armor, int min, int max,
+            string description, out P pathfinder, float size = 0.3f) where P : Pathfinder
+        {
+            GameObject go = Make.Prefab(name);
+            go.layer = LayerMask.NameToLayer("Enemy");
+            CircleCollider2D circle = go.AddComponent<CircleCollider2D>();
+            circle.isTrigger = true;
+            circle.radius = size;
+            Rigidbody2D body = go.AddComponent<Rigidbody2D>();
+            body.bodyType = RigidbodyType2D.Kinematic;
+            body.sleepMode = RigidbodySleepMode2D.NeverSleep;
+
+            GameObject pivot = Make.Object("Pivot", go);
+            Make.Child<SpriteRenderer>(pivot, "Sprite");
+            pathfinder = Make.Add<P>(go, "body", body, "pivot", pivot.transform);
+
+            object info = Make.New(typeof(Enemy), "Info", "_name", name, "_description", description, "_tip", "");
+            Enemy enemy = Make.Add<Enemy>(go, "_tier", tier, "_info", info, "_health", new ResourceStat(health),
+                "_armor", new Stat(armor), "_speed", new Stat(speed), "_min_count", min, "_max_count", max,
+                "pathfinder", pathfinder, "on_die", new EnemyDieEvent(), "_damage_modifier", new DamageModifier());
+
+            GameObject hover = Make.Object("Hover", go);
+            hover.layer = ContentLayers.hover;
+            CircleCollider2D hover_circle = hover.AddComponent<CircleCollider2D>();
+            hover_circle.isTrigger = true;
+            hover_circle.radius = Mathf.Max(size, 0.4f);
+            Make.Add<EnemyHover>(hover, "_enemy", enemy, "_can_hover", true, "_can_highlight", true);
+            return enemy;
+        }
+
+        /// <summary>Walks the map's path from an entrance to the goal.</summary>
+        static Enemy Walker(string name, Enemy.Tier tier, float health, float speed, float armor, int min, int max,
+            string description)
+        {
+            return Body<WalkingPathfinder>(name, tier, health, speed, armor, min, max, description, out _,
+                size: tier == Enemy.Tier.Boss ? 0.45f : 0.3f);
+        }
+
+        /// <summary>
+        /// Sits on a random unbuilt Open tile and raises one aura: haste on enemies within 2 tiles,
+        /// or -25% attack speed on towers within 2 tiles.
+        /// </summary>
+        static Enemy Beacon()
+        {
+            const float range = 2f;
+            Enemy enemy = Body<BeaconPathfinder>("Beacon", Enemy.Tier.Special, health: 20f, speed: 0f, armor: 0f, min: 1, max: 1,
+                "Raises an aura where it lands.", out _, size: 0.4f);
+            GameObject go = enemy.gameObject;
+
+            GameObject aura = Make.Object("Aura", go);
+            aura.layer = ContentLayers.range;
+            CircleCollider2D circle = aura.AddComponent<CircleCollider2D>();
+            circle.isTrigger = true;
+            circle.radius = range;
+            BuffTargetCollector collector = aura.AddComponent<BuffTargetCollector>();
+
+            SpriteRenderer effect = Make.Child<SpriteRenderer>(go, "Effect");
+            SpriteRenderer icon = Make.Child<SpriteRenderer>(go, "Icon");
+            var buffs = Make.ListOf(typeof(BeaconAI).GetNestedType("Buff", System.Reflection.BindingFlags.NonPublic),
+                Make.New(typeof(BeaconAI), "Buff", "enemy_buff_controller", Buffs.EnemySpeed("Beacon Haste", 0.25f),
+                    "_color", new Color(1f, 0.5f, 0f, 1f)),
+                Make.New(typeof(BeaconAI), "Buff", "unit_buff_controller", Buffs.UnitAttackSpeed("Beacon Dampening", -0.25f),
+                    "_color", new Color(0.5f, 0f, 1f, 1f)));
+            Make.Add<BeaconAI>(go, "enemy", enemy, "buffs", buffs, "range", range, "effect", effect, "icon", icon,
+                "collector", collector);
+            return enemy;
+        }
+
+        /// <summary>Crosses the map edge to edge, off the path; pays 2 gold when killed.</summary>
+        static Enemy Shadow()
+        {
+            Enemy enemy = Body<ShadowPathfinder>("Shadow", Enemy.Tier.Special, health: 10f, speed: 1.5f, armor: 0f, min: 1, max: 1,
+                "Drifts across the map. Kill it for gold.", out ShadowPathfinder pathfinder);
+            Make.Add<ShadowAI>(enemy.gameObject, "enemy", enemy, "pathfinder", pathfinder, "velocity", 0.5f, "reward", 2);
+            return enemy;
+        }
+
+        /// <summary>Flies to a tower and lowers its attack speed by 25% until killed.</summary>
+        static Enemy Vulture()
+        {
+            Enemy enemy = Body<SpiderPathfinder>("Vulture", Enemy.Tier.Special, health: 10f, speed: 2f, armor: 0f, min: 1, max: 1,
+                "Flies to a tower and weakens it.", out SpiderPathfinder pathfinder);
+            Make.Set(pathfinder, "is_pivot", true);
+            Make.Add<VultureAI>(enemy.gameObject, "buff", Buffs.UnitAttackSpeed("Vulture Weakness", -0.25f),
+                "flying_pathfinder", pathfinder, "enemy", enemy);
+            return enemy;
+        }
+
+        /// <summary>
+        /// A boss that crawls to a path tile at least 5 steps from the goal, hatches 3 spiderlings
+        /// there (each costing it 5% of its health), then moves on. It never reaches the goal.
+        /// </summary>
+        static Enemy SpiderQueen(Enemy spiderling)
+        {
+            Enemy enemy = Body<SpiderPathfinder>("Spider Queen", Enemy.Tier.Boss, health: 120f, speed: 0.8f, armor: 10f,
+                min: 1, max: 1, "A boss that hatches spiderlings on the path.", out SpiderPathfinder pathfinder, size: 0.45f);
+            Make.Set(pathfinder, "is_pivot", true);
+            Make.Add<SpiderAI>(enemy.gameObject, "boss", enemy, "pathfinder", pathfinder, "to_spawn", spiderling,
+                "spawn_count", 3, "per_spawn_length", 0.5f, "health_drain_per_spawn", 0.05f);
+            return enemy;
+        }
+    }
+}

@@ -15,6 +15,7 @@ public class FileReader : MonoBehaviour
 
     private void Start()
     {
+        Directory.CreateDirectory(Application.persistentDataPath + "/Replays");
         var file_list = Directory.GetFiles(Application.persistentDataPath + "/Replays", "*.rep").Select(fn => new FileInfo(fn)).OrderByDescending(f => f.CreationTime);
         Debug.Log(file_list.Count());
         foreach (var file in file_list)

@@ -11,9 +11,9 @@ public abstract class UIHoverObject : HoverObject, IPointerEnterHandler, IPointe
 	public void OnPointerExit(PointerEventData eventData) { OnPointerExit(); }
 
     /// <summary>
-    /// Sends an exit if the object is destroyed while hovered, so the hover state is cleared.
+    /// Sends an exit if the object is hidden or destroyed while hovered, so the hover state is cleared.
     /// </summary>
-    private void OnDestroy()
+    private void OnDisable()
     {
         if (is_mouse_over)
         {

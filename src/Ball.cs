@@ -30,6 +30,8 @@ public class Ball : Attack, IAOEAttack
         // The first attack comes one attack interval after launch, e.g. attack_speed 2 gives 0.5
         // s.
         next_attack = Time.time + 1 / attack_speed;
+        // The serialized lifetime counts from the launch; FixedUpdate compares the end time.
+        lifetime += Time.time;
     }
 
     public void Summon(OnHit on_hit, float attack_speed, float lifetime = 0)

@@ -28,12 +28,13 @@ public class CenturianTower : ProjectileTower
             }
             Singleton<FightManager>.instance.onTowerPlaced += CheckTower;
         }
+        else if (Singleton<FightManager>.has_instance) Singleton<FightManager>.instance.onTowerPlaced -= CheckTower;
     }
 
     private void CheckTower(Tower tower)
     {
         // Within 1.1 units counts as adjacent.
-        if (Vector2.Distance(tower.position, this.transform.position) < 1.1f) 
+        if (tower != this && Vector2.Distance(tower.position, this.transform.position) < 1.1f) 
         {
             adjacent_count++;
         }

@@ -70,11 +70,12 @@ public class DamageModifier
     {
         // Duplicates are allowed, and each copy applies again.
         damage_modifiers.Add(effect);
+        onAdd?.Invoke(effect);
     }
 
     public void RemoveEffect(DamageModEffect effect)
     {
-        damage_modifiers.Remove(effect);
+        if (damage_modifiers.Remove(effect)) onRemove?.Invoke(effect);
     }
 
     public void AddAllEffects(DamageModifier other)

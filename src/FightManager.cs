@@ -412,10 +412,10 @@ public class FightManager : Singleton<FightManager>
 
             var new_wall = Instantiate(wall);
             new_wall.transform.position = (Vector2)position + Vector2.one / 2;
-            _wall_positions.Add((Vector2)position);
+            _wall_positions.Add(new_wall.transform.position);
 
             onWallsChanged?.Invoke(walls);
-            onWallPlaced?.Invoke((Vector2)position);
+            onWallPlaced?.Invoke(new_wall.transform.position);
 
             return true;
         }
@@ -425,7 +425,7 @@ public class FightManager : Singleton<FightManager>
 
     private void OnEnemyReachGoal(Enemy enemy)
     {
-        if (shields > 0)
+        if (enemy.tier != Enemy.Tier.Boss && shields > 0)
         {
             shields--;
             Banish(enemy);
@@ -433,7 +433,7 @@ public class FightManager : Singleton<FightManager>
         else
         {
             var banish_chance = (float)GameManager.player.banish_chance;
-            if (banish_chance > 0 && UnityEngine.Random.Range(0, 1f) < banish_chance)
+            if (enemy.tier != Enemy.Tier.Boss && banish_chance > 0 && UnityEngine.Random.Range(0, 1f) < banish_chance)
             {
                 Banish(enemy);
             }

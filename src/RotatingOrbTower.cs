@@ -22,6 +22,7 @@ public class RotatingOrbTower : Tower
     protected override void Attack()
     {
         Field orb = Instantiate(this.orb, transform.position, Quaternion.identity);
+        orb.Enable();
         // The orb field's radius is twice orb_radius scaled by area_of_effect.
         orb.SetRadius(2 * orb_radius * area_of_effect);
         StartCoroutine(OrbLife(orb));

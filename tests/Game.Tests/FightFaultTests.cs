@@ -1,0 +1,174 @@
+// The fight faults of issue 5 (../shared/gaps.md H1-H4, M1, M2), one short test each: the host's
+// first fight (the map Crossing; its boss the Spider Queen with seed 1, the Ogre with seed 3)
+// played in process, units given as the shop would give them and placed with the commands, then
+// the fight run with `wait`.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameHost;
+using UnityEngine;
+using Xunit;
+
+public class FightFaultTests : IDisposable
+{
+    readonly string data = Path.Combine(Path.GetTempPath(), "fightfaults-" + Guid.NewGuid().ToString("N"));
+
+    public void Dispose()
+    {
+        if (Directory.Exists(data)) Directory.Delete(data, true);
+    }
+
+    static FightManager fight => Singleton<FightManager>.instance;
+
+    /// <summary>A fresh session and a new run: the first fight's shop, before the fight.</summary>
+    void StartRun(int seed = 1)
+    {
+        Game.Boot(seed, Path.Combine(data, "save"));
+        Run("click Start", "wait 2");
+        Assert.True(Singleton<FightManager>.has_instance && fight.fight_info != null, "the first fight is loaded");
+    }
+
+    static void Run(params string[] commands) => Assert.DoesNotContain("error:", Game.RunAll(commands));
+
+    /// <summary>Gives the player the unit as a purchase does (ShopManager.BuyUnit): rank 1, owned, with its button.</summary>
+    static Unit Give(string name)
+    {
+        Unit unit = GameManager.shop.GetUnitList().Single(u => u.name == name);
+        unit.IncrementUnit(1);
+        GameManager.player.AddUnit(unit);
+        return unit;
+    }
+
+    /// <summary>Takes the unit's button and places its tower on tile x, y.</summary>
+    static Tower Place(Unit unit, int x, int y)
+    {
+        Run("click " + unit.name, $"press {x + 0.5f} {y + 0.5f}");
+        Tower tower = fight.GetTowerIfSpawned(unit);
+        Assert.True(tower != null, unit.name + " is placed");
+        return tower;
+    }
+
+    static List<Damage> DamageBy(Unit unit)
+    {
+        var dealt = new List<Damage>();
+        unit.onDamageDealt += dealt.Add;
+        return dealt;
+    }
+
+    static void NoExceptions() => Assert.Empty(Game.exceptions);
+
+    // H1: the fight's last wave is the boss (the Ogre walks to the goal); with a shield left or a
+    // banish chance the fight must still end when it gets there. The other enemies are killed as
+    // they come (bosses cannot be executed).
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void A_boss_reaching_the_goal_with_a_shield_or_banish_chance_ends_the_fight(bool banish)
+    {
+        StartRun(3);
+        Assert.Equal("Ogre", fight.fight_info.boss.name);
+        if (banish) GameManager.player.banish_chance.ApplyModifier(new Modifier(1f, 0f));
+        else fight.GainShield(1);
+        bool completed = false;
+        fight.onFightCompleted += _ => completed = true;
+        Enemy boss = null;
+        fight.onEnemySpawn += e => { if (e.tier == Enemy.Tier.Boss) boss = e; };
+        Run("click NextWave");
+        for (int i = 0; i < 5; i++) Run("wait 1", "click NextWave");
+        for (int i = 0; i < 240 && !completed; i++)
+        {
+            foreach (Enemy enemy in fight.GetEnemies().Where(e => e.tier != Enemy.Tier.Boss).Distinct())
+                enemy.Execute(new Damage(GameManager.player.buff_source, enemy, 0f, Damage.Type.True));
+            Run("wait 0.5");
+        }
+        Assert.False(boss.gameObject.activeSelf, "the boss has reached the goal");
+        Assert.True(completed, "the fight ends once the boss has reached the goal");
+        Assert.Equal(19, GameManager.player.lives);
+        NoExceptions();
+    }
+
+    // H2: a damage buff a unit gains after its tower is placed reaches the tower's damage, and
+    // leaves it again when the buff is removed.
+    [Fact]
+    public void A_damage_buff_gained_and_lost_after_placement_reaches_the_tower()
+    {
+        StartRun();
+        Unit archer = Give("Archer");
+        Place(archer, 5, 2);
+        UnitBuffController plus_two = BuffSet.UnitBuff("PlusTwoBuff", 0f, false,
+            Make.Asset<UnitDamageModifierBuffEffect>("PlusTwoDamage", "modifier", Game.content.buffs.plus_two));
+        int id = plus_two.Apply(archer, archer);
+        List<Damage> dealt = DamageBy(archer);
+        Run("click NextWave", "wait 8");
+        Assert.NotEmpty(dealt);
+        Assert.All(dealt, d => Assert.Equal(2f, d.source_modifier.flat));
+
+        plus_two.Remove(id);
+        dealt.Clear();
+        Run("click NextWave", "wait 8");
+        Assert.NotEmpty(dealt);
+        Assert.All(dealt, d => Assert.Equal(0f, d.source_modifier.flat));
+        NoExceptions();
+    }
+
+    // H3 and H4: the Orbweaver's ball and the Oracle's orbs hit the enemies walking past them
+    // (the first wave comes from the top entrance and turns right below the tower). The fight
+    // starts once the session is past a ball's lifetime (3 s), as a player's would.
+    [Theory]
+    [InlineData("Orbweaver")]
+    [InlineData("Oracle")]
+    public void Ball_and_orb_towers_hit_enemies_passing_by(string name)
+    {
+        StartRun();
+        Unit unit = Give(name);
+        Place(unit, 7, 6);
+        List<Damage> dealt = DamageBy(unit);
+        Run("wait 3", "click NextWave", "wait 15");
+        Assert.NotEmpty(dealt);
+        NoExceptions();
+    }
+
+    // M1: a tower counts the walls beside it (left, below), not the one diagonally above-right.
+    [Fact]
+    public void Walls_count_as_adjacent_from_the_cell_centres()
+    {
+        StartRun();
+        Unit archer = Give("Archer");
+        Place(archer, 9, 2);
+        UnitBuffController wall_crit = BuffSet.UnitBuff("WallCrit", 0f, false,
+            Make.Asset<CritPerAdjacentWall>("WallCritChance", "chance_per_wall", new Modifier(0.1f, 0f), "damage_per_wall", new Modifier(0f, 0f)));
+        float crit_chance = archer.crit_chance;
+        fight.AddWall(3);
+        Run("click Walls", "press 8.5 2.5");           // left, placed before the buff
+        wall_crit.Apply(archer, archer);
+        Run("click Walls", "press 9.5 1.5",            // below
+            "click Walls", "press 10.5 3.5");          // diagonal
+        Assert.Equal(3, fight.wall_positions.Count);
+        Assert.Equal(crit_chance + 0.2f, archer.crit_chance, 4);
+        NoExceptions();
+    }
+
+    // M2: a lone Centurion placed mid-fight fires one javelin a volley, and once it is sold the
+    // next placement works.
+    [Fact]
+    public void A_Centurion_placed_mid_fight_counts_no_neighbour_and_selling_it_leaves_placement_working()
+    {
+        StartRun();
+        Unit centurion = Give("Centurion");
+        Unit archer = Give("Archer");
+        Run("click NextWave", "wait 1");
+        Tower tower = Place(centurion, 5, 2);
+        int volleys = 0;
+        tower.onAttack += _ => volleys++;
+        List<Damage> dealt = DamageBy(centurion);
+        Run("wait 10");
+        Assert.NotEmpty(dealt);
+        Assert.True(dealt.Count <= volleys, $"{dealt.Count} hits from {volleys} volleys");
+
+        Run("rclick Centurion", "wait 0.1");
+        Place(archer, 5, 3);
+        Run("wait 0.1");
+        NoExceptions();
+    }
+}

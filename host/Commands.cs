@@ -6,6 +6,8 @@
 //   hover NAME     the pointer rests on the UI element (tooltips and hover popups show)
 //   point X Y      the mouse over world X, Y (towers and enemies under it show their popup)
 //   press X Y      the mouse there and a left click (place a tower or a wall, pick a target)
+//   rdrag X1 Y1 X2 Y2  the right button down with the mouse at X1, Y1, released a frame later at
+//                  X2, Y2 (a tower's targeting priority: the direction from the tower)
 //   show           every active text on screen with its object's name, and the board
 //   quit           ends the session
 // Lines starting with # are comments, and so is the rest of a line after " #". NAME is an object's
@@ -94,6 +96,16 @@ namespace GameHost
                     }
                     Host.Step();
                     break;
+                case "rdrag":
+                    if (!TryNumbers(rest, 4, out float[] drag, output, "rdrag X1 Y1 X2 Y2")) return;
+                    Enter(null, output);
+                    Host.SetMouse(new Vector2(drag[0], drag[1]));
+                    Host.Step();    // the pointer comes over the first point
+                    Host.Click(1);  // down in the next frame, up in the one after
+                    Host.Step();
+                    Host.SetMouse(new Vector2(drag[2], drag[3]));
+                    Host.Step();    // released over the second point
+                    break;
                 case "show":
                     Show(output);
                     break;
@@ -101,7 +113,7 @@ namespace GameHost
                     quit = true;
                     break;
                 default:
-                    output.WriteLine($"error: unknown command '{verb}' (wait, key, click, rclick, hover, point, press, show, quit)");
+                    output.WriteLine($"error: unknown command '{verb}' (wait, key, click, rclick, hover, point, press, rdrag, show, quit)");
                     break;
             }
         }
@@ -237,7 +249,8 @@ namespace GameHost
         }
 
         /// <summary>The pointer moves onto <paramref name="target"/> (null: off the UI): exit for the
-        /// objects it leaves, enter for those it reaches, parents first.</summary>
+        /// objects it leaves, then enter for those it reaches, each the innermost first (as Unity's
+        /// EventSystem goes up from the object under the pointer).</summary>
         static void Enter(GameObject target, TextWriter output)
         {
             var chain = new List<GameObject>();
@@ -249,7 +262,7 @@ namespace GameHost
                 if (go == null || chain.Contains(go)) continue;
                 Execute<IPointerExitHandler>(go, h => h.OnPointerExit(data), output);
             }
-            foreach (GameObject go in chain)
+            foreach (GameObject go in Enumerable.Reverse(chain))
             {
                 if (hovered.Contains(go)) continue;
                 Execute<IPointerEnterHandler>(go, h => h.OnPointerEnter(data), output);

@@ -266,9 +266,13 @@ public class GameManager : Singleton<GameManager>
     /// </summary>
     public void StartGame()
     {
+        Time.timeScale = 1;
+        foreach (Item item in _player.items.ToList()) _player.RemoveItem(item);
+        foreach (Unit unit in _player.unit_list.ToList()) _player.RemoveUnit(unit);
         Destroy(_player);
         _player = gameObject.AddComponent<Player>();
         _encounter_count = 0;
+        used_bosses.Clear();
         income_level = 0;
         // Copies the pool so items removed during a run come back on the next start.
         items = new List<Item>(item_pool);
@@ -294,7 +298,7 @@ public class GameManager : Singleton<GameManager>
 
     public bool TryUpgradeShop()
     {
-        if (player.TrySpendGold(shop_upgrade_cost))
+        if (!shop.is_max && player.TrySpendGold(shop_upgrade_cost))
         {
             shop_distribution.AddLevel();
             return true;
@@ -594,7 +598,7 @@ public class GameManager : Singleton<GameManager>
             player.AddItem(canvas.chosen_item);
             items.Remove(canvas.chosen_item);
 
-            if (canvas.chosen_item.has_target)
+            if (canvas.chosen_item.has_target && player.unit_list.Count > 0)
             {
                 canvas.DisplayItemUnitSelection(canvas.chosen_item);
                 while (canvas.targeting_item != null)

@@ -123,14 +123,13 @@ public class Player : MonoBehaviour {
 		}
 
 		/// <summary>
-		/// All matching buffs are removed and then reapplied, so a buff whose condition depends on
-		/// alignments never stays stacked twice on one unit.
+		/// All active buffs are removed (a no-op where one never applied) and the matching ones
+		/// reapplied, so a buff whose condition depends on alignments never stays stacked twice on
+		/// one unit, nor stays once the unit no longer matches.
 		/// </summary>
 		private void RefreshBonusBuffs(Unit unit) {
 			foreach (UnitBonus bonus in active_bonuses) {
-				if (bonus.condition.IsMatch(unit)) {
-					bonus.buff.Remove(unit);
-				}
+				bonus.buff.Remove(unit);
 			}
 
 			foreach (UnitBonus bonus in active_bonuses) {

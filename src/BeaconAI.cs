@@ -44,6 +44,7 @@ public class BeaconAI : MonoBehaviour {
 	/// Maps each buffed enemy to the id returned by Apply, needed to remove that buff on leave.
 	/// </summary>
 	private Dictionary<Enemy, int> buff_ids;
+	private List<int> unit_buff_ids = new List<int>();
 
 	private void Awake() {
 		buff_ids = new Dictionary<Enemy, int>();
@@ -72,7 +73,7 @@ public class BeaconAI : MonoBehaviour {
 		if(active_buff.unit) {
 			// Towers are gathered once here, so towers built in range later are not buffed.
 			foreach(Tower t in Utilities.GetTowersWithinRange(transform.position, range)) {
-				active_buff.unit.Apply(t.unit, GameManager.world);
+				unit_buff_ids.Add(active_buff.unit.Apply(t.unit, GameManager.world));
 			}
 		}
 
@@ -93,7 +94,7 @@ public class BeaconAI : MonoBehaviour {
 	}
 
 	private void OnLeave(Enemy e) {
-		// Inactive enemies keep their id entry here; Clear removes every buff at once.
+		// Inactive enemies keep their id entry here; Clear removes this beacon's buffs.
 		if(!e.is_active) return;
 
 		active_buff.enemy.Remove(buff_ids[e]);
@@ -106,8 +107,8 @@ public class BeaconAI : MonoBehaviour {
 
 	private void Clear() {
 		// Runs on both death and disable, so it can run twice for one beacon.
-		active_buff.unit?.Clear();
-		active_buff.enemy?.Clear();
+		foreach(int id in unit_buff_ids) active_buff.unit.Remove(id);
+		foreach(int id in buff_ids.Values) active_buff.enemy.Remove(id);
 		tile.RemoveBuilding();
 	}
 }

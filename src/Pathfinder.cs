@@ -22,7 +22,7 @@ public abstract class Pathfinder : MonoBehaviour, IPathfinderInfo {
         if (distance < distance_to_target) {
             return Vector2.Lerp(transform.position, current_target_position, distance / distance_to_target);
         } else {
-            return Singleton<FightManager>.instance.map.AdvancePosition(current_target, distance-distance_to_target);
+            return Singleton<FightManager>.instance.map.AdvancePosition(current_target, distance-distance_to_target) + Vector2.one/2;
         }
     }
 

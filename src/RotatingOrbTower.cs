@@ -109,25 +109,17 @@ public class RotatingOrbTower : Tower
             );
             last_target.incoming_damage_tracker.NoteIncomingDamage(incoming_damage);
             projectile.SetUnit(unit);
-            // The hit rolls fresh damage and crit in OnEnemyHit, separate from the noted
-            // incoming_damage.
-            projectile.Launch(last_target, e => OnEnemyHit(e), Random.Range(0f, 360f));
+            // The hit deals the noted incoming_damage, which also takes it off the tracker.
+            projectile.Launch(last_target, e => OnEnemyHit(e, incoming_damage), Random.Range(0f, 360f));
             current_projectile = projectile;
         }
         // The orb is destroyed only when its lifetime ends; its projectiles are not.
         Destroy(orb.gameObject);
     }
 
-    private void OnEnemyHit(Enemy enemy)
+    private void OnEnemyHit(Enemy enemy, Damage damage)
     {
         if (!enemy.is_active) return;
-        Damage damage = new Damage(
-            source: this,
-            target: enemy,
-            base_damage: strength,
-            damage_type: Damage.Type.Normal,
-            is_crit: RollCrit()
-        );
         damage.DealDamage();
         TriggerOnHit(enemy, this, damage);
     }

@@ -63,8 +63,7 @@ public class UnitBuffController : ScriptableObject, ISerializationCallbackReceiv
             }
             if (is_timed)
             {
-                // Timed buffs subscribe to encounter end. The FightInfo overload they hook does
-                // nothing.
+                // Timed buffs subscribe to encounter end, which removes them.
                 GameManager.onEncounterEnd += Remove;
                 Singleton<GameManager>.instance.StartCoroutine(Timer());
             }
@@ -128,6 +127,7 @@ public class UnitBuffController : ScriptableObject, ISerializationCallbackReceiv
         }
         private void Remove(FightInfo info)
         {
+            Remove();
         }
 
         /// <summary>

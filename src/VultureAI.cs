@@ -20,6 +20,7 @@ public class VultureAI : MonoBehaviour {
 	private Enemy enemy;
 
 	private Tower target;
+	private int buff_id = -1;
 
 	private void Start() {
 		enemy.onDie += RemoveBuff;
@@ -42,12 +43,13 @@ public class VultureAI : MonoBehaviour {
 	}
 
 	private IEnumerator WaitForTarget() {
-		// Stops once a target is found or when at most one tower exists, so a single tower is
-		// never picked here.
-		while(target == null && Singleton<FightManager>.instance.towers.Count() > 1) {
-			target = Singleton<FightManager>.instance.towers.GetRandom<Tower>();
-			targeted.Add(target);
-			flying_pathfinder.SetTarget(Singleton<FightManager>.instance.map.GetTile(target.position));
+		// Waits until a tower exists, then picks one.
+		while(target == null) {
+			if(Singleton<FightManager>.instance.towers.Count() > 0) {
+				target = Singleton<FightManager>.instance.towers.GetRandom<Tower>();
+				targeted.Add(target);
+				flying_pathfinder.SetTarget(Singleton<FightManager>.instance.map.GetTile(target.position));
+			}
 			yield return null;
 		}
 	}
@@ -56,7 +58,7 @@ public class VultureAI : MonoBehaviour {
 		if(target == null) {
 			return;
 		}
-		buff.Apply(target.unit, GameManager.world);
+		buff_id = buff.Apply(target.unit, GameManager.world);
 	}
 
 	private void RemoveBuff(Enemy e, Damage d) {
@@ -64,7 +66,7 @@ public class VultureAI : MonoBehaviour {
 	}
 
 	private void RemoveBuff() {
-		buff.Clear();
+		buff.Remove(buff_id);
 
 		if(target != null) {
 			ClearTarget();

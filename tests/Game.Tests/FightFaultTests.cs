@@ -2,61 +2,20 @@
 // first fight (the map Crossing; its boss the Spider Queen with seed 1, the Ogre with seed 3)
 // played in process, units given as the shop would give them and placed with the commands, then
 // the fight run with `wait`.
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using GameHost;
 using UnityEngine;
 using Xunit;
 
-public class FightFaultTests : IDisposable
+public class FightFaultTests : Session
 {
-    readonly string data = Path.Combine(Path.GetTempPath(), "fightfaults-" + Guid.NewGuid().ToString("N"));
-
-    public void Dispose()
-    {
-        if (Directory.Exists(data)) Directory.Delete(data, true);
-    }
-
-    static FightManager fight => Singleton<FightManager>.instance;
-
-    /// <summary>A fresh session and a new run: the first fight's shop, before the fight.</summary>
-    void StartRun(int seed = 1)
-    {
-        Game.Boot(seed, Path.Combine(data, "save"));
-        Run("click Start", "wait 2");
-        Assert.True(Singleton<FightManager>.has_instance && fight.fight_info != null, "the first fight is loaded");
-    }
-
-    static void Run(params string[] commands) => Assert.DoesNotContain("error:", Game.RunAll(commands));
-
-    /// <summary>Gives the player the unit as a purchase does (ShopManager.BuyUnit): rank 1, owned, with its button.</summary>
-    static Unit Give(string name)
-    {
-        Unit unit = GameManager.shop.GetUnitList().Single(u => u.name == name);
-        unit.IncrementUnit(1);
-        GameManager.player.AddUnit(unit);
-        return unit;
-    }
-
-    /// <summary>Takes the unit's button and places its tower on tile x, y.</summary>
-    static Tower Place(Unit unit, int x, int y)
-    {
-        Run("click " + unit.name, $"press {x + 0.5f} {y + 0.5f}");
-        Tower tower = fight.GetTowerIfSpawned(unit);
-        Assert.True(tower != null, unit.name + " is placed");
-        return tower;
-    }
-
     static List<Damage> DamageBy(Unit unit)
     {
         var dealt = new List<Damage>();
         unit.onDamageDealt += dealt.Add;
         return dealt;
     }
-
-    static void NoExceptions() => Assert.Empty(Game.exceptions);
 
     // H1: the fight's last wave is the boss (the Ogre walks to the goal); with a shield left or a
     // banish chance the fight must still end when it gets there. The other enemies are killed as

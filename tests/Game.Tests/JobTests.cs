@@ -1,6 +1,6 @@
 // The jobs of issue 4, one short test each: the host's scenes, content and commands driven in
 // process as a player would (GameHost.Game.Boot + Game.Run), asserting on what `show` prints or on
-// what the game holds. The engine's state is static, so the tests never run in parallel.
+// what the game holds. The engine's state is static, so the tests never run in parallel (Session.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,64 +9,8 @@ using GameHost;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-public class JobTests : IDisposable
+public class JobTests : Session
 {
-    readonly string data = Path.Combine(Path.GetTempPath(), "jobtests-" + Guid.NewGuid().ToString("N"));
-
-    public void Dispose() { if (Directory.Exists(data)) Directory.Delete(data, true); }
-
-    static Player player => GameManager.player;
-    static FightManager fight => Singleton<FightManager>.instance;
-
-    /// <summary>A fresh session, the run history in this test's own folder. Seed 1: the first
-    /// fight is on Crossing against the Spider Queen; seed 3: Crossing against the Ogre.</summary>
-    void Boot(int seed = 1) => Game.Boot(seed, Path.Combine(data, "save"));
-
-    /// <summary>Boots and presses Start: the first fight's shop, before the fight.</summary>
-    void StartRun(int seed = 1)
-    {
-        Boot(seed);
-        Run("click Start", "wait 2");
-        Assert.True(Singleton<FightManager>.has_instance && fight.fight_info != null, "the run's first fight is loaded");
-    }
-
-    /// <summary>Runs the commands; one the host refuses ("error: ...") fails the test.</summary>
-    static string Run(params string[] commands)
-    {
-        string output = Game.RunAll(commands);
-        Assert.DoesNotContain("error:", output);
-        return output;
-    }
-
-    static string Show() => Game.Run("show");
-
-    /// <summary>Every text `show` prints for LABEL ("Gold/gold"), in screen order.</summary>
-    static List<string> Texts(string label, string show) =>
-        show.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(label + ": ")).Select(l => l.Substring(label.Length + 2)).ToList();
-
-    /// <summary>The first text for LABEL, or null when none is on screen.</summary>
-    static string Text(string label, string show = null) => Texts(label, show ?? Show()).FirstOrDefault();
-
-    static int Gold() => int.Parse(Text("Gold/gold"));
-
-    static string Card(string unit)
-    {
-        string show = Show();
-        return Enumerable.Range(1, 5).Select(i => $"Card{i}").FirstOrDefault(c => Text(c + "/tower_name", show) == unit);
-    }
-
-    /// <summary>Buys the unit from the shop, rerolling (with G gold) until a card offers it.</summary>
-    static void Buy(string unit)
-    {
-        for (int i = 0; i < 50 && Card(unit) == null; i++) Run("key G", "click Reroll");
-        Assert.True(Card(unit) != null, $"a card offers {unit}");
-        Run("click " + Card(unit));
-    }
-
-    static Unit Owned(string unit) => player.unit_list.Single(u => u.name == unit);
-
     /// <summary>After a fight: takes an item (one that wants a unit only if there is one, and gives
     /// it to the first) and waits for the next fight.</summary>
     static void TakeAnItem()
@@ -81,8 +25,6 @@ public class JobTests : IDisposable
             return;
         }
     }
-
-    static void NoExceptions() => Assert.Empty(Game.exceptions);
 
     [Fact] // 1
     public void Launch_shows_the_title_screen_with_its_version()

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using GameHost;
@@ -11,43 +9,9 @@ using Xunit;
 /// The rules the jobs rest on, one test a rule family, through the game's own classes as the
 /// host joins them: a booted session for everything that needs the engine's objects.
 /// </summary>
-public class RuleTests
+public class RuleTests : Session
 {
-    static readonly string data_path = Path.Combine(Path.GetTempPath(), "rule-tests-save");
-
-    /// <summary>A fresh session with a run started: the first fight scene is loaded.</summary>
-    static void StartRun(int seed = 1)
-    {
-        Game.Boot(seed, data_path);
-        Game.Run("click Start");
-        Game.Run("wait 2");
-        Assert.NotNull(FightManager.instance.fight_info);
-    }
-
-    static Unit ShopUnit(string name) => GameManager.shop.GetUnitList().Single(u => u.name == name);
-
     static Unit CardUnit(int i) => Game.Find("Card" + i)?.GetComponent<UnitShopButton>().unit;
-
-    /// <summary>Buys the card offering the named unit, rerolling the shop until one does.</summary>
-    static Unit BuyCard(string name)
-    {
-        for (int roll = 0; roll < 40; roll++)
-        {
-            for (int i = 1; i <= 5; i++)
-            {
-                Unit unit = CardUnit(i);
-                if (unit != null && unit.name == name)
-                {
-                    Game.Run("click Card" + i);
-                    return unit;
-                }
-            }
-            Game.Run("click Reroll");
-        }
-        throw new InvalidOperationException("the shop never offered " + name);
-    }
-
-    static void NoExceptions() => Assert.True(Game.exceptions.Count == 0, string.Join("\n", Game.exceptions));
 
     [Fact]
     public void Xp_sets_the_rank_by_its_thresholds_and_the_rank_sets_the_stats_by_their_curves()
@@ -57,11 +21,11 @@ public class RuleTests
         Player player = GameManager.player;
 
         // Archer: strength 10 + 4n + n²/2, range 3 + 0.1n, attack speed 1 + 0.05n, n = rank - 1.
-        Unit archer = BuyCard("Archer");
+        Unit archer = Buy("Archer");
         Assert.Equal((1, 1), (archer.xp, archer.rank));
         Assert.Equal((10f, 3f, 1f), (archer.strength.value, archer.range.value, archer.attack_speed.value));
         // A second copy is 1 xp more on the same unit, still short of rank 2.
-        BuyCard("Archer");
+        Buy("Archer");
         Assert.Equal((2, 1), (archer.xp, archer.rank));
         Assert.Same(archer, Assert.Single(player.unit_list));
 
@@ -135,7 +99,7 @@ public class RuleTests
     [Fact]
     public void Map_paths_lead_to_the_goal_and_a_build_that_cuts_every_route_is_refused()
     {
-        Game.Boot(1, data_path);
+        Boot();
         Map map;
         using (UnityEngine.Host.Building())
         {
@@ -243,7 +207,7 @@ public class RuleTests
     {
         StartRun();
         Game.Run("key G");
-        Unit archer = BuyCard("Archer");
+        Unit archer = Buy("Archer");
         Map.Tile open = FightManager.instance.map.GetTilesOfType(Map.Tile.Type.Open)[0];
         Game.Run("click Archer");
         Game.Run($"press {open.position.x + 0.5f} {open.position.y + 0.5f}");

@@ -3,53 +3,14 @@
 // player would (Game.Boot + Game.Run).
 // Seed 3: the first fight is on Crossing against the Ogre, and the RangerBadge (the targeted item)
 // is the third item offered after it.
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using GameHost;
 using UnityEngine;
 using Xunit;
 
-public class RunFaultTests : IDisposable
+public class RunFaultTests : Session
 {
-    readonly string data = Path.Combine(Path.GetTempPath(), "runfaults-" + Guid.NewGuid().ToString("N"));
-
-    public void Dispose() { if (Directory.Exists(data)) Directory.Delete(data, true); }
-
-    static Player player => GameManager.player;
-    static FightManager fight => Singleton<FightManager>.instance;
-
-    /// <summary>A fresh session and a new run: the first fight's shop, before the fight.</summary>
-    void StartRun(int seed = 3)
-    {
-        Game.Boot(seed, Path.Combine(data, "save"));
-        Run("click Start", "wait 2");
-        Assert.True(Singleton<FightManager>.has_instance && fight.fight_info != null, "the first fight is loaded");
-    }
-
-    static string Run(params string[] commands)
-    {
-        string output = Game.RunAll(commands);
-        Assert.DoesNotContain("error:", output);
-        return output;
-    }
-
-    static string Text(string label, string show = null) =>
-        (show ?? Game.Run("show")).Split('\n').Select(l => l.TrimEnd('\r'))
-            .Where(l => l.StartsWith(label + ": ")).Select(l => l.Substring(label.Length + 2)).FirstOrDefault();
-
-    static int Gold() => int.Parse(Text("Gold/gold"));
-
-    /// <summary>Buys the unit from the shop, rerolling until a card offers it (gold from G).</summary>
-    static Unit Buy(string unit)
-    {
-        string Card() { string show = Game.Run("show"); return Enumerable.Range(1, 5).Select(i => $"Card{i}").FirstOrDefault(c => Text(c + "/tower_name", show) == unit); }
-        for (int i = 0; i < 50 && Card() == null; i++) Run("key G", "click Reroll");
-        Run("click " + Card());
-        return player.unit_list.Single(u => u.name == unit);
-    }
-
     /// <summary>After a fight: the item button offering the item, or null.</summary>
     static string Offered(string item) =>
         Enumerable.Range(1, 3).Select(i => $"Item{i}").FirstOrDefault(b => Text("Description/title", Run("hover " + b, "show")) == item);
@@ -66,14 +27,12 @@ public class RunFaultTests : IDisposable
         return button != null;
     }
 
-    static void NoExceptions() => Assert.Empty(Game.exceptions);
-
     // R1: after R the new run has none of the old run's state: its Mason bonus (2 walls each
     // fight, from the Bulwark), the target of the RangerBadge it gave, its bosses in the boss rush.
     [Fact]
     public void A_new_run_keeps_no_bosses_bonuses_or_item_targets_of_the_last()
     {
-        StartRun();
+        StartRun(3);
         Run("key G");
         Buy("Bulwark");
         Buy("Zapper");
@@ -103,7 +62,7 @@ public class RunFaultTests : IDisposable
     [Fact]
     public void Restarting_a_paused_fight_loads_the_new_run()
     {
-        StartRun();
+        StartRun(3);
         Run("key Space", "wait 1", "click Pause", "key R", "wait 3");
         Assert.Equal(1f, Time.timeScale);
         Assert.True(Singleton<FightManager>.has_instance && fight.fight_info != null && !fight.is_fight_started, "the new run's fight is loaded");
@@ -116,7 +75,7 @@ public class RunFaultTests : IDisposable
     [Fact]
     public void Selling_the_item_that_gave_an_alignment_takes_its_unit_bonus_back()
     {
-        StartRun();
+        StartRun(3);
         Run("key G");
         Unit archer = Buy("Archer"), zapper = Buy("Zapper");
         Assert.True(EndFightTaking("RangerBadge", "Unit2"));
@@ -131,7 +90,7 @@ public class RunFaultTests : IDisposable
     [Fact]
     public void A_targeted_item_taken_with_no_units_lets_the_run_go_on()
     {
-        StartRun();
+        StartRun(3);
         Run("key Space", "key K", "wait 0.5");
         Run("click " + Offered("RangerBadge"), "wait 3");
         Assert.Null(Text("ChooseUnit/Heading"));
@@ -144,7 +103,7 @@ public class RunFaultTests : IDisposable
     [Fact]
     public void Upgrading_the_shop_at_its_last_level_takes_no_gold()
     {
-        StartRun();
+        StartRun(3);
         Run("key G", "click UpgradeShop", "click UpgradeShop", "click UpgradeShop", "click UpgradeShop");
         Assert.True(GameManager.shop.is_max);
         int gold = Gold();

@@ -87,7 +87,7 @@ namespace GameHost
         public static T Add<T>(GameObject go, params object[] pairs) where T : Component => Set(go.AddComponent<T>(), pairs);
 
         /// <summary>A child object holding one component, named after it.</summary>
-        public static T Child<T>(GameObject parent, string name, params object[] pairs) where T : Component => Add<T>(Object(name, parent), pairs);
+        public static T Child<T>(GameObject parent, string name) where T : Component => Object(name, parent).AddComponent<T>();
 
         public static T Asset<T>(string name, params object[] pairs) where T : ScriptableObject
         {
@@ -98,13 +98,6 @@ namespace GameHost
 
         public static GameObject Prefab(string name) => UnityEngine.Host.Prefab(name);
 
-        public static TMP_Text Text(GameObject parent, string name, string text = "")
-        {
-            TMP_Text t = Child<TextMeshProUGUI>(parent, name);
-            t.text = text;
-            return t;
-        }
-
         /// <summary>A button named for the player, with persistent listeners as the inspector would set them.</summary>
         public static Button Button(GameObject parent, string name, params (Object target, string method)[] calls)
         {
@@ -112,8 +105,6 @@ namespace GameHost
             foreach (var (target, method) in calls) b.onClick.AddPersistentListener(target, method);
             return b;
         }
-
-        public static void Listen(UnityEventBase e, Object target, string method) => e.AddPersistentListener(target, method);
 
         /// <summary>The UnityEvent in a serialized field, made first if the field is still empty.</summary>
         public static UnityEventBase Event(object target, string name)
@@ -140,8 +131,7 @@ namespace GameHost
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     Type ft = f.FieldType;
                     object blank = null;
-                    if (ft == typeof(Sprite)) blank = null;
-                    else if (ft == typeof(RectTransform)) blank = Object(f.Name, component.transform).AddComponent<RectTransform>();
+                    if (ft == typeof(RectTransform)) blank = Object(f.Name, component.transform).AddComponent<RectTransform>();
                     else if (ft == typeof(Transform)) blank = Object(f.Name, component.transform).transform;
                     else if (ft == typeof(GameObject)) blank = Object(f.Name, component.transform);
                     else if (Leaf(ft) is Type leaf)

@@ -275,12 +275,8 @@ namespace GameHost
             Button next_wave = Button(canvas, "NextWave", "Start Fight", (waves, "SetNextWaveEarly"), (fight, "BeginFight"));
             next_wave.onClick.AddPersistentListener(click, "TryPlayClip");
             Button walls = Button(canvas, "Walls", "Walls");
-            Button pause = Button(canvas, "Pause", "Pause");
-            pause.onClick.AddPersistentListener(fight, "SetTimeScale", 0f);
-            Button normal = Button(canvas, "Normal", "Normal");
-            normal.onClick.AddPersistentListener(fight, "SetTimeScale", 1f);
-            Button fast = Button(canvas, "Fast", "Fast");
-            fast.onClick.AddPersistentListener(fight, "SetTimeScale", 2f);
+            foreach (var (speed, scale) in new[] { ("Pause", 0f), ("Normal", 1f), ("Fast", 2f) })
+                Button(canvas, speed, speed).onClick.AddPersistentListener(fight, "SetTimeScale", scale);
             GameObject tracker = Ui("Tracker", canvas);
             Button previous = Button(tracker, "PreviousStat", "<");
             var tracked = Text(tracker, "Tracked");

@@ -17,7 +17,6 @@ namespace GameHost
         public AlignmentCircleDisplay alignment_display;
         public WavePanel wave_panel;
         public Image image;
-        public SmallUnitDisplay small_unit_display;
         public DisplayGameHistoryFile history_file;
         public TowerStatDisplay tower_stat_display;
         public LabelButton label_button;
@@ -33,8 +32,7 @@ namespace GameHost
             p.item_button = ItemButton(Make.Prefab("Item"), p.description_box);
             p.alignment_display = AlignmentDisplay(Make.Prefab("Alignment"), p.description_box);
             p.wave_panel = WavePanel(Make.Prefab("Wave"), p.description_box, p.image);
-            p.small_unit_display = Make.Blanks(Make.Prefab("SmallUnit").AddComponent<SmallUnitDisplay>());
-            p.history_file = HistoryFile(Make.Prefab("Run"), p.small_unit_display);
+            p.history_file = HistoryFile(Make.Prefab("Run"), Make.Blanks(Make.Prefab("SmallUnit").AddComponent<SmallUnitDisplay>()));
             p.tower_stat_display = TowerStatDisplay(Make.Prefab("UnitStats"));
             p.label_button = LabelButton(Make.Prefab("StageButton"));
             p.wall = Make.Prefab("Wall");

@@ -11,7 +11,7 @@ namespace GameHost
         public static Dictionary<string, AbilityController> Build(BuffSet b)
         {
             var a = new Dictionary<string, AbilityController>();
-            UnitScalingEffect circle = b.circle;
+            UnitScalingEffect circle = Attacks.explosion;   // the VFX circle; Towers.Build makes it
 
             // Untargeted: act around the caster's tower.
             a["Volley"] = Controller("Volley", false, 0f,

@@ -12,19 +12,15 @@ namespace GameHost
 
         public static Projectile projectile { get; private set; }
         public static Lob lob { get; private set; }
-        /// <summary>The VFX circle: explosions of lobs and AOE mines, and the circle of abilities.</summary>
+        /// <summary>The VFX circle: explosions of lobs and the circle of abilities.</summary>
         public static UnitScalingEffect explosion { get; private set; }
         public static Ball ball { get; private set; }
         public static Mine mine { get; private set; }
-        public static AOEMine aoe_mine { get; private set; }
-        /// <summary>A Field: the rotating orb, and the field of SpawnField/SpawnFieldOnHit/BuffField.</summary>
+        /// <summary>A Field: the rotating orb.</summary>
         public static Field field { get; private set; }
         public static Shockwave shockwave { get; private set; }
-        public static ConduitGate conduit_gate { get; private set; }
-        /// <summary>The line that BoltEffect (and BoltEffectSO) instantiates per use.</summary>
+        /// <summary>The line that BoltEffect instantiates per use.</summary>
         public static LineRenderer bolt_line { get; private set; }
-        /// <summary>A per-use line for SpawnLineTrigger.</summary>
-        public static LineRendererEffect line_effect { get; private set; }
 
         /// <summary>How long the VFX circle lives: its "animation" ends with DestroyAfterAnimation.Destroy.</summary>
         public const float EffectLength = 0.3f;
@@ -32,29 +28,30 @@ namespace GameHost
         /// <summary>Makes every attack prefab (again). Towers.Build calls it first.</summary>
         public static void Build()
         {
-            ContentLayers.Ensure();
-
             projectile = MakeProjectile();
             lob = MakeLob();
             explosion = MakeExplosion();
             ball = MakeBall();
-            mine = MakeMine<Mine>("Mine");
-            aoe_mine = MakeMine<AOEMine>("AOE Mine", "range", 1f, "explosion", explosion);
+            mine = MakeMine();
             field = MakeField();
             shockwave = MakeShockwave();
-            conduit_gate = MakeConduitGate();
             bolt_line = MakeLine("Bolt Line");
-            line_effect = MakeLineEffect();
         }
 
         /// <summary>A child sprite, tinted with the unit's colour by the attack's onColorSet.</summary>
         static SpriteRenderer Sprite(GameObject root, Attack attack)
         {
             SpriteRenderer sprite = Make.Child<SpriteRenderer>(root, "Sprite");
+            Make.Set(attack, "onColorSet", Tint(sprite));
+            return sprite;
+        }
+
+        /// <summary>A ColorEvent that sets the sprite's colour.</summary>
+        static ColorEvent Tint(SpriteRenderer sprite)
+        {
             ColorEvent on_color = new ColorEvent();
             on_color.AddPersistentListener(sprite, "set_color");
-            Make.Set(attack, "onColorSet", on_color);
-            return sprite;
+            return on_color;
         }
 
         static void Kinematic(GameObject go)
@@ -63,7 +60,8 @@ namespace GameHost
             body.bodyType = RigidbodyType2D.Kinematic;
         }
 
-        static CircleCollider2D Trigger(GameObject go, float radius, bool enabled = true)
+        /// <summary>A trigger circle on the object.</summary>
+        public static CircleCollider2D Trigger(GameObject go, float radius, bool enabled = true)
         {
             CircleCollider2D circle = go.AddComponent<CircleCollider2D>();
             circle.isTrigger = true;
@@ -100,8 +98,7 @@ namespace GameHost
             CloseDestroys();
             GameObject go = Make.Prefab("Explosion");
             SpriteRenderer sprite = Make.Child<SpriteRenderer>(go, "Circle");
-            ColorEvent on_color = new ColorEvent();
-            on_color.AddPersistentListener(sprite, "set_color");
+            ColorEvent on_color = Tint(sprite);
             Animator animator = go.AddComponent<Animator>();
             DestroyAfterAnimation destroy = go.AddComponent<DestroyAfterAnimation>();
             UnityEvent on_end = new UnityEvent();
@@ -145,14 +142,13 @@ namespace GameHost
         }
 
         /// <summary>A mine: its trigger hitbox starts disabled and Arm turns it on.</summary>
-        static T MakeMine<T>(string name, params object[] pairs) where T : Mine
+        static Mine MakeMine()
         {
-            GameObject go = Make.Prefab(name);
+            GameObject go = Make.Prefab("Mine");
             CircleCollider2D hitbox = Trigger(go, 0.35f, enabled: false);
-            T m = go.AddComponent<T>();
+            Mine m = go.AddComponent<Mine>();
             Sprite(go, m);
-            Make.Set(m, "hit_mask", EnemyMask, "hitbox", hitbox, "lifetime", 7f);
-            return Make.Set(m, pairs);
+            return Make.Set(m, "hit_mask", EnemyMask, "hitbox", hitbox, "lifetime", 7f);
         }
 
         /// <summary>A field (also the rotating orb): kinematic, trigger hitbox off until Enable, no Animator so Close destroys it at once.</summary>
@@ -163,10 +159,8 @@ namespace GameHost
             CircleCollider2D hitbox = Trigger(go, 0.5f, enabled: false);
             Field f = go.AddComponent<Field>();
             SpriteRenderer sprite = Make.Child<SpriteRenderer>(go, "Area");
-            ColorEvent on_color = new ColorEvent();
-            on_color.AddPersistentListener(sprite, "set_color");
             return Make.Set(f, "hit_mask", EnemyMask, "hitbox", hitbox, "scale_object", sprite.gameObject,
-                "colorEvent", on_color, "timer", 1f / 3f);
+                "colorEvent", Tint(sprite), "timer", 1f / 3f);
         }
 
         static Shockwave MakeShockwave()
@@ -179,35 +173,12 @@ namespace GameHost
             return Make.Set(s, "hit_mask", EnemyMask, "_speed", 5f);
         }
 
-        /// <summary>
-        /// The gate between two bonded towers: the root is kinematic so that the trigger hitbox on
-        /// the pivot child reports to ConduitGate on the root (as a compound collider in Unity).
-        /// </summary>
-        static ConduitGate MakeConduitGate()
-        {
-            GameObject go = Make.Prefab("Conduit Gate");
-            Kinematic(go);
-            GameObject pivot = Make.Object("Pivot", go);
-            BoxCollider2D hitbox = pivot.AddComponent<BoxCollider2D>();
-            hitbox.isTrigger = true;
-            hitbox.size = new Vector2(0.2f, 1f);
-            hitbox.enabled = false;
-            Make.Child<SpriteRenderer>(pivot, "Sprite");
-            return Make.Add<ConduitGate>(go, "hit_mask", EnemyMask, "hitbox", hitbox, "pivot", pivot);
-        }
-
         static LineRenderer MakeLine(string name)
         {
             GameObject go = Make.Prefab(name);
             LineRenderer line = go.AddComponent<LineRenderer>();
             line.startWidth = line.endWidth = 0.1f;
             return line;
-        }
-
-        static LineRendererEffect MakeLineEffect()
-        {
-            LineRenderer line = MakeLine("Line Effect");
-            return Make.Add<LineRendererEffect>(line.gameObject, "length", 0.3f, "new_line", line, "color", Color.white);
         }
 
         /// <summary>

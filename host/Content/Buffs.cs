@@ -1,6 +1,6 @@
-// The demo content's buffs and effects: unit buffs, bonus buffs, enemy buffs, on-hit effects,
-// damage modifiers, and the VFX circle that abilities draw. Plain assets with every serialized
-// field set by name, as the inspector would hold them.
+// The demo content's buffs and effects: unit buffs, bonus buffs, enemy buffs, on-hit effects and
+// damage modifiers. Plain assets with every serialized field set by name, as the inspector would
+// hold them.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -42,24 +42,21 @@ namespace GameHost
         public ConditionalDamageModEffect on_crit;   // +50% more on crits
         public ConditionalDamageModEffect spell_power; // +50% on spell (ability) damage
 
-        /// <summary>The VFX circle that circle and bomb abilities instantiate (the attacks' explosion; Towers.Build makes it).</summary>
-        public UnitScalingEffect circle;
-
         public static BuffSet Build()
         {
             var b = new BuffSet();
 
             // ---- enemy buffs
             b.chill = EnemyBuff("Chill", 3f, true, false, 0, false,
-                Effect<SpeedEnemyBuffEffect>("ChillSpeed", "modifier", new Modifier(0f, -0.35f)));
+                Make.Asset<SpeedEnemyBuffEffect>("ChillSpeed", "modifier", new Modifier(0f, -0.35f)));
             b.poison = EnemyBuff("Poison", 4f, true, true, 5, true,
-                Effect<DOTEnemyBuffEffect>("PoisonDOT", "damage_per_second", 4f, "ticks_per_second", 2));
+                Make.Asset<DOTEnemyBuffEffect>("PoisonDOT", "damage_per_second", 4f, "ticks_per_second", 2));
             b.shred = EnemyBuff("Shred", 5f, true, true, 3, true,
-                Effect<ReduceArmorEnemyBuffEffect>("ShredArmor", "modifier", new Modifier(-2f, 0f)));
+                Make.Asset<ReduceArmorEnemyBuffEffect>("ShredArmor", "modifier", new Modifier(-2f, 0f)));
             b.stun = EnemyBuff("Stun", 0.75f, true, false, 0, false,
-                Effect<StunEnemyBuffEffect>("StunEnemy"));
+                Make.Asset<StunEnemyBuffEffect>("StunEnemy"));
             b.weaken = EnemyBuff("Weaken", 0f, true, false, 0, false,
-                Effect<SpeedEnemyBuffEffect>("WeakenSpeed", "modifier", new Modifier(0f, -0.1f)));
+                Make.Asset<SpeedEnemyBuffEffect>("WeakenSpeed", "modifier", new Modifier(0f, -0.1f)));
 
             // ---- on-hit effects
             b.apply_chill = Make.Asset<ApplyBuff>("ApplyChill", "buff", b.chill);
@@ -104,14 +101,10 @@ namespace GameHost
                 "is_crit_checked", true, "is_crit", true);
             b.spell_power = Make.Asset<ConditionalDamageModEffect>("SpellPower", "child", b.plus_half,
                 "is_source_type", true, "source_type", Damage.SourceType.Spell);
-
-            b.circle = Attacks.explosion;
             return b;
         }
 
         // ---- makers
-
-        public static T Effect<T>(string name, params object[] pairs) where T : ScriptableObject => Make.Asset<T>(name, pairs);
 
         /// <summary>A ModifierBuffEffect on the one stat named by its flag.</summary>
         public static ModifierBuffEffect Stat(string name, string flag, Modifier modifier) =>
@@ -144,6 +137,18 @@ namespace GameHost
                 "max_stacks", 0,
                 "has_incremental_falloff", false,
                 "onApply", new ApplyUnitBuffEvent());
+
+        /// <summary>
+        /// Untimed speed change on enemies, attack-speed change on units. Each call makes a new
+        /// asset: controllers keep their applications per asset and some users clear them all
+        /// (BeaconAI, VultureAI), so users do not share one.
+        /// </summary>
+        public static EnemyBuffController EnemySpeed(string name, float multi) =>
+            EnemyBuff(name, 0f, false, false, 0, false,
+                Make.Asset<SpeedEnemyBuffEffect>(name + " Effect", "modifier", new Modifier(0f, multi)));
+
+        public static UnitBuffController UnitAttackSpeed(string name, float multi) =>
+            UnitBuff(name, 0f, false, Stat(name + " Effect", "is_attack_speed_buff", new Modifier(0f, multi)));
 
         public static BonusBuffController Bonus(string name, params UnitBuffEffect[] effects) =>
             Make.Asset<BonusBuffController>(name, "effects", new List<UnitBuffEffect>(effects));

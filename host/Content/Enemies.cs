@@ -20,8 +20,6 @@ namespace GameHost
         /// </summary>
         public static void Build(Content content)
         {
-            ContentLayers.Ensure();
-
             Enemy grunt = Walker("Grunt", Enemy.Tier.Normal, health: 12f, speed: 1f, armor: 0f, min: 3, max: 5,
                 "A plain walker.");
             Enemy runner = Walker("Runner", Enemy.Tier.Normal, health: 7f, speed: 1.8f, armor: 0f, min: 3, max: 6,
@@ -40,7 +38,7 @@ namespace GameHost
 
             content.elite_buffs = new List<EliteBonus>
             {
-                Make.Asset<EliteBuffBonus>("Elite Haste", "buff", Buffs.EnemySpeed("Elite Haste Buff", 0.25f)),
+                Make.Asset<EliteBuffBonus>("Elite Haste", "buff", BuffSet.EnemySpeed("Elite Haste Buff", 0.25f)),
                 Make.Asset<EliteHealthBonus>("Elite Health", "percent_bonus", 0.5f),
                 Make.Asset<EliteShieldBonus>("Elite Shield", "count", 1),
             };
@@ -56,9 +54,7 @@ namespace GameHost
         {
             GameObject go = Make.Prefab(name);
             go.layer = LayerMask.NameToLayer("Enemy");
-            CircleCollider2D circle = go.AddComponent<CircleCollider2D>();
-            circle.isTrigger = true;
-            circle.radius = size;
+            Attacks.Trigger(go, size);
             Rigidbody2D body = go.AddComponent<Rigidbody2D>();
             body.bodyType = RigidbodyType2D.Kinematic;
             body.sleepMode = RigidbodySleepMode2D.NeverSleep;
@@ -74,9 +70,7 @@ namespace GameHost
 
             GameObject hover = Make.Object("Hover", go);
             hover.layer = ContentLayers.hover;
-            CircleCollider2D hover_circle = hover.AddComponent<CircleCollider2D>();
-            hover_circle.isTrigger = true;
-            hover_circle.radius = Mathf.Max(size, 0.4f);
+            Attacks.Trigger(hover, Mathf.Max(size, 0.4f));
             Make.Add<EnemyHover>(hover, "_enemy", enemy, "_can_hover", true, "_can_highlight", true);
             return enemy;
         }
@@ -102,17 +96,15 @@ namespace GameHost
 
             GameObject aura = Make.Object("Aura", go);
             aura.layer = ContentLayers.range;
-            CircleCollider2D circle = aura.AddComponent<CircleCollider2D>();
-            circle.isTrigger = true;
-            circle.radius = range;
+            Attacks.Trigger(aura, range);
             BuffTargetCollector collector = aura.AddComponent<BuffTargetCollector>();
 
             SpriteRenderer effect = Make.Child<SpriteRenderer>(go, "Effect");
             SpriteRenderer icon = Make.Child<SpriteRenderer>(go, "Icon");
             var buffs = Make.ListOf(typeof(BeaconAI).GetNestedType("Buff", System.Reflection.BindingFlags.NonPublic),
-                Make.New(typeof(BeaconAI), "Buff", "enemy_buff_controller", Buffs.EnemySpeed("Beacon Haste", 0.25f),
+                Make.New(typeof(BeaconAI), "Buff", "enemy_buff_controller", BuffSet.EnemySpeed("Beacon Haste", 0.25f),
                     "_color", new Color(1f, 0.5f, 0f, 1f)),
-                Make.New(typeof(BeaconAI), "Buff", "unit_buff_controller", Buffs.UnitAttackSpeed("Beacon Dampening", -0.25f),
+                Make.New(typeof(BeaconAI), "Buff", "unit_buff_controller", BuffSet.UnitAttackSpeed("Beacon Dampening", -0.25f),
                     "_color", new Color(0.5f, 0f, 1f, 1f)));
             Make.Add<BeaconAI>(go, "enemy", enemy, "buffs", buffs, "range", range, "effect", effect, "icon", icon,
                 "collector", collector);
@@ -134,7 +126,7 @@ namespace GameHost
             Enemy enemy = Body<SpiderPathfinder>("Vulture", Enemy.Tier.Special, health: 10f, speed: 2f, armor: 0f, min: 1, max: 1,
                 "Flies to a tower and weakens it.", out SpiderPathfinder pathfinder);
             Make.Set(pathfinder, "is_pivot", true);
-            Make.Add<VultureAI>(enemy.gameObject, "buff", Buffs.UnitAttackSpeed("Vulture Weakness", -0.25f),
+            Make.Add<VultureAI>(enemy.gameObject, "buff", BuffSet.UnitAttackSpeed("Vulture Weakness", -0.25f),
                 "flying_pathfinder", pathfinder, "enemy", enemy);
             return enemy;
         }

@@ -13,18 +13,9 @@ namespace GameHost
     /// </summary>
     public static class ContentLayers
     {
-        public const string Hover = "Hover";
-        public const string Range = "Range";
-
-        public static int hover => Ensure(Hover, 8);
-        public static int range => Ensure(Range, 9);
+        public static int hover => Ensure("Hover", 8);
+        public static int range => Ensure("Range", 9);
         public static int hover_mask => 1 << hover;
-
-        public static void Ensure()
-        {
-            Ensure(Hover, 8);
-            Ensure(Range, 9);
-        }
 
         static int Ensure(string name, int index)
         {
@@ -44,7 +35,6 @@ namespace GameHost
         /// </summary>
         public static Dictionary<Type, Tower> Build()
         {
-            ContentLayers.Ensure();
             Attacks.Build();
             var towers = new Dictionary<Type, Tower>();
             void Add(Tower t) => towers.Add(t.GetType(), t);
@@ -59,10 +49,11 @@ namespace GameHost
                 "damage_falloff", 0.3f));
             Add(Targeting<CenturianTower>("Centurian Tower", "projectile", Attacks.projectile));
             Add(Targeting<BallTower>("Ball Tower", "projectile", Attacks.ball, "attack_speed_multiplier", 2f));
-            Add(Bolt());
-            Add(ArcLaser());
-            Add(Chain());
-            Add(Targeting<AOEHitTower>("AOE Hit Tower", "radius", 1f, "on_main_target_hit", OnHits()));
+            Add(Bolted(Targeting<BoltTower>("Bolt Tower", "damage_type", Damage.Type.Normal), "on_attack_enemy"));
+            Add(Bolted(Targeting<ArcLaserTower>("Arc Laser Tower", "strength_ratio", 0.6f, "range_ratio", 1.5f,
+                "arc", 40f, "laser_count", 3), "onLaser"));
+            Add(Bolted(Targeting<ChainTower>("Chain Tower", "chain_count", 2, "jump_range", 1.5f), "onAttackEnemies"));
+            Add(Targeting<AOEHitTower>("AOE Hit Tower", "radius", 1f, "on_main_target_hit", AbilitySet.OnHits()));
             Add(Targeting<LobTower>("Lob Tower", "lob", Attacks.lob, "radius", 1f, "effect", Attacks.explosion));
             Add(Targeting<ClusterLobTower>("Cluster Lob Tower", "lob", Attacks.lob, "radius", 1f, "effect", Attacks.explosion,
                 "number_of_secondary", 3, "spread_distance", 1f, "secondary_lob", Attacks.lob, "secondary_radius", 0.6f,
@@ -78,7 +69,7 @@ namespace GameHost
                 "lifetime", 4f, "orb_attack_speed", 0.5f, "orb_radius", 1f, "rotation_speed", 90f, "start_distance", 1f,
                 "distance_growth", 0f));
             Add(Buff());
-            Add(Root<EnchanterTower>("Enchanter Tower", "nearby_unit_buff", Buffs.UnitAttackSpeed("Enchanted", 0.25f), "can_buff_self", false));
+            Add(Root<EnchanterTower>("Enchanter Tower", "nearby_unit_buff", BuffSet.UnitAttackSpeed("Enchanted", 0.25f), "can_buff_self", false));
             Add(Root<WallTower>("Wall Tower"));
             return towers;
         }
@@ -90,9 +81,6 @@ namespace GameHost
             ((List<OnHitAttack>)Make.Get(effects, "_on_hit_attacks")).Add(attack);
         }
 
-        /// <summary>An empty on-hit list (OnAfterDeserialize builds its runtime list on Instantiate).</summary>
-        static OnHitEffects OnHits() => Make.New<OnHitEffects>("_on_hit_attacks", new List<OnHitAttack>());
-
         /// <summary>
         /// The root with the tower, its sprite child and the common fields, plus the hover child.
         /// Towers without a range child (RandomLob, Mine, RotatingOrb, Enchanter, Wall) find enemies
@@ -103,7 +91,7 @@ namespace GameHost
             GameObject go = Make.Prefab(name);
             SpriteRenderer sprite = Make.Child<SpriteRenderer>(go, "Sprite");
             T tower = Make.Add<T>(go, "sprite", sprite, "_damage_modifier", new DamageModifier(),
-                "on_hit_effects", OnHits(), "on_attack", new AttackEvent(), "onUnitSet", new UnitEvent());
+                "on_hit_effects", AbilitySet.OnHits(), "on_attack", new AttackEvent(), "onUnitSet", new UnitEvent());
             Make.Set(tower, pairs);
             Hover(tower);
             return tower;
@@ -122,9 +110,7 @@ namespace GameHost
         {
             GameObject go = Make.Object("Range", tower.gameObject);
             go.layer = ContentLayers.range;
-            CircleCollider2D circle = go.AddComponent<CircleCollider2D>();
-            circle.isTrigger = true;
-            circle.radius = 1f;
+            CircleCollider2D circle = Attacks.Trigger(go, 1f);
             C collector = go.AddComponent<C>();
             Make.Add<RangeUpdater>(go, "range_collider", circle, "tower", tower);
             return collector;
@@ -142,32 +128,11 @@ namespace GameHost
                 "is_target", tower is ITargetTower);
         }
 
-        static BoltTower Bolt()
+        /// <summary>A BoltEffect on the tower (Attacks.AddBoltEffect), drawing a line on each raise of the named event.</summary>
+        static T Bolted<T>(T tower, string event_field) where T : Tower
         {
-            BoltTower tower = Targeting<BoltTower>("Bolt Tower", "damage_type", Damage.Type.Normal);
-            BoltEffect effect = Attacks.AddBoltEffect(tower.gameObject);
-            AttackEnemyEvent on_attack_enemy = new AttackEnemyEvent();
-            on_attack_enemy.AddPersistentListener(effect, nameof(BoltEffect.SpawnEffect));
-            return Make.Set(tower, "on_attack_enemy", on_attack_enemy);
-        }
-
-        static ArcLaserTower ArcLaser()
-        {
-            ArcLaserTower tower = Targeting<ArcLaserTower>("Arc Laser Tower", "strength_ratio", 0.6f, "range_ratio", 1.5f,
-                "arc", 40f, "laser_count", 3);
-            BoltEffect effect = Attacks.AddBoltEffect(tower.gameObject);
-            LineEvent on_laser = new LineEvent();
-            on_laser.AddPersistentListener(effect, nameof(BoltEffect.SpawnEffect));
-            return Make.Set(tower, "onLaser", on_laser);
-        }
-
-        static ChainTower Chain()
-        {
-            ChainTower tower = Targeting<ChainTower>("Chain Tower", "chain_count", 2, "jump_range", 1.5f);
-            BoltEffect effect = Attacks.AddBoltEffect(tower.gameObject);
-            AttackEnemiesEvent on_attack_enemies = new AttackEnemiesEvent();
-            on_attack_enemies.AddPersistentListener(effect, nameof(BoltEffect.SpawnEffect));
-            return Make.Set(tower, "onAttackEnemies", on_attack_enemies);
+            Make.Listen(tower, event_field, Attacks.AddBoltEffect(tower.gameObject), nameof(BoltEffect.SpawnEffect));
+            return tower;
         }
 
         /// <summary>
@@ -202,31 +167,8 @@ namespace GameHost
         /// <summary>Slows the enemies in range (speed -30%) while they stay in it.</summary>
         static BuffTower Buff()
         {
-            BuffTower tower = Root<BuffTower>("Buff Tower", "in_range_buff", Buffs.EnemySpeed("Slowed", -0.3f), "targets_affected", 1);
+            BuffTower tower = Root<BuffTower>("Buff Tower", "in_range_buff", BuffSet.EnemySpeed("Slowed", -0.3f), "targets_affected", 1);
             return Make.Set(tower, "buff_target_collector", Range<BuffTargetCollector>(tower));
-        }
-    }
-
-    /// <summary>
-    /// Plain buff assets: a speed change on enemies, an attack-speed change on units (untimed).
-    /// Each call makes a new asset: controllers keep their applications per asset and some users
-    /// clear them all (BeaconAI, VultureAI), so users do not share one.
-    /// </summary>
-    public static class Buffs
-    {
-        public static EnemyBuffController EnemySpeed(string name, float multi)
-        {
-            SpeedEnemyBuffEffect effect = Make.Asset<SpeedEnemyBuffEffect>(name + " Effect", "modifier", new Modifier(0f, multi));
-            return Make.Asset<EnemyBuffController>(name, "effects", new List<EnemyBuffEffect> { effect },
-                "onApply", new ApplyEnemyBuffEvent());
-        }
-
-        public static UnitBuffController UnitAttackSpeed(string name, float multi)
-        {
-            ModifierBuffEffect effect = Make.Asset<ModifierBuffEffect>(name + " Effect", "is_attack_speed_buff", true,
-                "modifier", new Modifier(0f, multi));
-            return Make.Asset<UnitBuffController>(name, "effects", new List<UnitBuffEffect> { effect },
-                "onApply", new ApplyUnitBuffEvent());
         }
     }
 }

@@ -30,90 +30,88 @@ namespace GameHost
             public UnitBuffController passive;
         }
 
-        static Color Rgb(float r, float g, float b) => new Color(r, g, b, 1f);
-
         /// <summary>The demo units, by Tower subclass name.</summary>
         public static List<Spec> Specs(BuffSet b) => new List<Spec>
         {
             // ---- tier 1
             new Spec { tower = "ProjectileTower", name = "Archer", tier = 1, alignments = new[] { A.Ranger },
-                attack_name = "Arrow", ability_name = "Volley", color = Rgb(0.35f, 0.75f, 0.3f),
+                attack_name = "Arrow", ability_name = "Volley", color = new Color(0.35f, 0.75f, 0.3f),
                 description = "Shoots arrows for {strength} damage.",
                 ability_description = "Fires three arrows at once." },
             new Spec { tower = "BoltTower", name = "Zapper", tier = 1, alignments = new[] { A.Mage },
-                attack_name = "Bolt", ability_name = "Thunderclap", color = Rgb(0.4f, 0.6f, 1f),
+                attack_name = "Bolt", ability_name = "Thunderclap", color = new Color(0.4f, 0.6f, 1f),
                 strength = 8f, attack_speed = 1.2f,
                 description = "Strikes instantly for {strength} damage; may stun.",
                 ability_description = "Blasts a circle; stuns are certain for a while." },
             new Spec { tower = "LobTower", name = "Bomber", tier = 1, alignments = new[] { A.Bomber },
-                attack_name = "Bomb", ability_name = "CarpetBomb", color = Rgb(0.9f, 0.45f, 0.15f),
+                attack_name = "Bomb", ability_name = "CarpetBomb", color = new Color(0.9f, 0.45f, 0.15f),
                 strength = 14f, attack_speed = 0.6f,
                 description = "Lobs bombs that hurt everything they land on for {strength}.",
                 ability_description = "Drops a string of bombs on an area." },
             new Spec { tower = "MineTower", name = "Trapper", tier = 1, alignments = new[] { A.Saboteur, A.Bomber },
-                attack_name = "Mine", ability_name = "DoubleTap", color = Rgb(0.55f, 0.5f, 0.35f),
+                attack_name = "Mine", ability_name = "DoubleTap", color = new Color(0.55f, 0.5f, 0.35f),
                 strength = 16f, attack_speed = 0.5f, range = 2.5f,
                 description = "Throws mines on the path for {strength} damage.",
                 ability_description = "Throws two extra mines." },
             new Spec { tower = "WallTower", name = "Bulwark", tier = 1, alignments = new[] { A.Mason, A.Cleric },
-                attack_name = "Wall", ability_name = "BattleCry", color = Rgb(0.6f, 0.6f, 0.6f),
+                attack_name = "Wall", ability_name = "BattleCry", color = new Color(0.6f, 0.6f, 0.6f),
                 strength = 0f, strength_velocity = 0f, strength_acceleration = 0f, range = 2f,
                 description = "A wall that blocks the path.",
                 ability_description = "Nearby units attack faster for a while." },
             new Spec { tower = "PulseTower", name = "Pulsar", tier = 1, alignments = new[] { A.Mage, A.Wither },
-                attack_name = "Pulse", ability_name = "FrostNova", color = Rgb(0.55f, 0.85f, 0.95f),
+                attack_name = "Pulse", ability_name = "FrostNova", color = new Color(0.55f, 0.85f, 0.95f),
                 strength = 6f, attack_speed = 0.8f, range = 2f,
                 description = "Pulses {strength} damage to all in range and chills them.",
                 ability_description = "Chills every enemy in a circle." },
 
             // ---- tier 2
             new Spec { tower = "RepeatProjectileTower", name = "Ricochet", tier = 2, alignments = new[] { A.Ranger, A.Assassin },
-                attack_name = "Ricochet", ability_name = "DoubleTap", color = Rgb(0.3f, 0.55f, 0.3f),
+                attack_name = "Ricochet", ability_name = "DoubleTap", color = new Color(0.3f, 0.55f, 0.3f),
                 strength = 12f, crit_chance = 0.1f,
                 description = "Shots bounce between enemies for {strength} damage.",
                 ability_description = "Attacks twice at once.",
                 damage_mods = new DamageModEffect[] { b.on_crit } },
             new Spec { tower = "ChainTower", name = "Stormcaller", tier = 2, alignments = new[] { A.Mage, A.Sorcerer },
-                attack_name = "Chain", ability_name = "FanOfKnives", color = Rgb(0.5f, 0.4f, 1f),
+                attack_name = "Chain", ability_name = "FanOfKnives", color = new Color(0.5f, 0.4f, 1f),
                 strength = 10f, attack_speed = 0.9f,
                 description = "Lightning jumps between enemies for {strength} damage.",
                 ability_description = "Strikes every enemy in range." },
             new Spec { tower = "AOEHitTower", name = "Brute", tier = 2, alignments = new[] { A.Berserker },
-                attack_name = "Smash", ability_name = "Rage", color = Rgb(0.8f, 0.25f, 0.2f),
+                attack_name = "Smash", ability_name = "Rage", color = new Color(0.8f, 0.25f, 0.2f),
                 strength = 15f, attack_speed = 0.7f, range = 1.5f,
                 description = "Smashes the target and those around it for {strength}.",
                 ability_description = "Strength and speed up for a while, but no casting.",
                 damage_mods = new DamageModEffect[] { b.plus_two } },
             new Spec { tower = "BuffTower", name = "Witch", tier = 2, alignments = new[] { A.Wither, A.Alchemist },
-                attack_name = "Curse", ability_name = "Hex", color = Rgb(0.55f, 0.2f, 0.6f),
+                attack_name = "Curse", ability_name = "Hex", color = new Color(0.55f, 0.2f, 0.6f),
                 strength = 4f, range = 2.5f,
                 description = "Curses enemies in range.",
                 ability_description = "Shreds armor and poisons a circle." },
             new Spec { tower = "MultipleTargetProjectileTower", name = "Hunter", tier = 2, alignments = new[] { A.Ranger, A.Tactician },
-                attack_name = "Multishot", ability_name = "FanOfKnives", color = Rgb(0.45f, 0.65f, 0.2f),
+                attack_name = "Multishot", ability_name = "FanOfKnives", color = new Color(0.45f, 0.65f, 0.2f),
                 strength = 8f,
                 description = "Shoots several enemies at once for {strength} each.",
                 ability_description = "Attacks every enemy in range." },
 
             // ---- tier 3
             new Spec { tower = "SplitProjectileTower", name = "Splitter", tier = 3, alignments = new[] { A.Ranger, A.Alchemist },
-                attack_name = "Split shot", ability_name = "PlagueShot", color = Rgb(0.3f, 0.7f, 0.5f),
+                attack_name = "Split shot", ability_name = "PlagueShot", color = new Color(0.3f, 0.7f, 0.5f),
                 strength = 14f, strength_velocity = 5f,
                 description = "Shots split on impact and poison for {strength} damage.",
                 ability_description = "Poisons everything in a small circle.", unlock_rank = 2 },
             new Spec { tower = "EnchanterTower", name = "Mystic", tier = 3, alignments = new[] { A.Enchanter, A.Cleric },
-                attack_name = "Enchant", ability_name = "Empower", color = Rgb(0.95f, 0.85f, 0.4f),
+                attack_name = "Enchant", ability_name = "Empower", color = new Color(0.95f, 0.85f, 0.4f),
                 strength = 0f, strength_velocity = 0f, strength_acceleration = 0f, range = 2f,
                 description = "Empowers nearby units.",
                 ability_description = "Raises the strength of units in a circle.",
                 is_enemy_target = false, is_self_ignored = false, unlock_rank = 2 },
             new Spec { tower = "ClusterLobTower", name = "Grenadier", tier = 3, alignments = new[] { A.Bomber, A.Tactician },
-                attack_name = "Cluster bomb", ability_name = "CarpetBomb", color = Rgb(0.85f, 0.3f, 0.1f),
+                attack_name = "Cluster bomb", ability_name = "CarpetBomb", color = new Color(0.85f, 0.3f, 0.1f),
                 strength = 18f, strength_velocity = 5f, attack_speed = 0.5f, range = 3.5f,
                 description = "Lobs bombs that scatter into smaller ones for {strength}.",
                 ability_description = "Drops a string of bombs on an area.", unlock_rank = 2 },
             new Spec { tower = "RotatingHitboxTower", name = "Reaper", tier = 3, alignments = new[] { A.Assassin, A.Berserker },
-                attack_name = "Scythe", ability_name = "VenomEdge", color = Rgb(0.25f, 0.25f, 0.3f),
+                attack_name = "Scythe", ability_name = "VenomEdge", color = new Color(0.25f, 0.25f, 0.3f),
                 strength = 16f, strength_velocity = 5f, attack_speed = 0.9f, range = 1.5f, crit_chance = 0.1f,
                 description = "Sweeps a scythe for {strength} damage; stings through armor.",
                 ability_description = "Its hits poison for a while.",
@@ -121,63 +119,53 @@ namespace GameHost
 
             // ---- tier 4
             new Spec { tower = "ArcLaserTower", name = "Prism", tier = 4, alignments = new[] { A.Mage, A.Sorcerer },
-                attack_name = "Laser arc", ability_name = "Overcharge", color = Rgb(0.9f, 0.4f, 0.9f),
+                attack_name = "Laser arc", ability_name = "Overcharge", color = new Color(0.9f, 0.4f, 0.9f),
                 strength = 20f, strength_velocity = 6f, strength_acceleration = 2f, range = 3.5f,
                 description = "Sweeps lasers across an arc for {strength} damage.",
                 ability_description = "A huge blast, then the tower recovers for a moment.",
                 damage_mods = new DamageModEffect[] { b.spell_power }, unlock_rank = 2, cooldown = 12f },
             new Spec { tower = "ShockwaveTower", name = "Quaker", tier = 4, alignments = new[] { A.Berserker, A.Saboteur },
-                attack_name = "Shockwave", ability_name = "Quake", color = Rgb(0.6f, 0.45f, 0.25f),
+                attack_name = "Shockwave", ability_name = "Quake", color = new Color(0.6f, 0.45f, 0.25f),
                 strength = 18f, strength_velocity = 6f, strength_acceleration = 2f, attack_speed = 0.6f,
                 description = "Sends shockwaves that shred armor for {strength} damage.",
                 ability_description = "Stuns and shreds everything in a circle.", unlock_rank = 2, cooldown = 12f },
             new Spec { tower = "CenturianTower", name = "Centurion", tier = 4, alignments = new[] { A.Tactician, A.Cleric },
-                attack_name = "Javelin", ability_name = "BattleCry", color = Rgb(0.75f, 0.15f, 0.15f),
+                attack_name = "Javelin", ability_name = "BattleCry", color = new Color(0.75f, 0.15f, 0.15f),
                 strength = 16f, strength_velocity = 5f, strength_acceleration = 2f,
                 description = "Throws more javelins for each neighbour, {strength} each.",
                 ability_description = "Nearby units attack faster for a while.", unlock_rank = 2 },
 
             // ---- tier 5
             new Spec { tower = "BallTower", name = "Orbweaver", tier = 5, alignments = new[] { A.Sorcerer, A.Enchanter },
-                attack_name = "Orb", ability_name = "MeteorShower", color = Rgb(0.3f, 0.3f, 0.9f),
+                attack_name = "Orb", ability_name = "MeteorShower", color = new Color(0.3f, 0.3f, 0.9f),
                 strength = 24f, strength_velocity = 8f, strength_acceleration = 2f, range = 3.5f,
                 description = "Sends a rolling orb that hits all it touches for {strength}.",
                 ability_description = "Meteors sweep the whole map.", unlock_rank = 3, cooldown = 15f },
             new Spec { tower = "RandomLobTower", name = "Treasurer", tier = 5, alignments = new[] { A.Merchant, A.Bomber },
-                attack_name = "Coin bomb", ability_name = "PayDay", color = Rgb(1f, 0.8f, 0.1f),
+                attack_name = "Coin bomb", ability_name = "PayDay", color = new Color(1f, 0.8f, 0.1f),
                 strength = 20f, strength_velocity = 6f, strength_acceleration = 2f, attack_speed = 0.8f,
                 description = "Flings coin bombs at random for {strength}; the treasury earns interest.",
                 ability_description = "A blast that grows with your gold; steals silver from those hit.",
                 unlock_rank = 3, cooldown = 15f },
             new Spec { tower = "RotatingOrbTower", name = "Oracle", tier = 5, alignments = new[] { A.Merchant, A.Enchanter },
-                attack_name = "Orbit", ability_name = "Foresight", color = Rgb(0.7f, 0.95f, 0.95f),
+                attack_name = "Orbit", ability_name = "Foresight", color = new Color(0.7f, 0.95f, 0.95f),
                 strength = 22f, strength_velocity = 7f, strength_acceleration = 2f,
                 description = "Orbs circle the tower and fire at enemies for {strength}.",
                 ability_description = "Refreshes the shop.", is_enemy_target = false, unlock_rank = 3, cooldown = 20f },
         };
 
-        /// <summary>
-        /// A Unit for every tower prefab, in tier order. Towers with no spec (a subclass added
-        /// later) get a plain tier-1 unit named after the tower.
-        /// </summary>
+        /// <summary>A Unit for every tower prefab, in tier order.</summary>
         public static List<Unit> Build(IReadOnlyDictionary<Type, Tower> towers, Dictionary<string, AbilityController> abilities, BuffSet b)
         {
             List<Spec> specs = Specs(b);
             var units = new List<Unit>();
             foreach (var (type, tower) in towers.OrderBy(kv => kv.Key.Name))
             {
-                Spec spec = specs.FirstOrDefault(s => s.tower == type.Name) ?? Fallback(type);
+                Spec spec = specs.First(s => s.tower == type.Name);
                 units.Add(MakeUnit(spec, tower, abilities[spec.ability_name]));
             }
             return units.OrderBy(u => u.tier).ThenBy(u => u.name).ToList();
         }
-
-        static Spec Fallback(Type type) => new Spec
-        {
-            tower = type.Name, name = type.Name.Replace("Tower", ""), tier = 1, alignments = new[] { A.Ranger },
-            attack_name = "Attack", ability_name = "Volley", color = Color.white,
-            description = "Attacks for {strength} damage.", ability_description = "Attacks three times at once.",
-        };
 
         public static Unit MakeUnit(Spec s, Tower tower, AbilityController ability)
         {

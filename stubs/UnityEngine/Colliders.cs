@@ -150,11 +150,5 @@ namespace UnityEngine
             get => m_SleepMode;
             set => m_SleepMode = value;
         }
-
-        public bool isKinematic
-        {
-            get => m_BodyType == RigidbodyType2D.Kinematic;
-            set => m_BodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
-        }
     }
 }

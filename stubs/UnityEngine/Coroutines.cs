@@ -37,7 +37,6 @@ namespace UnityEngine
         internal bool m_Done;
 
         public bool isDone => m_Done;
-        public float progress => m_Done ? 1f : 0f;
     }
 
     /// <summary>A running coroutine (StartCoroutine's result).</summary>

@@ -41,7 +41,6 @@ namespace UnityEngine
         internal static long FixedStep;
 
         internal static readonly List<Exception> Exceptions = new List<Exception>();
-        internal static readonly List<string> Errors = new List<string>();
 
         // ---- Registration ----
 
@@ -214,16 +213,10 @@ namespace UnityEngine
         {
             if (e is TargetInvocationException tie && tie.InnerException != null) e = tie.InnerException;
             Exceptions.Add(e);
-            string text = e.GetType().FullName + ": " + e.Message + Environment.NewLine + e.StackTrace;
-            Errors.Add(text);
-            Host.ErrorWriter.WriteLine(text);
+            LogError(e.GetType().FullName + ": " + e.Message + Environment.NewLine + e.StackTrace);
         }
 
-        internal static void LogError(string message)
-        {
-            Errors.Add(message);
-            Host.ErrorWriter.WriteLine(message);
-        }
+        internal static void LogError(string message) => Host.ErrorWriter.WriteLine(message);
 
         // ---- Start, Update and the frame ----
 
@@ -456,7 +449,6 @@ namespace UnityEngine
             BeforeWaitForFixedUpdate = false;
             FixedStep = 0;
             Exceptions.Clear();
-            Errors.Clear();
             CoroutineRunner.Reset();
             Physics2D.Reset();
             Camera.Reset();

@@ -7,7 +7,6 @@ namespace UnityEngine.EventSystems
     {
         protected bool m_Used;
 
-        public virtual void Reset() { m_Used = false; }
         /// <summary>Marks the event as used, so later handlers may ignore it.</summary>
         public virtual void Use() { m_Used = true; }
         public virtual bool used => m_Used;

@@ -7,8 +7,6 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        readonly string m_oldName;
-        public FormerlySerializedAsAttribute(string oldName) { m_oldName = oldName; }
-        public string oldName => m_oldName;
+        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }

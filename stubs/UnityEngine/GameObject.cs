@@ -22,18 +22,7 @@ namespace UnityEngine
         /// <summary>Being destroyed at the end of the frame.</summary>
         [NonSerialized] internal bool m_Dying;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false, false) { }
-
-        /// <summary>As Unity: the components are added at once; a RectTransform among them
-        /// replaces the Transform.</summary>
-        public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components ?? Type.EmptyTypes, typeof(RectTransform)) >= 0, false)
-        {
-            if (components == null) return;
-            foreach (Type t in components)
-                if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
-        }
 
         internal GameObject(string name, bool rectTransform, bool constructing)
         {
@@ -79,10 +68,6 @@ namespace UnityEngine
                 return true;
             }
         }
-
-        /// <summary>The scene the object belongs to (an invalid Scene for prefabs and objects made
-        /// while no scene was loaded).</summary>
-        public Scene scene => new Scene(m_Scene != null && !m_Scene.isPrefabSpace ? m_Scene : null);
 
         /// <summary>Awoken, updated and found: not a prefab's, not being built or destroyed.</summary>
         internal bool IsLive => !m_Destroyed && !m_Dying && !m_Constructing && (m_Scene == null || !m_Scene.isPrefabSpace);

@@ -3,7 +3,7 @@
 // editor and player do around the game: holding settings, building scene objects, prefabs and
 // assets in code, registering and starting scenes, running frames and feeding input.
 //
-// Building. Inside a build scope (Build(action) or `using (Host.Building()) { ... }`) objects
+// Building. Inside a build scope (`using (Host.Building()) { ... }`) objects
 // and assets are made, components added and fields set with no callback. When the outermost
 // scope ends, as after Unity loads a scene: null serialized strings/lists/arrays/[Serializable]
 // classes are filled in, OnAfterDeserialize runs for everything made in it, then assets get
@@ -20,7 +20,7 @@
 // order inside a frame. Run(seconds) runs frames until that much game time has passed (or
 // unscaled time while timeScale is 0), stopping early if Application.Quit was called.
 //
-// Input. PressKey: the key is down in the next frame only. HoldKey: GetKey true until released.
+// Input. PressKey: the key is down (GetKeyDown and GetKey) in the next frame only.
 // Click(button): the mouse button is down in the next frame and up in the frame after.
 // SetMouse(world): the mouse position, in world units (the camera maps screen = world).
 //
@@ -36,7 +36,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -89,15 +88,8 @@ namespace UnityEngine
         /// <summary>Application.Quit was called.</summary>
         public static bool QuitRequested { get; internal set; }
 
-        /// <summary>Frames run since the last Reset.</summary>
-        public static int Frame => Engine.Frame;
-
         /// <summary>Exceptions thrown by game code that the engine caught since the last Reset.</summary>
         public static IReadOnlyList<Exception> Exceptions => Engine.Exceptions;
-
-        /// <summary>The text of every caught exception and engine error since the last Reset.</summary>
-        public static IReadOnlyList<string> Errors => Engine.Errors;
-
         /// <summary>Forgets all scenes, scene builders, objects, assets, prefabs, coroutines,
         /// time, input and errors (old objects become Unity null, with no callback); restarts
         /// Rng from RandomSeed and the layer table from its defaults. Settings are kept.</summary>
@@ -109,15 +101,6 @@ namespace UnityEngine
         }
 
         // ---- Building ----
-
-        /// <summary>Runs <paramref name="build"/> in a build scope (see the top of this file).</summary>
-        public static void Build(Action build)
-        {
-            if (build == null) throw new ArgumentNullException(nameof(build));
-            Engine.BeginBuild();
-            try { build(); }
-            finally { Engine.EndBuild(); }
-        }
 
         /// <summary>A build scope that ends when disposed.</summary>
         public static IDisposable Building()
@@ -167,41 +150,6 @@ namespace UnityEngine
             return asset;
         }
 
-        /// <summary>Sets a field by name (any access level, declared on the type or a base
-        /// type), as the inspector sets serialized fields. Numbers convert to the field's
-        /// numeric or enum type; an int sets a LayerMask.</summary>
-        public static void Set(object target, string field, object value)
-        {
-            if (target == null) throw new ArgumentNullException(nameof(target));
-            FieldInfo f = FindField(target.GetType(), field);
-            Type type = f.FieldType;
-            if (value != null && !type.IsInstanceOfType(value))
-            {
-                if (type == typeof(LayerMask) && value is int mask) value = (LayerMask)mask;
-                else if (type.IsEnum) value = Enum.ToObject(type, value);
-                else if (type.IsPrimitive && value is IConvertible) value = Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
-            }
-            f.SetValue(target, value);
-        }
-
-        /// <summary>Reads a field by name (any access level, on the type or a base type).</summary>
-        public static object Get(object target, string field)
-        {
-            if (target == null) throw new ArgumentNullException(nameof(target));
-            return FindField(target.GetType(), field).GetValue(target);
-        }
-
-        static FieldInfo FindField(Type type, string name)
-        {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type t = type; t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, flags);
-                if (f != null) return f;
-            }
-            throw new MissingFieldException(type.FullName, name);
-        }
-
         // ---- Scenes ----
 
         /// <summary>Registers the builder that makes the scene's objects when it is loaded. It
@@ -239,9 +187,6 @@ namespace UnityEngine
 
         /// <summary>The key is down (GetKeyDown and GetKey) in the next frame only.</summary>
         public static void PressKey(KeyCode key) => Input.PressKey(key);
-
-        /// <summary>Holds a key down (GetKey) until released with false.</summary>
-        public static void HoldKey(KeyCode key, bool held) => Input.HoldKey(key, held);
 
         /// <summary>Mouse button 0 (left), 1 (right) or 2: down in the next frame, up in the one after.</summary>
         public static void Click(int button) => Input.Click(button);

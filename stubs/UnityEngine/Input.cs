@@ -1,5 +1,5 @@
 // A stand-in for the Unity engine, written from the game's calls: not Unity's code.
-// Input as fed by the host, one frame at a time (Host.PressKey, Host.HoldKey, Host.Click,
+// Input as fed by the host, one frame at a time (Host.PressKey, Host.Click,
 // Host.SetMouse): a key pressed is down (GetKeyDown and GetKey) for the next frame only; a
 // click is a button down in the next frame and up in the frame after. The mouse position is
 // in screen coordinates, which the stand-in's camera maps one to one to world coordinates.
@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public static class Input
     {
-        static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
         static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
         static HashSet<KeyCode> s_PendingDown = new HashSet<KeyCode>();
         static readonly bool[] s_MouseDown = new bool[3];
@@ -18,7 +17,7 @@ namespace UnityEngine
         static readonly bool[] s_PendingMouseUp = new bool[3];
         static Vector3 s_MousePosition;
 
-        public static bool GetKey(KeyCode key) => s_Held.Contains(key) || s_Down.Contains(key);
+        public static bool GetKey(KeyCode key) => s_Down.Contains(key);
 
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
 
@@ -31,12 +30,6 @@ namespace UnityEngine
         // ---- The host's feed ----
 
         internal static void PressKey(KeyCode key) => s_PendingDown.Add(key);
-
-        internal static void HoldKey(KeyCode key, bool held)
-        {
-            if (held) s_Held.Add(key);
-            else s_Held.Remove(key);
-        }
 
         internal static void Click(int button)
         {
@@ -72,7 +65,6 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            s_Held.Clear();
             s_Down.Clear();
             s_PendingDown.Clear();
             for (int b = 0; b < 3; b++)

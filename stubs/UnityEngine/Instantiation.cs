@@ -281,10 +281,8 @@ namespace UnityEngine
                 case Component c:
                     CloneHierarchy(c.m_GameObject, parent, placed, position, rotation, out Context ctx);
                     return ctx.map[c];
-                case ScriptableObject so:
-                    return CloneAsset(so);
                 default:
-                    return ClonePlain(original);
+                    return CloneObject(original);
             }
         }
 
@@ -360,26 +358,9 @@ namespace UnityEngine
             return root;
         }
 
-        static ScriptableObject CloneAsset(ScriptableObject src)
-        {
-            var ctx = new Context();
-            var copy = (ScriptableObject)CreateInstance(src.GetType());
-            ctx.map[src] = copy;
-            BeforeSerialize(src);
-            CopyFields(src, copy, src.GetType(), ctx, 0);
-            copy.name = src.name + "(Clone)";
-            if (Engine.BuildDepth > 0)
-            {
-                Engine.RecordBuilt(copy);
-                return copy;
-            }
-            if (copy is ISerializationCallbackReceiver self) ctx.receivers.Add(self);
-            foreach (ISerializationCallbackReceiver r in ctx.receivers) Engine.Safe(r.OnAfterDeserialize);
-            copy.EngineLoad();
-            return copy;
-        }
-
-        static Object ClonePlain(Object src)
+        /// <summary>An asset (Awake/OnEnable follow, or at the end of the build scope) or a
+        /// plain Object such as a Sprite.</summary>
+        static Object CloneObject(Object src)
         {
             var ctx = new Context();
             var copy = (Object)CreateInstance(src.GetType());
@@ -387,8 +368,15 @@ namespace UnityEngine
             BeforeSerialize(src);
             CopyFields(src, copy, src.GetType(), ctx, 0);
             copy.name = src.name + "(Clone)";
+            var asset = copy as ScriptableObject;
+            if (asset != null && Engine.BuildDepth > 0)
+            {
+                Engine.RecordBuilt(copy);
+                return copy;
+            }
             if (copy is ISerializationCallbackReceiver self) ctx.receivers.Add(self);
             foreach (ISerializationCallbackReceiver r in ctx.receivers) Engine.Safe(r.OnAfterDeserialize);
+            asset?.EngineLoad();
             return copy;
         }
     }

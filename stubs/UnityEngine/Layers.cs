@@ -40,11 +40,5 @@ namespace UnityEngine
         {
             return name != null && by_name.TryGetValue(name, out int i) ? i : -1;
         }
-
-        /// <summary>The name of a layer, or "" (as Unity's LayerToName).</summary>
-        public static string IndexToName(int index)
-        {
-            return index >= 0 && index < 32 ? by_index[index] ?? "" : "";
-        }
     }
 }

@@ -93,8 +93,6 @@ namespace UnityEngine
             }
         }
 
-        internal static MessageTable ForAsset(Type type) => For(type);
-
         static bool IsEngineBase(Type t) =>
             t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) ||
             t == typeof(ScriptableObject) || t == typeof(Object) || t == typeof(object);

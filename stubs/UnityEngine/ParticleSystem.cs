@@ -64,12 +64,6 @@ namespace UnityEngine
                     throw new ArgumentOutOfRangeException(nameof(index), "The particle system has " + bursts.Length + " bursts.");
                 return bursts[index];
             }
-
-            /// <summary>Replaces the bursts (Unity's SetBursts; the host sets up prefabs with it).</summary>
-            public void SetBursts(Burst[] bursts)
-            {
-                m_System.m_Bursts = bursts == null ? new Burst[0] : (Burst[])bursts.Clone();
-            }
         }
 
         [Serializable]
@@ -83,19 +77,14 @@ namespace UnityEngine
         [Serializable]
         public struct MinMaxGradient
         {
-            [SerializeField] Color m_Color;
-            public MinMaxGradient(Color color) { m_Color = color; }
-            public Color color { get => m_Color; set => m_Color = value; }
+            public MinMaxGradient(Color color) { }
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }
 
         [Serializable]
         public struct Burst
         {
-            [SerializeField] float m_Time;
             [SerializeField] MinMaxCurve m_Count;
-            public Burst(float time, MinMaxCurve count) { m_Time = time; m_Count = count; }
-            public float time { get => m_Time; set => m_Time = value; }
             public MinMaxCurve count { get => m_Count; set => m_Count = value; }
         }
 

@@ -25,10 +25,8 @@ namespace UnityEngine
         /// <summary>An enabled collider (the first one) overlapping the circle, or null.</summary>
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
         {
-            Shape2D circle = Shape2D.Circle(point.x, point.y, radius);
-            foreach (Collider2D c in LiveColliders())
-                if (InMask(c, layerMask) && c.TryGetShape(out Shape2D s) && Shape2D.Overlap(circle, s)) return c;
-            return null;
+            List<Collider2D> found = Overlapping(Shape2D.Circle(point.x, point.y, radius), layerMask);
+            return found.Count > 0 ? found[0] : null;
         }
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask)
@@ -51,13 +49,9 @@ namespace UnityEngine
         public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results, int layerMask)
         {
             if (results == null) throw new ArgumentNullException(nameof(results));
-            int n = 0;
-            Shape2D p = Shape2D.Circle(point.x, point.y, 0);
-            foreach (Collider2D c in LiveColliders())
-            {
-                if (n >= results.Length) break;
-                if (InMask(c, layerMask) && c.TryGetShape(out Shape2D s) && Shape2D.Overlap(p, s)) results[n++] = c;
-            }
+            List<Collider2D> found = Overlapping(Shape2D.Circle(point.x, point.y, 0), layerMask);
+            int n = Math.Min(found.Count, results.Length);
+            found.CopyTo(0, results, 0, n);
             return n;
         }
 
@@ -67,14 +61,13 @@ namespace UnityEngine
         {
             var hits = new List<RaycastHit2D>();
             double dx = end.x - start.x, dy = end.y - start.y;
-            double length = Math.Sqrt(dx * dx + dy * dy);
             foreach (Collider2D c in LiveColliders())
             {
                 if (!InMask(c, layerMask) || !c.TryGetShape(out Shape2D s)) continue;
                 double t = s.SegmentEntry(start.x, start.y, end.x, end.y);
                 if (t < 0) continue;
                 var point = new Vector2((float)(start.x + dx * t), (float)(start.y + dy * t));
-                hits.Add(new RaycastHit2D(c, point, (float)t, (float)(t * length)));
+                hits.Add(new RaycastHit2D(c, point, (float)t));
             }
             hits.Sort((a, b) => a.m_Fraction.CompareTo(b.m_Fraction));
             return hits.ToArray();
@@ -234,14 +227,12 @@ namespace UnityEngine
         readonly Collider2D m_Collider;
         readonly Vector2 m_Point;
         internal readonly float m_Fraction;
-        internal readonly float m_Distance;
 
-        internal RaycastHit2D(Collider2D collider, Vector2 point, float fraction, float distance)
+        internal RaycastHit2D(Collider2D collider, Vector2 point, float fraction)
         {
             m_Collider = collider;
             m_Point = point;
             m_Fraction = fraction;
-            m_Distance = distance;
         }
 
         public Collider2D collider => m_Collider;

@@ -41,16 +41,9 @@ namespace UnityEngine.SceneManagement
 
         public string name => m_Data?.name;
 
-        /// <summary>A loaded scene (or one that was, until it is unloaded).</summary>
-        public bool IsValid() => m_Data != null && m_Data.isLoaded;
-
-        public bool isLoaded => m_Data != null && m_Data.isLoaded;
-
         public bool Equals(Scene other) => ReferenceEquals(m_Data, other.m_Data);
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
         public override int GetHashCode() => m_Data == null ? 0 : System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(m_Data);
-        public static bool operator ==(Scene a, Scene b) => a.Equals(b);
-        public static bool operator !=(Scene a, Scene b) => !a.Equals(b);
         public override string ToString() => name ?? "(no scene)";
     }
 

@@ -17,7 +17,7 @@ namespace UnityEngine
             Engine.RegisterAsset(this);
         }
 
-        internal MessageTable Messages => m_Messages ??= MessageTable.ForAsset(GetType());
+        internal MessageTable Messages => m_Messages ??= MessageTable.For(GetType());
 
         /// <summary>Awake then OnEnable, once.</summary>
         internal void EngineLoad()

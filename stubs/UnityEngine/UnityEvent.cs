@@ -3,13 +3,12 @@
 // serialized) and persistent listeners (serialized with the event, so Instantiate copies them
 // with their object, the target remapped like any Object reference). Invoke calls the
 // persistent listeners first, then the runtime ones, from a snapshot taken when the listeners
-// last changed; a listener whose target is a destroyed Object is skipped, as in Unity.
+// last changed; a listener whose target is a destroyed Object is skipped, as in Unity. The
+// game adds no runtime listener to events of two or three arguments, so those have none.
 //
 // The stand-in's own API, for the host (what the inspector does in Unity):
 //   AddPersistentListener(target, methodName)          the event's arguments, or none
-//   AddPersistentListener(target, methodName, constant) one int/float/string/bool/Object argument
-//   AddVoidPersistentListener(target, methodName)       no argument, even if the event has some
-// plus Unity's GetPersistentEventCount / GetPersistentTarget / GetPersistentMethodName.
+//   AddPersistentListener(target, methodName, constant) one float/bool argument
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -19,11 +18,10 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     /// <summary>How a persistent listener is called: with the event's arguments, with none, or
     /// with one constant argument of the given kind.</summary>
-    public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
+    public enum PersistentListenerMode { EventDefined, Void, Float, Bool }
 
     /// <summary>A listener set as in the inspector: a target Object, a method name and, in the
     /// constant modes, the argument. Serialized with its event.</summary>
@@ -33,11 +31,7 @@ namespace UnityEngine.Events
         [SerializeField] internal Object m_Target;
         [SerializeField] internal string m_MethodName;
         [SerializeField] internal PersistentListenerMode m_Mode;
-        [SerializeField] internal Object m_ObjectArgument;
-        [SerializeField] internal string m_ObjectArgumentTypeName;
-        [SerializeField] internal int m_IntArgument;
         [SerializeField] internal float m_FloatArgument;
-        [SerializeField] internal string m_StringArgument;
         [SerializeField] internal bool m_BoolArgument;
 
         [NonSerialized] MethodInfo m_Method;
@@ -53,11 +47,7 @@ namespace UnityEngine.Events
             {
                 case PersistentListenerMode.EventDefined: return eventTypes;
                 case PersistentListenerMode.Void: return Type.EmptyTypes;
-                case PersistentListenerMode.Object:
-                    return new[] { (string.IsNullOrEmpty(m_ObjectArgumentTypeName) ? null : Type.GetType(m_ObjectArgumentTypeName, false)) ?? typeof(Object) };
-                case PersistentListenerMode.Int: return new[] { typeof(int) };
                 case PersistentListenerMode.Float: return new[] { typeof(float) };
-                case PersistentListenerMode.String: return new[] { typeof(string) };
                 case PersistentListenerMode.Bool: return new[] { typeof(bool) };
                 default: return null;
             }
@@ -114,10 +104,7 @@ namespace UnityEngine.Events
             {
                 case PersistentListenerMode.EventDefined: arguments = eventArguments; break;
                 case PersistentListenerMode.Void: arguments = null; break;
-                case PersistentListenerMode.Object: arguments = new object[] { m_ObjectArgument }; break;
-                case PersistentListenerMode.Int: arguments = new object[] { m_IntArgument }; break;
                 case PersistentListenerMode.Float: arguments = new object[] { m_FloatArgument }; break;
-                case PersistentListenerMode.String: arguments = new object[] { m_StringArgument }; break;
                 case PersistentListenerMode.Bool: arguments = new object[] { m_BoolArgument }; break;
                 default: return;
             }
@@ -180,12 +167,6 @@ namespace UnityEngine.Events
             return true;
         }
 
-        // ---- Unity's read access to persistent listeners ----
-
-        public int GetPersistentEventCount() => Persistent.Count;
-        public Object GetPersistentTarget(int index) => Persistent[index].m_Target;
-        public string GetPersistentMethodName(int index) => Persistent[index].m_MethodName;
-
         // ---- The stand-in's own: setting persistent listeners, as the inspector does ----
 
         /// <summary>Stand-in's own. Adds a persistent listener calling
@@ -200,44 +181,14 @@ namespace UnityEngine.Events
                 Add(target, methodName, PersistentListenerMode.Void, null);
         }
 
-        /// <summary>Stand-in's own. Adds a persistent listener calling a method of no parameter,
-        /// whatever the event's arguments.</summary>
-        public void AddVoidPersistentListener(Object target, string methodName) =>
-            Add(target, methodName, PersistentListenerMode.Void, null);
-
-        /// <summary>Stand-in's own. Adds a persistent listener calling a method of one int
+        /// <summary>Stand-in's own. Adds a persistent listener calling a method of one float
         /// parameter with the constant <paramref name="argument"/>.</summary>
-        public void AddPersistentListener(Object target, string methodName, int argument) =>
-            Add(target, methodName, PersistentListenerMode.Int, c => c.m_IntArgument = argument);
-
-        /// <summary>Stand-in's own. As above with a float constant.</summary>
         public void AddPersistentListener(Object target, string methodName, float argument) =>
             Add(target, methodName, PersistentListenerMode.Float, c => c.m_FloatArgument = argument);
-
-        /// <summary>Stand-in's own. As above with a string constant.</summary>
-        public void AddPersistentListener(Object target, string methodName, string argument) =>
-            Add(target, methodName, PersistentListenerMode.String, c => c.m_StringArgument = argument);
 
         /// <summary>Stand-in's own. As above with a bool constant (e.g. GameObject.SetActive).</summary>
         public void AddPersistentListener(Object target, string methodName, bool argument) =>
             Add(target, methodName, PersistentListenerMode.Bool, c => c.m_BoolArgument = argument);
-
-        /// <summary>Stand-in's own. As above with an Object constant; the method's parameter may
-        /// be of the argument's type or a base type. <paramref name="argumentType"/> names the
-        /// parameter type when the argument is null or to pick an overload.</summary>
-        public void AddPersistentListener(Object target, string methodName, Object argument, Type argumentType = null)
-        {
-            Type type = argumentType ?? (argument is null ? typeof(Object) : argument.GetType());
-            if (!typeof(Object).IsAssignableFrom(type))
-                throw new ArgumentException("The argument type must be a UnityEngine.Object type.", nameof(argumentType));
-            MethodInfo method = PersistentCall.FindMethod(RequireTarget(target).GetType(), methodName, new[] { type });
-            Type parameter = method?.GetParameters()[0].ParameterType ?? type;
-            Add(target, methodName, PersistentListenerMode.Object, c =>
-            {
-                c.m_ObjectArgument = argument;
-                c.m_ObjectArgumentTypeName = parameter.AssemblyQualifiedName;
-            });
-        }
 
         static Object RequireTarget(Object target)
         {
@@ -271,7 +222,6 @@ namespace UnityEngine.Events
         internal override Type[] ParameterTypes => Type.EmptyTypes;
 
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
 
         public void Invoke()
         {
@@ -310,14 +260,10 @@ namespace UnityEngine.Events
 
         internal override Type[] ParameterTypes => s_Types;
 
-        public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
 
         public void Invoke(T0 arg0, T1 arg1)
         {
             if (HasPersistentCalls) InvokePersistent(new object[] { arg0, arg1 });
-            foreach (Delegate call in PrepareInvoke())
-                if (AllowInvoke(call)) ((UnityAction<T0, T1>)call)(arg0, arg1);
         }
     }
 
@@ -330,14 +276,10 @@ namespace UnityEngine.Events
 
         internal override Type[] ParameterTypes => s_Types;
 
-        public void AddListener(UnityAction<T0, T1, T2> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveCall(call);
 
         public void Invoke(T0 arg0, T1 arg1, T2 arg2)
         {
             if (HasPersistentCalls) InvokePersistent(new object[] { arg0, arg1, arg2 });
-            foreach (Delegate call in PrepareInvoke())
-                if (AllowInvoke(call)) ((UnityAction<T0, T1, T2>)call)(arg0, arg1, arg2);
         }
     }
 }

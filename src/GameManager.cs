@@ -577,6 +577,7 @@ public class GameManager : Singleton<GameManager>
                 interest++;
             }
         }
+        player.AddGold(interest, silver_interest);
 
         // Refresh Maps
         if (_encounter_count % 5 == 0)

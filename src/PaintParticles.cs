@@ -26,9 +26,7 @@ public class PaintParticles : MonoBehaviour
         m.startColor = new ParticleSystem.MinMaxGradient(color);
         // Detaches so the particles survive when the enemy is destroyed.
         transform.parent = null;
-        if (!particles.isPlaying) {
-            particles.Play();
-        }
+        StartCoroutine(BurstAndPaint(true));
     }
 
     private IEnumerator BurstAndPaint(bool is_destroyed=false) {

@@ -46,8 +46,8 @@ namespace GameHost
 
         /// <summary>
         /// The common body: the root on layer Enemy with Enemy, one trigger circle and a kinematic
-        /// Rigidbody2D, the pathfinder P on the root turning the "Pivot" child (the sprite), and a
-        /// "Hover" child on the hover layer with EnemyHover.
+        /// Rigidbody2D, the pathfinder P on the root turning the "Pivot" child (the sprite), a "Paint"
+        /// child with PaintParticles, and a "Hover" child on the hover layer with EnemyHover.
         /// </summary>
         static Enemy Body<P>(string name, Enemy.Tier tier, float health, float speed, float armor, int min, int max,
             string description, out P pathfinder, float size = 0.3f) where P : Pathfinder
@@ -67,6 +67,13 @@ namespace GameHost
             Enemy enemy = Make.Add<Enemy>(go, "_tier", tier, "_info", info, "_health", new ResourceStat(health),
                 "_armor", new Stat(armor), "_speed", new Stat(speed), "_min_count", min, "_max_count", max,
                 "pathfinder", pathfinder, "on_die", new EnemyDieEvent(), "_damage_modifier", new DamageModifier());
+
+            // The paint drops: on death a one-shot burst of 6, 0.4 across, paints the paint layer.
+            GameObject drops = Make.Object("Paint", go);
+            var burst = (ParticleSystem.Burst)Make.Set<object>(new ParticleSystem.Burst(), "m_Count", new ParticleSystem.MinMaxCurve(6));
+            ParticleSystem particles = Make.Add<ParticleSystem>(drops, "m_Duration", 0.3f, "m_Looping", false,
+                "m_StartSize", new ParticleSystem.MinMaxCurve(0.4f), "m_Bursts", new[] { burst });
+            Make.Listen(enemy, "on_die", Make.Add<PaintParticles>(drops, "particles", particles), "Burst");
 
             GameObject hover = Make.Object("Hover", go);
             hover.layer = ContentLayers.hover;

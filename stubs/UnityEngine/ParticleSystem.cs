@@ -1,7 +1,8 @@
 // A stand-in for the Unity engine, written from the game's calls: not Unity's code.
-// ParticleSystem holds its settings and a playing state; no particle is ever made, so
-// GetParticles finds none. As in Unity, main and emission are views of the system: a module
-// copied into a local and changed changes the system.
+// ParticleSystem holds its settings and a playing state. Play emits the first burst's count of
+// particles from the system's position, spread evenly round a circle and moving out at the start
+// speed until their lifetime ends; nothing is drawn. As in Unity, main and emission are views of
+// the system: a module copied into a local and changed changes the system.
 using System;
 
 namespace UnityEngine
@@ -13,9 +14,13 @@ namespace UnityEngine
         [SerializeField] MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
         [SerializeField] MinMaxCurve m_StartSize = new MinMaxCurve(1f);
         [SerializeField] Burst[] m_Bursts = new Burst[0];
+        [SerializeField] float m_StartSpeed = 5f;
+        [SerializeField] float m_StartLifetime = 5f;
 
         [NonSerialized] bool m_Playing;
         [NonSerialized] float m_PlayStartTime;
+        [NonSerialized] Vector3 m_EmitPosition;
+        [NonSerialized] int m_Emitted;
 
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
@@ -30,15 +35,25 @@ namespace UnityEngine
             if (isPlaying) return;
             m_Playing = true;
             m_PlayStartTime = Time.time;
+            m_EmitPosition = transform.position;
+            m_Emitted = m_Bursts.Length > 0 ? (int)m_Bursts[0].count.constant : 0;
         }
 
         public void Stop() { m_Playing = false; }
 
-        /// <summary>Copies the live particles into the array; there are none here, so 0.</summary>
+        /// <summary>Copies the live particles into the array, as many as fit; returns their number.</summary>
         public int GetParticles(Particle[] particles)
         {
             if (particles == null) throw new ArgumentNullException(nameof(particles));
-            return 0;
+            float age = Time.time - m_PlayStartTime;
+            if (m_Emitted == 0 || age >= m_StartLifetime) return 0;
+            int count = Math.Min(m_Emitted, particles.Length);
+            for (int i = 0; i < count; i++)
+            {
+                float angle = 2f * MathF.PI * i / m_Emitted;
+                particles[i].position = m_EmitPosition + new Vector3(MathF.Cos(angle), MathF.Sin(angle), 0f) * (m_StartSpeed * age);
+            }
+            return count;
         }
 
         public struct MainModule

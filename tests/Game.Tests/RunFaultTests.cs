@@ -1,10 +1,12 @@
-// The faults around the run (../shared/gaps.md R1, R2, R4; a targeted item with no units; a shop
+// The faults around the run (../shared/gaps.md R1 to R5; a targeted item with no units; a shop
 // upgrade at the last level), one short test each: the host's session played in process as a
 // player would (Game.Boot + Game.Run).
 // Seed 3: the first fight is on Crossing against the Ogre, and the RangerBadge (the targeted item)
 // is the third item offered after it.
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using GameHost;
 using UnityEngine;
 using Xunit;
@@ -83,6 +85,38 @@ public class RunFaultTests : Session
         Run("click Inventory/Item");
         Assert.Empty(player.items);
         Assert.Equal((3f, 3f), (archer.range.value, zapper.range.value));
+        NoExceptions();
+    }
+
+    // R3: a Treasurer pays interest when a fight ends, a gold for each 10 gold held (up to 50)
+    // and the rest below 10 as silver: 37 gold and 0 silver give 3 gold and 7 silver.
+    [Fact]
+    public void A_Treasurer_pays_interest_when_a_fight_ends()
+    {
+        StartRun(3);
+        Give("Treasurer");
+        Run("key Space", "wait 0.1");   // the first wave pays income
+        player.AddGold(37 - player.gold, -player.silver);
+        Run("key K", "wait 0.5");
+        Assert.Equal((40, 7), (player.gold, player.silver));
+        NoExceptions();
+    }
+
+    // R5: an enemy the Archer kills paints the Archer's colour on the paint layer (screen and
+    // world coordinates are the same in the stand-in, so on its first block), and its drops go once
+    // they have painted.
+    [Fact]
+    public void A_dying_enemy_paints_the_paint_layer()
+    {
+        StartRun(3);
+        Unit archer = Give("Archer");
+        Place(archer, 5, 2);
+        Run("click NextWave", "wait 20");
+        Assert.True(archer.tracker.kills.value > 0, "the Archer kills");
+        var sprites = (Array)typeof(ImageDrawer).GetProperty("sprites", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Singleton<ImageDrawer>.instance);
+        var block = (Texture2D)Make.Get(sprites.GetValue(0, 0), "texture");
+        Assert.Contains(archer.color, Enumerable.Range(0, 30 * 30).Select(i => block.GetPixel(i % 30, i / 30)));
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<PaintParticles>(), p => p.transform.parent == null);
         NoExceptions();
     }
 

@@ -18,7 +18,8 @@ public abstract class OnEnemyDieBuffEffect : UnitBuffEffect
         {
             this.affected = affected;
             this.source = source;
-            FightManager.instance.onEnemyDie += OnEnemyDie;
+            if (Singleton<FightManager>.has_instance) OnFightStarted();
+            GameManager.onEncounterBegin += OnFightStarted;
         }
 
         public override void Remove(Unit affected, IUnitBuffSource source, IUnitBuffInfo info)
@@ -26,6 +27,15 @@ public abstract class OnEnemyDieBuffEffect : UnitBuffEffect
             // The fight manager may already be gone during teardown, so unsubscribe only if it
             // still exists.
             if (Singleton<FightManager>.has_instance) FightManager.instance.onEnemyDie -= OnEnemyDie;
+            GameManager.onEncounterBegin -= OnFightStarted;
+        }
+
+        private void OnFightStarted()
+        {
+            // Each fight has its own FightManager; removed first so that one is never subscribed
+            // twice.
+            FightManager.instance.onEnemyDie -= OnEnemyDie;
+            FightManager.instance.onEnemyDie += OnEnemyDie;
         }
 
         protected abstract void OnEnemyDie(Enemy enemy);

@@ -16,14 +16,23 @@ public abstract class PerBanishBuffEffect : UnitBuffEffect {
 
         public sealed override void Apply(Unit affected, IUnitBuffSource source, IUnitBuffInfo info) {
             // Scales to the banishes so far before the modifier is applied.
-            RecalculateModifier(FightManager.instance.banish_count);
-            FightManager.instance.onBanish += OnBanish;
+            if (Singleton<FightManager>.has_instance) OnFightStarted();
+            GameManager.onEncounterBegin += OnFightStarted;
             ApplyModifier(affected);
         }
 
         public sealed override void Remove(Unit affected, IUnitBuffSource source, IUnitBuffInfo info) {
             RemoveModifier(affected);
+            if (Singleton<FightManager>.has_instance) FightManager.instance.onBanish -= OnBanish;
+            GameManager.onEncounterBegin -= OnFightStarted;
+        }
+
+        private void OnFightStarted() {
+            // Each fight has its own FightManager and banish count; removed first so that one is
+            // never subscribed twice.
+            RecalculateModifier(FightManager.instance.banish_count);
             FightManager.instance.onBanish -= OnBanish;
+            FightManager.instance.onBanish += OnBanish;
         }
 
         protected abstract void ApplyModifier(Unit unit);

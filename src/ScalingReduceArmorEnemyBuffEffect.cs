@@ -38,8 +38,8 @@ public class ScalingReduceArmorEnemyBuffEffect : EnemyBuffEffect
 
         public override void RecalculateStacks(IEnemyBuffInfo info)
         {
-            // Armor change = minus strength × stacks, e.g. strength 10 with 3 stacks gives -30.
-            armor_modifier.Set(-source.strength * info.stack_count, 0);
+            // Armor change = minus strength × ratio × stacks, e.g. 10 strength, ratio 0.5, 3 stacks: -15.
+            armor_modifier.Set(-source.strength * template.ratio * info.stack_count, 0);
         }
     }
 }

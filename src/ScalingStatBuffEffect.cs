@@ -18,6 +18,7 @@ public class ScalingStatBuffEffect : UnitBuffEffect {
     public class ScalingStatBuffInstance : Instance<ScalingStatBuffEffect> {
         private Modifier modifier;
         private IUnitBuffInfo info;
+        private Unit source;
 
         public ScalingStatBuffInstance(ScalingStatBuffEffect effect) : base(effect) {
             // Copied so the live scaling does not change the shared template asset.
@@ -26,6 +27,8 @@ public class ScalingStatBuffEffect : UnitBuffEffect {
 
         public override void Apply(Unit affected, IUnitBuffSource source, IUnitBuffInfo info) {
             this.info = info;
+            this.source = source.unit;
+            RecalculateStacks(info);
             // Rescales whenever the source's strength changes.
             source.unit.strength.on_changed += UpdateModifier;
           
@@ -83,7 +86,7 @@ public class ScalingStatBuffEffect : UnitBuffEffect {
         }
         public override void RecalculateStacks(IUnitBuffInfo info) {
             // Example: template 0.1, strength 20 and 3 stacks set the modifier to 6.
-            modifier.Set(template.modifier * info.source.unit.strength * info.stack_count);
+            modifier.Set(template.modifier * source.strength * info.stack_count);
         }
     }
 }

@@ -31,6 +31,7 @@ public class StackBuffPerWall : UnitBuffEffect
             this.info = info;
             GameManager.onEncounterBegin += OnFightStarted;
             GameManager.onEncounterEnd += OnFightEnded;
+            if (Singleton<FightManager>.has_instance) OnFightStarted();
             // Outside a fight the wall count is taken as 0, which makes the bonus zero.
             RecalculateStacks(info);
             affected.strength.ApplyModifier(instance_modifier);
@@ -56,6 +57,7 @@ public class StackBuffPerWall : UnitBuffEffect
             // A new lambda is added at every fight start and never removed, and info here is the
             // one stored in Apply.
             Singleton<FightManager>.instance.onWallPlaced += (v) => RecalculateStacks(info);
+            RecalculateStacks(info);
         }
 
         private void OnFightEnded(FightInfo info)

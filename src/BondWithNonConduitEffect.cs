@@ -39,19 +39,21 @@ public class BondWithNonConduitEffect : OnTowerCreatedBuffEffect {
                 this.other.unit.FormBond(tower.unit);
                 gate = Instantiate(template.conduit_gate);
                 gate.Enable(OnHit, tower.position, other.position);
+                other.unit.onBondCleared += CheckDestroyGate;
                 // The partner is a Conduit only while bonded; the Conduit alignment is taken away
                 // again at the end of the fight.
                 other.unit.alignments.AddAlignment(Alignment.Type.Conduit);
-                FightManager.instance.onFightCompleted += (FightInfo a) => other.unit.alignments.RemoveAlignment(Alignment.Type.Conduit);
+                FightManager.instance.onFightCompleted += (FightInfo a) => RemoveTower(tower);
             }
         }
 
         protected override void RemoveTower(Tower tower) {
-            if (other) {
-                other.unit.onBondCleared += CheckDestroyGate;
+            if (other is object) {
+                other.unit.onBondCleared -= CheckDestroyGate;
                 tower.unit.ClearBond(other.unit);
                 other.unit.ClearBond(tower.unit);
                 other.unit.alignments.RemoveAlignment(Alignment.Type.Conduit);
+                other = null;
             }
             DestroyGate();
         }

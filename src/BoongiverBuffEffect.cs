@@ -33,6 +33,7 @@ public class BoongiverBuffEffect : UnitBuffEffect
             on_hit = new BoongiverOnHit(affected, template.onTrigger.Invoke);
             affected.onBondFormed += OnBondFormed;
             affected.onBondCleared += OnBondCleared;
+            foreach (Unit bonded in affected.bonds) OnBondFormed(affected, bonded);
         }
 
         public override void Remove(Unit affected, IUnitBuffSource source, IUnitBuffInfo info)

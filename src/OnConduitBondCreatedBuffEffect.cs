@@ -24,6 +24,7 @@ public abstract class OnConduitBondCreatedBuffEffect : UnitBuffEffect
             unit = affected;
             unit.onBondFormed += OnBondFormed;
             unit.onBondCleared += OnBondCleared;
+            foreach (Unit bonded in unit.bonds) OnBondFormed(unit, bonded);
         }
 
         public override void Remove(Unit affected, IUnitBuffSource source, IUnitBuffInfo info)

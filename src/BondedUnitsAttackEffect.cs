@@ -23,6 +23,7 @@ public class BondedUnitsAttackEffect : TargetedAbilityEffect
             // In single-attack mode each bonded tower hits one random enemy, and several may pick
             // the same one.
             List<Enemy> enemies = new List<Enemy>(Utilities.GetEnemiesWithinRange(info.position, info.unit_modified_effect_range));
+            if (enemies.Count == 0) return;
             foreach (Tower tower in towers)
             {
                 tower.TriggerBonusAttack(Utilities.GetRandom(enemies));

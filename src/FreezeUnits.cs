@@ -48,7 +48,7 @@ public class FreezeUnits : MonoBehaviour
         onFreeze?.Invoke(tower);
     }
 
-    private void OnDestroy()
+    private void OnDisable()
     {
         foreach (var unit in units_stunned)
         {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 [CreateAssetMenu(menuName = "Buffs/Effects/Enemy/Track")]
@@ -53,7 +54,7 @@ public class TrackBuffEffect : EnemyBuffEffect
     /// </summary>
     public List<Enemy> GetEnemies()
     {
-        return new List<Enemy>(tracked.Keys);
+        return new List<Enemy>(tracked.Keys.Where(e => e && e.is_active));
     }
 
     public class TrackBuffInstance : Instance<TrackBuffEffect>

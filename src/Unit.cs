@@ -700,7 +700,9 @@ public class UnitAbility : IAbility
             }
             else
             {
-                UseAbility(FindTowerTarget().transform.position);
+                Tower tower = FindTowerTarget();
+                if (tower == null) FightManager.instance.StartCoroutine(WaitForTowerTarget());
+                else UseAbility(tower.transform.position);
             }
         }
         else
@@ -742,6 +744,19 @@ public class UnitAbility : IAbility
         }
     }
 
+    private IEnumerator WaitForTowerTarget()
+    {
+        do
+        {
+            yield return new WaitForFixedUpdate();
+        } while (IsAvailable() && FindTowerTarget() == null);
+
+        if (IsAvailable())
+        {
+            AutoUseAbility();
+        }
+    }
+
     private IEnumerator WaitForLocalEnemyTarget()
     {
         Tower tower = FightManager.instance.GetTowerIfSpawned(unit);
@@ -764,7 +779,7 @@ public class UnitAbility : IAbility
     {
         if (is_global)
         {    
-            return Utilities.GetRandom(FightManager.instance.GetEnemies());
+            return Utilities.GetRandomFromEnumerable(FightManager.instance.GetEnemies().DefaultIfEmpty());
         }
         else
         {
@@ -788,14 +803,14 @@ public class UnitAbility : IAbility
         }
 
         if (is_global) {
-            return Utilities.GetRandom(towers);
+            return Utilities.GetRandomFromEnumerable(towers.DefaultIfEmpty());
         }
         Vector2 tower_position = FightManager.instance.GetTowerIfSpawned(unit).transform.position;
 
         // filter towers within range of the base tower
         return Utilities.GetRandomFromEnumerable(towers.Where(
             a => Vector2.Distance(a.transform.position, tower_position) <= (float)unit.range)
-        );
+        .DefaultIfEmpty());
     }
 
     /// <summary>

@@ -10,8 +10,6 @@ using Xunit;
 
 public class BuffFaultTests : Session
 {
-    static void Kill(Enemy enemy) => enemy.Execute(new Damage(GameManager.player.buff_source, enemy, 0f, Damage.Type.True));
-
     // G3: the Brute's Rage (timed strength buff and silence) ends with the fight, not 5 s later.
     [Fact]
     public void Timed_unit_buffs_end_with_the_encounter()

@@ -11,8 +11,6 @@ public class EffectFaultTests : Session
 {
     static void Hurt(Enemy enemy, float amount) => new Damage(player.buff_source, enemy, amount, Damage.Type.True).DealDamage();
 
-    static void Kill(Enemy enemy) => enemy.Execute(new Damage(player.buff_source, enemy, 0f, Damage.Type.True));
-
     /// <summary>Gives the unit's ability a controller holding the effects.</summary>
     static void SetAbility(Unit unit, bool targeted, float range, params AbilityEffect[] effects) =>
         Make.Set(unit.ability, "ability", AbilitySet.Controller(unit.name + "Test", targeted, range, effects));
@@ -41,9 +39,8 @@ public class EffectFaultTests : Session
         Assert.All(gone, e => Assert.False(e.is_dead, "an enemy gone to the goal is not executed"));
 
         fight.SpawnEnemy(Game.content.specials.Single(e => e.name == "Beacon"), new Vector2(0.5f, 7.5f));
-        Run("wait 0.5", "key K", "wait 0.5", "click Item1", "wait 0.1");
-        if (Text("ChooseUnit/Heading") != null) Run("click Unit1");
-        Run("wait 3");
+        Run("wait 0.5");
+        NextFight();
         Vector2Int open = fight.map.GetTilesOfType(Map.Tile.Type.Open).First().position;
         Place(bulwark, open.x, open.y);
         Run("click NextWave", "wait 8.5", "click Bulwark/Ability");

@@ -38,7 +38,7 @@ public class FightFaultTests : Session
         for (int i = 0; i < 240 && !completed; i++)
         {
             foreach (Enemy enemy in fight.GetEnemies().Where(e => e.tier != Enemy.Tier.Boss).Distinct())
-                enemy.Execute(new Damage(GameManager.player.buff_source, enemy, 0f, Damage.Type.True));
+                Kill(enemy);
             Run("wait 0.5");
         }
         Assert.False(boss.gameObject.activeSelf, "the boss has reached the goal");

@@ -7,17 +7,6 @@ using Xunit;
 
 public class ScalingFaultTests : Session
 {
-    static void Kill(Enemy enemy) => enemy.Execute(new Damage(GameManager.player.buff_source, enemy, 0f, Damage.Type.True));
-
-    /// <summary>Ends the fight (K), takes Item1 if items are offered, and waits for the next fight.</summary>
-    static void NextFight()
-    {
-        Run("key Space", "key K", "wait 0.5");
-        if (Text("ItemChoice/Heading") != null) Run("click Item1", "wait 0.1");
-        if (Text("ChooseUnit/Heading") != null) Run("click Unit1");
-        Run("wait 3");
-    }
-
     /// <summary>Boots and sets the unit's passive buff before Start, as its asset would hold it.</summary>
     void StartRunWithPassive(string unit, UnitBuffController passive)
     {

@@ -1,7 +1,8 @@
 // What the test classes share: a session of the host played in process as a player would
 // (GameHost.Game.Boot + Game.Run), its run history in a temp folder of the test's own that goes
 // with the test, and the helpers that start a run, run commands, read what `show` prints, buy,
-// give and place units. The engine's state is static, so the tests never run in parallel.
+// give and place units, kill enemies and go on to the next fight. The engine's state is static,
+// so the tests never run in parallel.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -89,6 +90,19 @@ public abstract class Session : IDisposable
         Tower tower = fight.GetTowerIfSpawned(unit);
         Assert.True(tower != null, unit.name + " is placed");
         return tower;
+    }
+
+    /// <summary>Kills the enemy outright, as an execute by the player does.</summary>
+    protected static void Kill(Enemy enemy) => enemy.Execute(new Damage(player.buff_source, enemy, 0f, Damage.Type.True));
+
+    /// <summary>Ends the fight (K; Space first begins it if need be), takes Item1 if items are
+    /// offered, giving it to Unit1 if it wants a unit, and waits for the next fight.</summary>
+    protected static void NextFight()
+    {
+        Run("key Space", "key K", "wait 0.5");
+        if (Text("ItemChoice/Heading") != null) Run("click Item1", "wait 0.1");
+        if (Text("ChooseUnit/Heading") != null) Run("click Unit1");
+        Run("wait 3");
     }
 
     protected static void NoExceptions() => Assert.True(Game.exceptions.Count == 0, string.Join("\n", Game.exceptions));

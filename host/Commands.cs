@@ -8,7 +8,8 @@
 //   press X Y      the mouse there and a left click (place a tower or a wall, pick a target)
 //   rdrag X1 Y1 X2 Y2  the right button down with the mouse at X1, Y1, released a frame later at
 //                  X2, Y2 (a tower's targeting priority: the direction from the tower)
-//   show           every active text on screen with its object's name, and the board
+//   show           every active text on screen with its object's name (and named sprites and
+//                  playing particles), and the board
 //   quit           ends the session
 // Lines starting with # are comments, and so is the rest of a line after " #". NAME is an object's
 // name or the text of a text directly under it (a button's label, a unit's name); "A/B" is B inside
@@ -294,21 +295,32 @@ namespace GameHost
         static string OneLine(string text) => string.Join(" | ",
             text.Replace("\r", "").Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0));
 
-        /// <summary>Every visible, non-empty text, "parent/name: text", in hierarchy order; a
-        /// button that does not take clicks is marked; then the board while a fight is loaded.</summary>
+        /// <summary>Every visible, non-empty text, "parent/name: text", in hierarchy order, and the
+        /// named sprites and playing particles; a button that does not take clicks is marked; then
+        /// the board while a fight is loaded.</summary>
         public static void Show(TextWriter output)
         {
             foreach (GameObject go in AllActive())
             {
                 TMP_Text text = go.GetComponent<TMP_Text>();
-                if (!Visible(text) || string.IsNullOrWhiteSpace(text.text)) continue;
+                string shown = Visible(text) && !string.IsNullOrWhiteSpace(text.text) ? OneLine(text.text) : Picture(go);
+                if (shown == null) continue;
                 Transform parent = go.transform.parent;
                 string label = parent != null && parent.parent != null && Name(parent.gameObject) != Name(go)
                     ? Name(parent.gameObject) + "/" + Name(go) : Name(go);
                 string off = Disabled(go) ? "  [disabled]" : "";
-                output.WriteLine($"{label}: {OneLine(text.text)}{off}");
+                output.WriteLine($"{label}: {shown}{off}");
             }
             Board(output);
+        }
+
+        /// <summary>What an object without text shows: an image's named sprite, playing particles.</summary>
+        static string Picture(GameObject go)
+        {
+            Image image = go.GetComponent<Image>();
+            if (image != null && image.enabled && image.sprite != null && image.sprite.name != "") return $"[sprite {image.sprite.name}]";
+            ParticleSystem particles = go.GetComponent<ParticleSystem>();
+            return particles != null && particles.isPlaying ? "[particles playing]" : null;
         }
 
         /// <summary>A button's label (its first text) when the button takes no clicks.</summary>

@@ -252,7 +252,7 @@ namespace GameHost
             }
             GameObject line = Ui("Line", wheel);
             wheel.SetActive(false);
-            Make.Add<TargetingPopup>(Make.Object("TargetingPopup", targeting),
+            var targeting_popup = Make.Add<TargetingPopup>(Make.Object("TargetingPopup", targeting),
                 "child_transform", wheel.transform, "line", line.transform, "images", images);
 
             GameObject canvas = Canvas("Canvas");
@@ -285,7 +285,7 @@ namespace GameHost
             // The shop: five cards, reroll and upgrades, the tier odds.
             GameObject shop_panel = Ui("Shop", canvas);
             var cards = new List<UnitShopButton>();
-            for (int i = 1; i <= 5; i++) cards.Add(ShopCard(Ui("Card" + i, shop_panel), ui.description_box));
+            for (int i = 1; i <= 5; i++) cards.Add(ShopCard(Ui("Card" + i, shop_panel), ui.description_box, ui.card_alignment));
             GameObject odds = Ui("Odds", shop_panel);
             var distribution = Make.Add<ShopDistributionDisplay>(odds,
                 "tier_1", Text(odds, "tier1"), "tier_2", Text(odds, "tier2"), "tier_3", Text(odds, "tier3"),
@@ -347,6 +347,33 @@ namespace GameHost
             debug.AddComponent<ReadSilence>();
             var test_item = Make.Add<TestItem>(debug, "is_enabled", true, "item", content.items.FirstOrDefault());
             Button(debug, "TestItem", "Test item", (test_item, "GivePlayerItem"));
+
+            // The units ranked by kills or damage, for this fight or the whole run.
+            GameObject ranking = Ui("Ranking", canvas);
+            var ranking_panel = ranking.AddComponent<TrackerStatPanel>();
+            Button(ranking, "PreviousStat", "<", (ranking_panel, "PreviousStat"));
+            var stat = Text(ranking, "Stat");
+            Button(ranking, "NextStat", ">", (ranking_panel, "NextStat"));
+            Button(ranking, "PreviousScope", "<", (ranking_panel, "PreviousScope"));
+            var scope = Text(ranking, "Scope");
+            Button(ranking, "NextScope", ">", (ranking_panel, "NextScope"));
+            GameObject ranked = Ui("List", ranking);
+            Make.Set(ranking_panel, "button_prefab", ui.ranked_unit, "button_panel", ranked.transform,
+                "stat", TrackerUnitButton.TrackedStat.kills, "stat_label", stat, "scope_label", scope);
+
+            // Hovering the shop upgrade shows the current and next odds.
+            GameObject odds_info = Ui("OddsInfo", upgrade.gameObject);
+            odds_info.SetActive(false);
+            Make.Add<UpdateInfoOnEnable>(odds_info,
+                "t1", Text(odds_info, "t1"), "t2", Text(odds_info, "t2"), "t3", Text(odds_info, "t3"),
+                "t4", Text(odds_info, "t4"), "t5", Text(odds_info, "t5"),
+                "n1", Text(odds_info, "n1"), "n2", Text(odds_info, "n2"), "n3", Text(odds_info, "n3"),
+                "n4", Text(odds_info, "n4"), "n5", Text(odds_info, "n5"));
+            Tooltip(upgrade.gameObject, odds_info);
+
+            // The targeting wheel's line takes the tower's hue.
+            var line_color = Make.Add<MatchColorSaturation>(line, "image", line.AddComponent<Image>());
+            Make.Listen(targeting_popup, "onTowerSet", line_color, "SetColor");
         }
 
         // ---- LossScene and Stats ----

@@ -21,6 +21,8 @@ namespace GameHost
         public TowerStatDisplay tower_stat_display;
         public LabelButton label_button;
         public GameObject wall;
+        public TrackerUnitButton ranked_unit;
+        public CardAlignmentDisplay card_alignment;
 
         /// <summary>Makes every UI prefab (inside the engine's build scope).</summary>
         public static UiPrefabs Build()
@@ -37,6 +39,8 @@ namespace GameHost
             p.label_button = LabelButton(Make.Prefab("StageButton"));
             p.wall = Make.Prefab("Wall");
             p.wall.AddComponent<SpriteRenderer>().sprite = Blank("wall");
+            p.ranked_unit = RankedUnit(Make.Prefab("Ranked"));
+            p.card_alignment = CardAlignment(Make.Prefab("CardAlignment"));
             return p;
         }
 
@@ -144,8 +148,8 @@ namespace GameHost
         }
 
         /// <summary>A shop card (UnitShopButton): name, tier, attack, ability and stats; a click buys.
-        /// Hovering shows the descriptions.</summary>
-        public static UnitShopButton ShopCard(GameObject go, DescriptionBox box)
+        /// Hovering shows the descriptions. Its icons show the unit's alignments (CardAlignmentGroup).</summary>
+        public static UnitShopButton ShopCard(GameObject go, DescriptionBox box, CardAlignmentDisplay icon)
         {
             go.AddComponent<RectTransform>();
             Button button = go.AddComponent<Button>();
@@ -169,6 +173,9 @@ namespace GameHost
             Make.Blanks(card);
             Tooltip(go, details, alignments.gameObject);
             Make.Add<UnitButtonHover>(go, "button", card, "_can_hover", true);
+            GameObject icons = Ui("Icons", go);
+            var group = Make.Add<CardAlignmentGroup>(icons, "display_prefab", icon, "display_parent", icons.transform);
+            Make.Listen(card, "onSetUnit", group, "SetUnit");
             return card;
         }
 
@@ -280,6 +287,27 @@ namespace GameHost
             b.gameObject.AddComponent<RectTransform>();
             Text(b.gameObject, name, label);
             return b;
+        }
+
+        /// <summary>A unit's line in the fight's ranking (TrackerStatPanel): name, count and bar.</summary>
+        public static TrackerUnitButton RankedUnit(GameObject go)
+        {
+            go.AddComponent<RectTransform>();
+            return Make.Add<TrackerUnitButton>(go,
+                "tower_name", Text(go, "tower_name"),
+                "background", Make.Child<Image>(go, "background"),
+                "count", Text(go, "count"),
+                "slider", Slider<Slider>(go, "bar"));
+        }
+
+        /// <summary>An alignment's icon on a shop card; its particles play while the player's units
+        /// have the alignment.</summary>
+        public static CardAlignmentDisplay CardAlignment(GameObject go)
+        {
+            go.AddComponent<RectTransform>();
+            return Make.Add<CardAlignmentDisplay>(go,
+                "image", Make.Child<Image>(go, "icon"),
+                "particles", Make.Child<ParticleSystem>(go, "particles"));
         }
     }
 }

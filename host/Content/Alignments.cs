@@ -20,7 +20,7 @@ namespace GameHost
                     "_type", type,
                     "_name", type.ToString(),
                     "_color", color,
-                    "_icon", null,
+                    "_icon", UiPrefabs.Blank(type.ToString()),
                     "_unit_bonuses", unit_bonuses ?? new List<UnitBonus>(),
                     "_game_bonuses", game_bonuses ?? new List<GameBonus>(),
                     "_description", description));

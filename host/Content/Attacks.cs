@@ -104,6 +104,8 @@ namespace GameHost
             UnityEvent on_end = new UnityEvent();
             on_end.AddPersistentListener(destroy, nameof(DestroyAfterAnimation.Destroy));
             Make.Add<AnimationEndEvent>(go, "length", EffectLength, "on_end", on_end);
+            sprite.material = new Material { name = "Circle" };
+            Make.Add<CopyMaterial>(go, "sprite", sprite);
             return Make.Add<UnitScalingEffect>(go, "scale_transform", sprite.transform, "color_event", on_color,
                 "animator", animator, "is_alpha_override", true, "alpha", 0.5f);
         }
@@ -137,6 +139,7 @@ namespace GameHost
             area.layer = ContentLayers.range;
             Trigger(area, 0.5f);
             TargetCollector targets = area.AddComponent<TargetCollector>();
+            Make.Add<Spin>(go, "rotations_per_second", 1f);
             return Make.Set(b, "targets", targets, "child", area, "speed", 2f, "lifetime", 3f,
                 "on_attack", new AnonymousAttackEnemyEvent());
         }

@@ -71,6 +71,7 @@ namespace GameHost
             Add(Buff());
             Add(Root<EnchanterTower>("Enchanter Tower", "nearby_unit_buff", BuffSet.UnitAttackSpeed("Enchanted", 0.25f), "can_buff_self", false));
             Add(Root<WallTower>("Wall Tower"));
+            Visuals(towers);
             return towers;
         }
 
@@ -113,6 +114,7 @@ namespace GameHost
             CircleCollider2D circle = Attacks.Trigger(go, 1f);
             C collector = go.AddComponent<C>();
             Make.Add<RangeUpdater>(go, "range_collider", circle, "tower", tower);
+            RangeCircle(tower);
             return collector;
         }
 
@@ -169,6 +171,45 @@ namespace GameHost
         {
             BuffTower tower = Root<BuffTower>("Buff Tower", "in_range_buff", BuffSet.EnemySpeed("Slowed", -0.3f), "targets_affected", 1);
             return Make.Set(tower, "buff_target_collector", Range<BuffTargetCollector>(tower));
+        }
+
+        /// <summary>
+        /// The range circle of a tower with a range child: RangeUpdaterEvent scales it to the range's
+        /// diameter, UnitColorLoader tints its sprite with the unit's colour, and the sprite hides
+        /// once the tower starts (DisableOnStart): the hover and placement circles show the range.
+        /// </summary>
+        static void RangeCircle(Tower tower)
+        {
+            GameObject go = Make.Object("RangeCircle", tower.gameObject);
+            var range = Make.Add<RangeUpdaterEvent>(go, "tower", tower);
+            Make.Listen(range, "onRangeUpdateV3", go.transform, "set_localScale");
+            SpriteRenderer sprite = Make.Child<SpriteRenderer>(go, "Sprite");
+            sprite.gameObject.AddComponent<SpriteRangeUpdater>();
+            sprite.gameObject.AddComponent<DisableOnStart>();
+            var color = Make.Add<UnitColorLoader>(go, "alpha", 0.25f);
+            Make.Listen(color, "color_event", sprite, "set_color");
+            Make.Listen(tower, "onUnitSet", color, "LoadColor");
+        }
+
+        /// <summary>
+        /// The Lob Tower's blast mark, scaled by its area of effect (AOEUpdaterEvent → ScaleEffect,
+        /// a diameter of two radii at area 1), and the Arc Laser Tower's beam, as long as its range
+        /// (RangeUpdaterEvent → SetYScale).
+        /// </summary>
+        static void Visuals(Dictionary<Type, Tower> towers)
+        {
+            Tower lob = towers[typeof(LobTower)];
+            GameObject blast = Make.Object("Blast", lob.gameObject);
+            blast.transform.localScale = new Vector3(2f, 2f, 1f);
+            Make.Child<SpriteRenderer>(blast, "Sprite");
+            var area = Make.Add<AOEUpdaterEvent>(blast, "tower", lob);
+            Make.Listen(area, "onAOEUpdate", Make.Add<ScaleEffect>(blast, "scale_transform", blast.transform), "Scale");
+
+            Tower laser = towers[typeof(ArcLaserTower)];
+            GameObject beam = Make.Object("Beam", laser.gameObject);
+            Make.Child<SpriteRenderer>(beam, "Sprite");
+            var length = Make.Add<RangeUpdaterEvent>(beam, "tower", laser);
+            Make.Listen(length, "onRangeUpdate", Make.Add<SetYScale>(beam, "target", beam.transform), "SetY");
         }
     }
 }

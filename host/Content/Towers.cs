@@ -192,9 +192,9 @@ namespace GameHost
         }
 
         /// <summary>
-        /// The Lob Tower's blast mark, scaled by its area of effect (AOEUpdaterEvent → ScaleEffect,
-        /// a diameter of two radii at area 1), and the Arc Laser Tower's beam, as long as its range
-        /// (RangeUpdaterEvent → SetYScale).
+        /// The Lob Tower's blast mark, scaled by its area of effect (AOEUpdaterEvent → ScaleEffect;
+        /// two tiles across at area 1, as its blast radius is 1), and the Arc Laser Tower's beam, as
+        /// long as its range (RangeUpdaterEvent → SetYScale).
         /// </summary>
         static void Visuals(Dictionary<Type, Tower> towers)
         {

@@ -58,19 +58,24 @@ namespace GameHost
             Add(A.Saboteur, new Color(0.55f, 0.5f, 0.35f), "2: traps last 50% longer.",
                 new List<UnitBonus> {
                     MakeUnitBonus(2, Everyone(), BuffSet.Bonus("Saboteur2", BuffSet.Stat("Saboteur2Traps", "is_trap_duration", new Modifier(0f, 0.5f)))) });
-            Add(A.Sorcerer, new Color(0.5f, 0.4f, 1f), "2: Sorcerers ignore 3 armor. 3: enemies reaching the goal have a 15% chance to be banished.",
+            Add(A.Sorcerer, new Color(0.5f, 0.4f, 1f), "2: Sorcerers ignore 3 armor; a banished enemy has a 25% chance to die. 3: enemies reaching the goal have a 15% chance to be banished; Sorcerers +1 strength a banish this fight.",
                 new List<UnitBonus> {
                     MakeUnitBonus(2, Matching(A.Sorcerer), BuffSet.Bonus("Sorcerer2",
-                        Make.Asset<ArmorPenBuffEffect>("Sorcerer2ArmorPen", "flat_modifier", new Modifier(3f, 0f), "percent_modifier", new Modifier(0f, 0f)))) },
+                        Make.Asset<ArmorPenBuffEffect>("Sorcerer2ArmorPen", "flat_modifier", new Modifier(3f, 0f), "percent_modifier", new Modifier(0f, 0f)))),
+                    MakeUnitBonus(3, Matching(A.Sorcerer), BuffSet.Bonus("Sorcerer3",
+                        Make.Asset<StatPerBanishBuffEffect>("Sorcerer3PerBanish", "is_strength", true, "per_banish_modifier", new Modifier(1f, 0f)))) },
                 new List<GameBonus> {
-                    MakeGameBonus(3, Make.Asset<PlayerBainshBonus>("Sorcerer3Banish", "modifier", new Modifier(0.15f, 0f))) });
-            Add(A.Merchant, new Color(1f, 0.8f, 0.1f), "1: +1 income. 2: +1 more income.",
-                null,
+                    MakeGameBonus(3, Make.Asset<PlayerBainshBonus>("Sorcerer3Banish", "modifier", new Modifier(0.15f, 0f))),
+                    MakeGameBonus(2, Make.Asset<ExecuteOnBanish>("Sorcerer2Execute", "chance", 0.25f)) });
+            Add(A.Merchant, new Color(1f, 0.8f, 0.1f), "1: +1 income; each gain of gold gives Merchants +20% strength for 5 s. 2: +1 more income.",
+                new List<UnitBonus> {
+                    MakeUnitBonus(1, Matching(A.Merchant), BuffSet.Bonus("Merchant1", Make.Asset<OnGoldGainedBuffEffect>("Merchant1OnGold", "child_buff", b.gilded))) },
                 new List<GameBonus> {
                     MakeGameBonus(1, Make.Asset<IncomeGameBonus>("Merchant1Income", "modifier", new Modifier(1f, 0f))),
                     MakeGameBonus(2, Make.Asset<IncomeGameBonus>("Merchant2Income", "modifier", new Modifier(1f, 0f))) });
-            Add(A.Mason, new Color(0.6f, 0.6f, 0.6f), "1: 2 extra walls each encounter.",
-                null,
+            Add(A.Mason, new Color(0.6f, 0.6f, 0.6f), "1: 2 extra walls each encounter; every unit +5% strength and attack speed a wall placed this fight.",
+                new List<UnitBonus> {
+                    MakeUnitBonus(1, Everyone(), BuffSet.Bonus("Mason1", Make.Asset<StackBuffPerWall>("Mason1PerWall", "base_modifier", new Modifier(0f, 0.05f)))) },
                 new List<GameBonus> { MakeGameBonus(1, Make.Asset<GainWalls>("Mason1Walls", "count", 2)) });
             Add(A.Cleric, new Color(0.95f, 0.95f, 0.8f), "2: 1 shield (from the next fight). 3: 1 more shield.",
                 null,
@@ -85,6 +90,20 @@ namespace GameHost
                     MakeUnitBonus(3, Everyone(), BuffSet.Bonus("Tactician3", BuffSet.Stat("Tactician3Speed", "is_attack_speed_buff", new Modifier(0f, 0.1f)))) },
                 new List<GameBonus> {
                     MakeGameBonus(2, Make.Asset<BuffRandomUnitAtBegin>("Tactician2Inspire", "condition", Matching(A.Tactician), "buff", b.inspired)) });
+            Add(A.Highlander, new Color(0.35f, 0.45f, 0.3f), "1: Highlanders +5% strength and attack speed for each alignment bonus on.",
+                new List<UnitBonus> {
+                    MakeUnitBonus(1, Matching(A.Highlander), BuffSet.Bonus("Highlander1", Make.Asset<HighlanderBuffEffect>("Highlander1PerBonus",
+                        "base_attack_speed_modifier", new Modifier(0f, 0.05f), "strength_damage_modifier", new Modifier(0f, 0.05f)))) });
+            Add(A.Conduit, new Color(0.2f, 0.8f, 0.9f), "2: each Conduit bonds the nearest other Conduit; enemies crossing the gate take half of each one's strength. 3: Conduits share 25% of their base stats with the units they bond.",
+                new List<UnitBonus> {
+                    MakeUnitBonus(2, Matching(A.Conduit), BuffSet.Bonus("Conduit2", Make.Asset<BondWithConduitEffect>("Conduit2Bond",
+                        "conduit_gate", Attacks.conduit_gate, "conduit_damage", AbilitySet.Formula(0f, 0.5f)))),
+                    MakeUnitBonus(3, Matching(A.Conduit), BuffSet.Bonus("Conduit3", Make.Asset<ShareStatsOnBondEffect>("Conduit3Share", "percent", 0.25f))) });
+            Add(A.Outsider, new Color(0.5f, 0.3f, 0.2f), "1: Outsiders deal 50% more damage while every tower within 1.5 tiles is an Outsider.",
+                new List<UnitBonus> {
+                    MakeUnitBonus(1, Matching(A.Outsider), BuffSet.Bonus("Outsider1", Make.Asset<OutsiderBuffEffect>("Outsider1Alone",
+                        "on_active_buff", BuffSet.Bonus("OutsiderAlone", Make.Asset<UnitDamageModifierBuffEffect>("OutsiderDamage", "modifier", b.plus_half)),
+                        "distance", 1.5f, "alignment_match", A.Outsider))) });
 
             return Make.Asset<Alignments>("Alignments", "possible_alignments", types, "alignments", entries);
         }

@@ -21,6 +21,8 @@ namespace GameHost
         public static Shockwave shockwave { get; private set; }
         /// <summary>The line that BoltEffect instantiates per use.</summary>
         public static LineRenderer bolt_line { get; private set; }
+        /// <summary>The gate that the Conduit bonds stretch between two towers.</summary>
+        public static ConduitGate conduit_gate { get; private set; }
 
         /// <summary>How long the VFX circle lives: its "animation" ends with DestroyAfterAnimation.Destroy.</summary>
         public const float EffectLength = 0.3f;
@@ -36,6 +38,7 @@ namespace GameHost
             field = MakeField();
             shockwave = MakeShockwave();
             bolt_line = MakeLine("Bolt Line");
+            conduit_gate = MakeConduitGate();
         }
 
         /// <summary>A child sprite, tinted with the unit's colour by the attack's onColorSet.</summary>
@@ -188,6 +191,17 @@ namespace GameHost
         public static BoltEffect AddBoltEffect(GameObject tower)
         {
             return Make.Add<BoltEffect>(tower, "line_prefab", bolt_line, "length", 0.25f, "color", Color.white);
+        }
+
+        /// <summary>A gate: the pivot child, which Enable stretches between the towers, holds its trigger box (off until Enable).</summary>
+        static ConduitGate MakeConduitGate()
+        {
+            GameObject go = Make.Prefab("ConduitGate");
+            GameObject pivot = Make.Object("Pivot", go);
+            BoxCollider2D hitbox = Make.Child<BoxCollider2D>(pivot, "Hitbox");
+            hitbox.isTrigger = true;
+            hitbox.enabled = false;
+            return Make.Add<ConduitGate>(go, "hit_mask", EnemyMask, "hitbox", hitbox, "pivot", pivot);
         }
     }
 

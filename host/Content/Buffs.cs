@@ -42,6 +42,38 @@ namespace GameHost
         public ConditionalDamageModEffect on_crit;   // +50% more on crits
         public ConditionalDamageModEffect spell_power; // +50% on spell (ability) damage
 
+        // Unit passives (untimed; the Tower's base_active_buff ones need the tower placed).
+        public UnitBuffController masonry;      // Bulwark: 1 wall when its tower is placed
+        public UnitBuffController conduit_bond; // Stormcaller: bonds the nearest non-Conduit tower through a gate
+        public UnitBuffController boon;         // Prism: its bonded towers' hits strike again with its strength
+        public UnitBuffController quick_draw;   // Hunter: 15% to attack again at once
+        public UnitBuffController catalyst;     // Splitter: 25% for an enemy buff it applies to land twice
+        public UnitBuffController blast_radius; // Grenadier: +1% area per strength
+        public UnitBuffController rearm;        // Trapper: 25% for a mine to rearm
+        public UnitBuffController bloodlust;    // Quaker: +5% strength a kill, for the fight
+        public UnitBuffController oblivion;     // Orbweaver: a kill shreds armor around it and may banish
+        public UnitBuffController bounty;       // Oracle: 1 silver for each enemy that dies
+        public UnitBuffController gilded;       // timed: strength up, for the Merchant bonus on each gain of gold
+        public UnitBuffController frost_arrows; // Hunter's tower: its hits chill
+        public UnitBuffController vantage;      // Ricochet's tower: crit per wall beside it
+        public UnitBuffController spellsling;   // Orbweaver's tower: casting fires 3 magic missiles
+        public UnitBuffController death_bolts;  // Splitter's tower: a kill fires 2 magic missiles
+        public UnitBuffController blood_pact;   // Witch: the towers it hexes share its crit (timed)
+
+        // On-hit effects and damage modifiers of the units above.
+        public ChanceOnHit banish_chance;       // Prism: 10% to banish
+        public CullOnHit cull;                  // Reaper: executes below 15% health
+        public DealAreaDamageOnHit splash;      // Hunter: a quarter of the damage around the target
+        public DealCurrentHealthDamageOnHit erode; // Orbweaver: 5% of current health
+        public DealMaxHPDamageOnHit crush;      // Quaker: 2% of max health
+        public DelayedAOEHitAttack aftershock;  // Trapper: a blast a second later
+        public DistanceBonusDamageOnHit long_shot; // Ricochet: +10% a tile of distance
+        public OnCritAttackEffect lucky_coin;   // Treasurer: crits pay 1 silver
+        public SpawnFieldOnHit mire;            // Grenadier: a slowing field where it hits
+        public TriggerConduitAttacksOnHit conduit_strike; // Stormcaller: bonded towers attack its target
+        public BanishDamageModEffect per_banish; // Stormcaller: +10% a banish this fight
+        public DistanceDamageModifier far_shot; // Splitter: +25% beyond 2 tiles
+
         public static BuffSet Build()
         {
             var b = new BuffSet();
@@ -101,6 +133,48 @@ namespace GameHost
                 "is_crit_checked", true, "is_crit", true);
             b.spell_power = Make.Asset<ConditionalDamageModEffect>("SpellPower", "child", b.plus_half,
                 "is_source_type", true, "source_type", Damage.SourceType.Spell);
+
+            // ---- passives, tower buffs, their on-hits and damage modifiers
+            b.masonry = UnitBuff("Masonry", 0f, false, Make.Asset<AddWallsOnTowerEffect>("MasonryWalls", "count", 1));
+            b.conduit_bond = UnitBuff("ConduitBond", 0f, false,
+                Make.Asset<BondWithNonConduitEffect>("NonConduitBond", "conduit_gate", Attacks.conduit_gate, "conduit_damage", 10f));
+            b.boon = UnitBuff("Boon", 0f, false, Make.Asset<BoongiverBuffEffect>("Boongiver", "onTrigger", new AttackEnemyEvent()));
+            b.quick_draw = UnitBuff("QuickDraw", 0f, false, Make.Asset<ResetAttackTimerBuffEffect>("QuickDrawReset", "chance", 0.15f));
+            b.catalyst = UnitBuff("Catalyst", 0f, false, Make.Asset<AddExtraStackBuffEffect>("CatalystStack", "chance", 0.25f));
+            b.blast_radius = UnitBuff("BlastRadius", 0f, false,
+                Make.Asset<ScalingStatBuffEffect>("AreaPerStrength", "is_aoe", true, "modifier", new Modifier(0f, 0.01f)));
+            b.rearm = UnitBuff("Rearm", 0f, false, Make.Asset<TrapRearmBuffEffect>("RearmChance", "modifier", new Modifier(0.25f, 0f)));
+            b.bloodlust = UnitBuff("Bloodlust", 0f, false, Make.Asset<StackBuffOnTakedownBuffEffect>("BloodlustOnKill",
+                "is_single_encounter", true, "buff", UnitBuff("BloodlustStack", 0f, false, Stat("BloodlustStrength", "is_strength", new Modifier(0f, 0.05f)))));
+            b.oblivion = UnitBuff("Oblivion", 0f, false, Make.Asset<OnKillBanishArmorShredBuffEffect>("OblivionOnKill",
+                "banish_chance", 0.1f, "armor_shred", new Modifier(-2f, 0f), "radius", 1f, "effect", Attacks.explosion));
+            b.bounty = UnitBuff("Bounty", 0f, false, Make.Asset<OnEnemyDieGainGoldBuffEffect>("BountySilver", "gold", 0, "silver", 1));
+            b.gilded = UnitBuff("Gilded", 5f, true, Stat("GildedStrength", "is_strength", new Modifier(0f, 0.2f)));
+            b.frost_arrows = UnitBuff("FrostArrows", 0f, false, Make.Asset<AddBuffOnHitBuffEffect>("FrostArrowsOnHit", "enemy_buff", b.chill));
+            b.vantage = UnitBuff("Vantage", 0f, false, Make.Asset<CritPerAdjacentWall>("VantageCrit",
+                "chance_per_wall", new Modifier(0.1f, 0f), "damage_per_wall", new Modifier(0.25f, 0f)));
+            b.spellsling = UnitBuff("Spellsling", 0f, false,
+                Make.Asset<OnAbilityUseFireMagicMissleBuffEffect>("SpellslingMissiles", "projectile", Attacks.projectile, "amount", 3));
+            b.death_bolts = UnitBuff("DeathBolts", 0f, false,
+                Make.Asset<OnKillUseFireMagicMissleBuffEffect>("DeathBoltsMissiles", "projectile", Attacks.projectile, "amount", 2));
+            b.blood_pact = UnitBuff("BloodPact", 3f, true, Make.Asset<ShareCritBuffEffect>("BloodPactCrit", "ratio", 1f));
+
+            b.banish_chance = Make.Asset<ChanceOnHit>("BanishChance", "chance", new Chance(0.1f),
+                "child_triggers", new List<OnHitAttack> { Make.Asset<BanishOnHit>("Banish") });
+            b.cull = Make.Asset<CullOnHit>("Cull", "cull_percent", 0.15f);
+            b.splash = Make.Asset<DealAreaDamageOnHit>("Splash", "range", 0.75f, "type", Damage.Type.Normal, "amount", 0f,
+                "damage_ratio", 0.25f, "strength_ratio", 0f, "is_crit_capable", false);
+            b.erode = Make.Asset<DealCurrentHealthDamageOnHit>("Erode", "percent", 0.05f, "can_crit", false);
+            b.crush = Make.Asset<DealMaxHPDamageOnHit>("Crush", "percent", 0.02f, "can_crit", false);
+            b.aftershock = Make.Asset<DelayedAOEHitAttack>("Aftershock", "delay", 1f, "radius", 0.75f,
+                "effect", Attacks.explosion, "formula", AbilitySet.Formula(0f, 0.5f));
+            b.long_shot = Make.Asset<DistanceBonusDamageOnHit>("LongShot", "percent_per_unit", 0.1f);
+            b.lucky_coin = Make.Asset<OnCritAttackEffect>("LuckyCoin", "child_on_hit", Make.Asset<GainGoldOnHit>("CoinSilver", "gold", 0, "silver", 1));
+            b.mire = Make.Asset<SpawnFieldOnHit>("Mire", "lifetime", 2f, "size", 0.5f, "field_prefab", Attacks.field,
+                "buff", EnemySpeed("MireSlow", -0.3f));
+            b.conduit_strike = Make.Asset<TriggerConduitAttacksOnHit>("ConduitStrike");
+            b.per_banish = Make.Asset<BanishDamageModEffect>("PerBanish", "per_banish_modifier", new Modifier(0f, 0.1f));
+            b.far_shot = Make.Asset<DistanceDamageModifier>("FarShot", "_modifier", new Modifier(0f, 0.25f), "is_close_affected", false, "range", 2f);
             return b;
         }
 

@@ -27,6 +27,7 @@ namespace GameHost
             Dictionary<Type, Tower> towers = Towers.Build();
             c.buffs = BuffSet.Build();
             AddOnHits(towers, c.buffs);
+            AddActiveBuffs(towers, c.buffs);
             c.units = UnitSet.Build(towers, AbilitySet.Build(c.buffs), c.buffs);
             c.alignments = AlignmentSet.Build(c.buffs);
             c.shop = BuildShop();
@@ -45,6 +46,26 @@ namespace GameHost
             Towers.AddOnHit(towers[typeof(RotatingHitboxTower)], b.sting);
             Towers.AddOnHit(towers[typeof(ChainTower)], b.spark_chance);
             Towers.AddOnHit(towers[typeof(ShockwaveTower)], b.apply_shred);
+            Towers.AddOnHit(towers[typeof(ArcLaserTower)], b.banish_chance);
+            Towers.AddOnHit(towers[typeof(RotatingHitboxTower)], b.cull);
+            Towers.AddOnHit(towers[typeof(MultipleTargetProjectileTower)], b.splash);
+            Towers.AddOnHit(towers[typeof(BallTower)], b.erode);
+            Towers.AddOnHit(towers[typeof(ShockwaveTower)], b.crush);
+            Towers.AddOnHit(towers[typeof(MineTower)], b.aftershock);
+            Towers.AddOnHit(towers[typeof(RepeatProjectileTower)], b.long_shot);
+            Towers.AddOnHit(towers[typeof(RandomLobTower)], b.lucky_coin);
+            Towers.AddOnHit(towers[typeof(ClusterLobTower)], b.mire);
+            Towers.AddOnHit(towers[typeof(ChainTower)], b.conduit_strike);
+        }
+
+        /// <summary>Buffs a tower gives its unit while it stands in a fight (base_active_buff), and the Witch's hex on towers.</summary>
+        static void AddActiveBuffs(Dictionary<Type, Tower> towers, BuffSet b)
+        {
+            Make.Set(towers[typeof(MultipleTargetProjectileTower)], "base_active_buff", b.frost_arrows);
+            Make.Set(towers[typeof(RepeatProjectileTower)], "base_active_buff", b.vantage);
+            Make.Set(towers[typeof(BallTower)], "base_active_buff", b.spellsling);
+            Make.Set(towers[typeof(SplitProjectileTower)], "base_active_buff", b.death_bolts);
+            Make.Set(towers[typeof(BuffTower)], "unit_on_attack_buff", b.blood_pact);
         }
 
         /// <summary>

@@ -193,10 +193,14 @@ namespace GameHost
             return Make.Add<BoltEffect>(tower, "line_prefab", bolt_line, "length", 0.25f, "color", Color.white);
         }
 
-        /// <summary>A gate: the pivot child, which Enable stretches between the towers, holds its trigger box (off until Enable).</summary>
+        /// <summary>
+        /// A gate: the pivot child, which Enable stretches between the towers, holds its trigger box
+        /// (off until Enable); the kinematic root takes the box's trigger messages.
+        /// </summary>
         static ConduitGate MakeConduitGate()
         {
             GameObject go = Make.Prefab("ConduitGate");
+            Kinematic(go);
             GameObject pivot = Make.Object("Pivot", go);
             BoxCollider2D hitbox = Make.Child<BoxCollider2D>(pivot, "Hitbox");
             hitbox.isTrigger = true;

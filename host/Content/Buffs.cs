@@ -52,11 +52,11 @@ namespace GameHost
         public UnitBuffController rearm;        // Trapper: 25% for a mine to rearm
         public UnitBuffController bloodlust;    // Quaker: +5% strength a kill, for the fight
         public UnitBuffController oblivion;     // Orbweaver: a kill shreds armor around it and may banish
-        public UnitBuffController bounty;       // Oracle: 1 silver for each enemy that dies
         public UnitBuffController gilded;       // timed: strength up, for the Merchant bonus on each gain of gold
+        public UnitBuffController bounty;       // Oracle's tower: 1 silver for each enemy that dies while it stands
         public UnitBuffController frost_arrows; // Hunter's tower: its hits chill
         public UnitBuffController vantage;      // Ricochet's tower: crit per wall beside it
-        public UnitBuffController spellsling;   // Orbweaver's tower: casting fires 3 magic missiles
+        public UnitBuffController spellsling;   // Pulsar's tower: casting fires 3 magic missiles
         public UnitBuffController death_bolts;  // Splitter's tower: a kill fires 2 magic missiles
         public UnitBuffController blood_pact;   // Witch: the towers it hexes share its crit (timed)
 

@@ -63,8 +63,9 @@ namespace GameHost
         {
             Make.Set(towers[typeof(MultipleTargetProjectileTower)], "base_active_buff", b.frost_arrows);
             Make.Set(towers[typeof(RepeatProjectileTower)], "base_active_buff", b.vantage);
-            Make.Set(towers[typeof(BallTower)], "base_active_buff", b.spellsling);
+            Make.Set(towers[typeof(PulseTower)], "base_active_buff", b.spellsling);
             Make.Set(towers[typeof(SplitProjectileTower)], "base_active_buff", b.death_bolts);
+            Make.Set(towers[typeof(RotatingOrbTower)], "base_active_buff", b.bounty);
             Make.Set(towers[typeof(BuffTower)], "unit_on_attack_buff", b.blood_pact);
         }
 

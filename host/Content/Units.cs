@@ -153,7 +153,7 @@ namespace GameHost
                 attack_name = "Orbit", ability_name = "Foresight", color = new Color(0.7f, 0.95f, 0.95f),
                 strength = 22f, strength_velocity = 7f, strength_acceleration = 2f,
                 description = "Orbs circle the tower and fire at enemies for {strength}.",
-                ability_description = "Refreshes the shop.", is_enemy_target = false, unlock_rank = 3, cooldown = 20f, passive = b.bounty },
+                ability_description = "Refreshes the shop.", is_enemy_target = false, unlock_rank = 3, cooldown = 20f },
         };
 
         /// <summary>A Unit for every tower prefab, in tier order.</summary>

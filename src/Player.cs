@@ -157,6 +157,7 @@ public class Player : MonoBehaviour {
 			if (!alignment.IsBonus(alignment_count[type])) return;
 
 			alignment_bonus_count += 1;
+			player.onBonusChange?.Invoke(alignment_bonus_count);
 
 			// unit bonuses
 			UnitBonus bonus = GameManager.alignments.GetAlignment(type).GetUnitBonus(alignment_count[type]);
@@ -183,6 +184,7 @@ public class Player : MonoBehaviour {
 			if (!alignment.IsBonus(pre_decrement_count)) return;
 
 			alignment_bonus_count -= 1;
+			player.onBonusChange?.Invoke(alignment_bonus_count);
 
 			// unit bonuses
 			UnitBonus bonus = alignment.GetUnitBonus(pre_decrement_count);
@@ -215,8 +217,6 @@ public class Player : MonoBehaviour {
 					bonus.buff.Apply(unit);
 				}
 			}
-
-			player.onBonusChange?.Invoke(active_bonuses.Count);
 		}
 
 		private void RemoveBonus(UnitBonus bonus) {
@@ -227,8 +227,6 @@ public class Player : MonoBehaviour {
 					bonus.buff.Remove(unit);
 				}
 			}
-
-			player.onBonusChange?.Invoke(active_bonuses.Count);
 		}
 	}
 

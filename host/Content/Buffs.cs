@@ -42,7 +42,8 @@ namespace GameHost
         public ConditionalDamageModEffect on_crit;   // +50% more on crits
         public ConditionalDamageModEffect spell_power; // +50% on spell (ability) damage
 
-        // Unit passives (untimed; the Tower's base_active_buff ones need the tower placed).
+        // Unit buffs of units' passives, of their towers while placed (base_active_buff, the Witch's
+        // hex on other towers) and of the Merchant bonus.
         public UnitBuffController masonry;      // Bulwark: 1 wall when its tower is placed
         public UnitBuffController conduit_bond; // Stormcaller: bonds the nearest non-Conduit tower through a gate
         public UnitBuffController boon;         // Prism: its bonded towers' hits strike again with its strength

@@ -334,6 +334,7 @@ public class FightManager : Singleton<FightManager>
     //PLACE UNIT
     public bool PlaceUnit(Unit unit, Vector2Int position)
     {
+        if (!map.IsOnMap(position)) return false;
         if (placed_units.Count >= 10)
         {
             return false;

@@ -63,6 +63,55 @@ namespace GameHost
                 Make.Asset<GoldScalingCircleAttack>("PayDayCircle",
                     "effect", circle, "on_hit_effects", OnHits(), "formula", Formula(5f, 0.05f)),
                 Effect<StealGoldAbilityEffect>("PayDaySteal", "gold_per_target", 0, "silver_per_target", 2));
+
+            // More untargeted: tracked enemies, projectiles, other towers, mines, lobs, orbs, buffs, bolts, walls.
+            a["Detonate"] = Controller("Detonate", false, 0f,
+                Effect<AOEExplodeTracked>("DetonateExplode", "radius", 1f, "effect", circle, "tracker", b.track, "max_hp_percent", 0.2f),
+                Effect<ExecuteTrackedEnemies>("DetonateExecute", "effect", b.track));
+            a["Scry"] = Controller("Scry", false, 0f,
+                Effect<ScryerOrbs>("ScryOrbs", "projectile_prefab", Attacks.projectile, "on_hits", OnHits(),
+                    "attack_count", 3, "arc", 90f, "formula", Formula(0f, 1f)),
+                Effect<AttackRandomUnitAbilityEffect>("ScryRandom", "projectile_prefab", Attacks.projectile, "on_hits", OnHits(b.apply_chill),
+                    "attack_count", 3, "arc", 90f, "formula", Formula(5f, 0.5f)));
+            Make.Listen(a["Scry"], "onUse", Make.Asset<SpawnParticleEffectTrigger>("ScryParticles", "particles_prefab", Attacks.particles), "Trigger");
+            a["CallToArms"] = Controller("CallToArms", false, 0f,
+                Effect<NearbyUnitsBonusAttackAbilityEffect>("CallToArmsNearby"),
+                Effect<TriggerAbility>("CallToArmsTrigger", "max_count", 2, "in_range", true),
+                Effect<AttackStorm>("CallToArmsStorm", "duration", 3f, "attack_rate", 0.5f));
+            a["Minefield"] = Controller("Minefield", false, 0f,
+                Effect<Minefield>("MinefieldMines", "throw_count", 4, "mine", Attacks.mine));
+            a["ClusterBomb"] = Controller("ClusterBomb", false, 1.5f,
+                Effect<ClusterBombEffect>("ClusterBombBlast", "number_of_chains", 2, "number_of_secondary", 3, "spread_distance", 1f,
+                    "secondary_lob", Attacks.lob, "secondary_radius", 0.6f, "secondary_damage_ratio", 0.5f, "effect", circle));
+            a["Orbit"] = Controller("Orbit", false, 1.5f,
+                Effect<SpawnRotatingFieldOnTurret>("OrbitOrbs", "orb", Attacks.field, "orb_projectile", Attacks.projectile, "lifetime", 5f,
+                    "orb_attack_speed", 0.5f, "orb_radius", 1f, "rotation_speed", 90f, "start_distance", 1f, "distance_growth", 0f),
+                Effect<BallAbilityEffect>("OrbitBall", "ball", Attacks.ball, "formula", Formula(0f, 0.5f), "attack_speed", 2f, "lifetime", 5f));
+            a["Blessing"] = Controller("Blessing", false, 0f,
+                Effect<BuffAlignmentEffect>("BlessingClerics", "type", Alignment.Type.Cleric, "buff", b.empower),
+                Effect<BuffRandomUnit>("BlessingRandom", "unit_buff", b.rally, "count", 2, "include_self", false));
+            a["Starburst"] = Controller("Starburst", false, 2.5f,
+                Effect<CircleBoltAttack>("StarburstBolts", "number_of_bolts", 8, "strength_ratio", 1f, "layer_mask", Attacks.EnemyMask,
+                    "line", Make.Asset<BoltEffectSO>("StarburstLine", "line_prefab", Attacks.bolt_line, "length", 0.25f, "color", Color.white)));
+            a["Garrison"] = Controller("Garrison", false, 0f,
+                Effect<WallAttack>("GarrisonShots", "projectile", Attacks.projectile));
+
+            // More targeted: a line from the tower, Rangers, banishes, bonds, a field.
+            a["Impale"] = Controller("Impale", true, 0.5f,
+                Effect<SpikeAttakAbilityEffect>("ImpaleSpikes", "damage", Formula(5f, 1f), "on_hit_effects", OnHits(b.apply_stun)));
+            Make.Listen(a["Impale"], "onUse", Make.Asset<SpawnLineTrigger>("ImpaleLine", "line_prefab", Attacks.line_effect), "Trigger");
+            a["CallTheHunt"] = Controller("CallTheHunt", true, 2f,
+                Effect<AlignmentBonusAttackEffect>("CallTheHuntRangers", "type", Alignment.Type.Ranger, "max_targets", 2));
+            a["Exile"] = Controller("Exile", true, 1.25f,
+                Make.Asset<BanishScaleCircleAttack>("ExileCircle", "effect", circle, "on_hit_effects", OnHits(), "formula", Formula(5f, 5f)),
+                Effect<BanishCircle>("ExileBanish"));
+            Make.Listen(a["Exile"], "onUse", Make.Asset<SpawnObjectTrigger>("ExileMark", "effect_prefab", circle, "effect_length", 0.5f), "Trigger");
+            a["Conflux"] = Controller("Conflux", true, 1.5f,
+                Effect<BondedUnitsAttackEffect>("ConfluxAttacks", "is_single_attack", false),
+                Effect<BondedUnitsAttackAbilityEffect>("ConfluxBonus", "count", 1),
+                Effect<BuffBondedUnitEffect>("ConfluxFrenzy", "buff", b.frenzy, "include_self", true));
+            a["Quagmire"] = Controller("Quagmire", true, 1.5f,
+                Effect<SpawnBuffField>("QuagmireField", "duration", 5f, "field", Attacks.field, "buff", b.mired));
             return a;
         }
 

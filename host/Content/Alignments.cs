@@ -85,6 +85,7 @@ namespace GameHost
                     MakeUnitBonus(3, Everyone(), BuffSet.Bonus("Tactician3", BuffSet.Stat("Tactician3Speed", "is_attack_speed_buff", new Modifier(0f, 0.1f)))) },
                 new List<GameBonus> {
                     MakeGameBonus(2, Make.Asset<BuffRandomUnitAtBegin>("Tactician2Inspire", "condition", Matching(A.Tactician), "buff", b.inspired)) });
+            Add(A.Conduit, new Color(0.2f, 0.9f, 0.7f), "A Conduit bonds the nearest other tower: a gate between them hits what crosses it.");
 
             return Make.Asset<Alignments>("Alignments", "possible_alignments", types, "alignments", entries);
         }

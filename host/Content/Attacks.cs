@@ -21,6 +21,11 @@ namespace GameHost
         public static Shockwave shockwave { get; private set; }
         /// <summary>The line that BoltEffect instantiates per use.</summary>
         public static LineRenderer bolt_line { get; private set; }
+        /// <summary>The gate between a Conduit and its bonded tower.</summary>
+        public static ConduitGate conduit_gate { get; private set; }
+        /// <summary>A one-use line (SpawnLineTrigger) and a particle burst (SpawnParticleEffectTrigger).</summary>
+        public static LineRendererEffect line_effect { get; private set; }
+        public static ParticleSystem particles { get; private set; }
 
         /// <summary>How long the VFX circle lives: its "animation" ends with DestroyAfterAnimation.Destroy.</summary>
         public const float EffectLength = 0.3f;
@@ -36,6 +41,13 @@ namespace GameHost
             field = MakeField();
             shockwave = MakeShockwave();
             bolt_line = MakeLine("Bolt Line");
+            conduit_gate = MakeConduitGate();
+            line_effect = Make.Add<LineRendererEffect>(MakeLine("Line Effect").gameObject, "length", 0.3f, "color", Color.white);
+            Make.Set(line_effect, "new_line", line_effect.GetComponent<LineRenderer>());
+            particles = Make.Add<ParticleSystem>(Make.Prefab("Particles"));
+            ParticleSystem.MainModule main = particles.main;
+            main.loop = false;
+            main.duration = 1f;
         }
 
         /// <summary>A child sprite, tinted with the unit's colour by the attack's onColorSet.</summary>
@@ -179,6 +191,17 @@ namespace GameHost
             LineRenderer line = go.AddComponent<LineRenderer>();
             line.startWidth = line.endWidth = 0.1f;
             return line;
+        }
+
+        /// <summary>A gate: its `pivot` child holds the trigger box (length 1 along y), off until Enable.</summary>
+        static ConduitGate MakeConduitGate()
+        {
+            GameObject go = Make.Prefab("ConduitGate");
+            GameObject pivot = Make.Object("pivot", go);
+            BoxCollider2D hitbox = Make.Child<BoxCollider2D>(pivot, "hitbox");
+            hitbox.isTrigger = true;
+            hitbox.enabled = false;
+            return Make.Add<ConduitGate>(go, "hit_mask", EnemyMask, "hitbox", hitbox, "pivot", pivot);
         }
 
         /// <summary>

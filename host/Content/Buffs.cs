@@ -42,6 +42,13 @@ namespace GameHost
         public ConditionalDamageModEffect on_crit;   // +50% more on crits
         public ConditionalDamageModEffect spell_power; // +50% on spell (ability) damage
 
+        // The abilities' own: the Stalker's marks, the Mire's field, the Linker's bond.
+        public TrackBuffEffect track;           // the marked enemies, read by ExplodeTracked and ExecuteTracked
+        public EnemyBuffController tracked;     // timed marker holding the track
+        public ApplyBuff apply_track;           // on-hit mark (MultipleTargetProjectileTower)
+        public EnemyBuffController mired;       // untimed slow, removed when the enemy leaves the field
+        public UnitBuffController link;         // untimed passive: bonds the nearest non-Conduit tower
+
         public static BuffSet Build()
         {
             var b = new BuffSet();
@@ -101,6 +108,15 @@ namespace GameHost
                 "is_crit_checked", true, "is_crit", true);
             b.spell_power = Make.Asset<ConditionalDamageModEffect>("SpellPower", "child", b.plus_half,
                 "is_source_type", true, "source_type", Damage.SourceType.Spell);
+
+            // ---- the abilities' own
+            b.track = Make.Asset<TrackBuffEffect>("Track");
+            b.tracked = EnemyBuff("Tracked", 6f, true, false, 0, true, b.track);
+            b.apply_track = Make.Asset<ApplyBuff>("ApplyTracked", "buff", b.tracked);
+            b.mired = EnemyBuff("Mired", 0f, false, false, 0, false,
+                Make.Asset<SpeedEnemyBuffEffect>("MiredSpeed", "modifier", new Modifier(0f, -0.5f)));
+            b.link = UnitBuff("Link", 0f, false,
+                Make.Asset<BondWithNonConduitEffect>("LinkBond", "conduit_gate", Attacks.conduit_gate, "conduit_damage", 10f));
             return b;
         }
 

@@ -45,6 +45,7 @@ namespace GameHost
             Towers.AddOnHit(towers[typeof(RotatingHitboxTower)], b.sting);
             Towers.AddOnHit(towers[typeof(ChainTower)], b.spark_chance);
             Towers.AddOnHit(towers[typeof(ShockwaveTower)], b.apply_shred);
+            Towers.AddOnHit(towers[typeof(MultipleTargetProjectileTower)], b.apply_track);   // the Stalker's marks
         }
 
         /// <summary>

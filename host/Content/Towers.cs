@@ -28,6 +28,9 @@ namespace GameHost
 
     public static class Towers
     {
+        /// <summary>A second AOEHitTower prefab that stands on the path and lets enemies walk over it.</summary>
+        public static Tower path_trap { get; private set; }
+
         /// <summary>
         /// One prefab per concrete Tower subclass, keyed by that type (typeof(ProjectileTower) ...).
         /// Builds the attack prefabs first (Attacks.Build). On-hit attacks, active buffs and damage
@@ -71,6 +74,7 @@ namespace GameHost
             Add(Buff());
             Add(Root<EnchanterTower>("Enchanter Tower", "nearby_unit_buff", BuffSet.UnitAttackSpeed("Enchanted", 0.25f), "can_buff_self", false));
             Add(Root<WallTower>("Wall Tower"));
+            path_trap = Targeting<AOEHitTower>("Spike Trap", "radius", 1f, "on_main_target_hit", AbilitySet.OnHits(), "_is_path_only", true);
             return towers;
         }
 

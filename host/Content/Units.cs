@@ -1,5 +1,6 @@
-// The demo content's units: one Unit asset for each concrete Tower subclass, over tiers 1 to 5
-// (more at the low tiers) and several alignments, each with stats, an ability and its tower prefab.
+// The demo content's units: a Unit asset for each concrete Tower subclass, and more on some of them
+// (one on a path-only trap), over tiers 1 to 5 (more at the low tiers) and several alignments, each
+// with stats, an ability and its tower prefab.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,9 +29,10 @@ namespace GameHost
             public bool is_enemy_target = true, is_self_ignored = true;
             public DamageModEffect[] damage_mods = new DamageModEffect[0];
             public UnitBuffController passive;
+            public bool path_only;           // stands on the path (Towers.path_trap, an AOEHitTower)
         }
 
-        /// <summary>The demo units, by Tower subclass name.</summary>
+        /// <summary>The demo units, each naming its Tower subclass.</summary>
         public static List<Spec> Specs(BuffSet b) => new List<Spec>
         {
             // ---- tier 1
@@ -152,16 +154,80 @@ namespace GameHost
                 strength = 22f, strength_velocity = 7f, strength_acceleration = 2f,
                 description = "Orbs circle the tower and fire at enemies for {strength}.",
                 ability_description = "Refreshes the shop.", is_enemy_target = false, unlock_rank = 3, cooldown = 20f },
+
+            // ---- more units for more abilities, over tiers 1 to 4
+            new Spec { tower = "AOEHitTower", name = "Spikes", tier = 1, alignments = new[] { A.Saboteur }, path_only = true,
+                attack_name = "Spikes", ability_name = "Impale", color = new Color(0.5f, 0.45f, 0.4f),
+                strength = 8f, attack_speed = 0.8f, range = 1.5f,
+                description = "A trap on the path that enemies walk over; stabs around it for {strength}.",
+                ability_description = "Spikes burst in a line from the trap to the target and stun." },
+            new Spec { tower = "MultipleTargetProjectileTower", name = "Stalker", tier = 2, alignments = new[] { A.Ranger, A.Assassin },
+                attack_name = "Marking shot", ability_name = "Detonate", color = new Color(0.4f, 0.3f, 0.2f),
+                strength = 8f, description = "Shoots several enemies for {strength} each and marks them.",
+                ability_description = "Marked enemies explode for 20% of their health, then die." },
+            new Spec { tower = "MineTower", name = "Sapper", tier = 2, alignments = new[] { A.Saboteur, A.Bomber },
+                attack_name = "Mine", ability_name = "Minefield", color = new Color(0.6f, 0.55f, 0.3f),
+                strength = 14f, attack_speed = 0.5f, range = 2.5f,
+                description = "Throws mines on the path for {strength} damage.",
+                ability_description = "Throws four mines onto random path tiles." },
+            new Spec { tower = "RepeatProjectileTower", name = "Herald", tier = 2, alignments = new[] { A.Cleric, A.Tactician },
+                attack_name = "Ricochet", ability_name = "Blessing", color = new Color(1f, 0.95f, 0.7f),
+                strength = 8f, description = "Shots bounce between enemies for {strength} damage.",
+                ability_description = "Empowers every Cleric; two other random units attack faster." },
+            new Spec { tower = "ProjectileTower", name = "Sentry", tier = 2, alignments = new[] { A.Mason, A.Ranger },
+                attack_name = "Arrow", ability_name = "Garrison", color = new Color(0.5f, 0.5f, 0.55f),
+                strength = 10f, description = "Shoots arrows for {strength} damage.",
+                ability_description = "Every wall shoots an enemy in range of it." },
+            new Spec { tower = "BuffTower", name = "Mire", tier = 2, alignments = new[] { A.Wither },
+                attack_name = "Curse", ability_name = "Quagmire", color = new Color(0.35f, 0.4f, 0.2f),
+                strength = 4f, range = 2.5f, description = "Curses enemies in range.",
+                ability_description = "A bog that halves the speed of enemies in it." },
+            new Spec { tower = "ProjectileTower", name = "Seer", tier = 3, alignments = new[] { A.Mage, A.Enchanter },
+                attack_name = "Orb", ability_name = "Scry", color = new Color(0.6f, 0.5f, 0.9f),
+                strength = 12f, strength_velocity = 5f, description = "Shoots orbs for {strength} damage.",
+                ability_description = "Orbs at the least armored enemies; chilling shots at random ones.", unlock_rank = 2 },
+            new Spec { tower = "ClusterLobTower", name = "Demolisher", tier = 3, alignments = new[] { A.Bomber },
+                attack_name = "Cluster bomb", ability_name = "ClusterBomb", color = new Color(0.7f, 0.2f, 0.1f),
+                strength = 16f, strength_velocity = 5f, attack_speed = 0.5f, range = 3.5f,
+                description = "Lobs bombs that scatter into smaller ones for {strength}.",
+                ability_description = "Blasts around the tower; the blast scatters bombs twice over.", unlock_rank = 2 },
+            new Spec { tower = "BoltTower", name = "Tempest", tier = 3, alignments = new[] { A.Mage },
+                attack_name = "Bolt", ability_name = "Starburst", color = new Color(0.3f, 0.8f, 1f),
+                strength = 12f, strength_velocity = 5f, description = "Strikes instantly for {strength} damage; may stun.",
+                ability_description = "Eight bolts strike out in a circle.", unlock_rank = 2 },
+            new Spec { tower = "ProjectileTower", name = "Huntmaster", tier = 3, alignments = new[] { A.Ranger, A.Tactician },
+                attack_name = "Arrow", ability_name = "CallTheHunt", color = new Color(0.2f, 0.5f, 0.2f),
+                strength = 12f, strength_velocity = 5f, description = "Shoots arrows for {strength} damage.",
+                ability_description = "Every Ranger shoots two enemies in a circle.", unlock_rank = 2 },
+            new Spec { tower = "BoltTower", name = "Linker", tier = 3, alignments = new[] { A.Conduit, A.Mage },
+                attack_name = "Bolt", ability_name = "Conflux", color = new Color(0.2f, 0.9f, 0.7f),
+                strength = 10f, strength_velocity = 4f, description = "Strikes instantly for {strength}; bonds the nearest tower with a gate.",
+                ability_description = "Bonded towers strike a circle and frenzy.", passive = b.link, unlock_rank = 2 },
+            new Spec { tower = "ProjectileTower", name = "Commander", tier = 4, alignments = new[] { A.Tactician, A.Berserker },
+                attack_name = "Arrow", ability_name = "CallToArms", color = new Color(0.8f, 0.6f, 0.2f),
+                strength = 16f, strength_velocity = 5f, strength_acceleration = 2f,
+                description = "Shoots arrows for {strength} damage.",
+                ability_description = "Nearby units attack, two of them cast, and it attacks for a while.", unlock_rank = 2, cooldown = 12f },
+            new Spec { tower = "BallTower", name = "Orbiter", tier = 4, alignments = new[] { A.Sorcerer, A.Enchanter },
+                attack_name = "Orb", ability_name = "Orbit", color = new Color(0.5f, 0.5f, 1f),
+                strength = 18f, strength_velocity = 6f, strength_acceleration = 2f, range = 3.5f,
+                description = "Sends a rolling orb that hits all it touches for {strength}.",
+                ability_description = "Every tower gets a circling orb; a ball hits around this one.", unlock_rank = 2, cooldown = 12f },
+            new Spec { tower = "ChainTower", name = "Exiler", tier = 4, alignments = new[] { A.Sorcerer, A.Wither },
+                attack_name = "Chain", ability_name = "Exile", color = new Color(0.4f, 0.1f, 0.5f),
+                strength = 14f, strength_velocity = 5f, strength_acceleration = 2f,
+                description = "Lightning jumps between enemies for {strength} damage.",
+                ability_description = "Hits a circle harder for every banish this fight, then banishes it.", unlock_rank = 2, cooldown = 12f },
         };
 
-        /// <summary>A Unit for every tower prefab, in tier order.</summary>
+        /// <summary>A Unit for every spec, on its tower prefab, in tier order.</summary>
         public static List<Unit> Build(IReadOnlyDictionary<Type, Tower> towers, Dictionary<string, AbilityController> abilities, BuffSet b)
         {
             List<Spec> specs = Specs(b);
             var units = new List<Unit>();
-            foreach (var (type, tower) in towers.OrderBy(kv => kv.Key.Name))
+            foreach (Spec spec in specs)
             {
-                Spec spec = specs.First(s => s.tower == type.Name);
+                Tower tower = spec.path_only ? Towers.path_trap : towers.First(kv => kv.Key.Name == spec.tower).Value;
                 units.Add(MakeUnit(spec, tower, abilities[spec.ability_name]));
             }
             return units.OrderBy(u => u.tier).ThenBy(u => u.name).ToList();

@@ -196,14 +196,15 @@ public class JobTests : Session
         }
         // The Mystic (EnchanterTower) stays beside the test cell and speeds up every tower there.
         Assert.True(fight.PlaceUnit(Make("Mystic"), new Vector2Int(8, 4)));
-        // Each other unit's tower in turn on (7,4), by the path's bend, grunts walking by until it
+        // Each other unit's tower in turn on (7,4), by the path's bend (a path-only one on the path
+        // beside it, (6,4)), grunts walking by until it
         // has damaged and killed (the Witch's BuffTower: slowed) or 15 s have passed. A wall never
         // attacks. The Centurion goes last: a sold CenturianTower broke later placements (gaps.md M2).
         var failed = new List<string>();
         foreach (string name in Game.content.units.Select(u => u.name).Where(n => n != "Mystic").OrderBy(n => n == "Centurion"))
         {
             Unit unit = Make(name);
-            Assert.True(fight.PlaceUnit(unit, new Vector2Int(7, 4)), $"{name} placed");
+            Assert.True(fight.PlaceUnit(unit, new Vector2Int(unit.tower_prefab.is_path_only ? 6 : 7, 4)), $"{name} placed");
             Tower tower = fight.GetTowerIfSpawned(unit);
             if (!(unit.attack_speed.value > unit.attack_speed.base_value)) failed.Add($"the Mystic did not speed up {name}");
             var walkers = new List<Enemy>();

@@ -85,7 +85,7 @@ namespace GameHost
                     "secondary_lob", Attacks.lob, "secondary_radius", 0.6f, "secondary_damage_ratio", 0.5f, "effect", circle));
             a["Orbit"] = Controller("Orbit", false, 1.5f,
                 Effect<SpawnRotatingFieldOnTurret>("OrbitOrbs", "orb", Attacks.field, "orb_projectile", Attacks.projectile, "lifetime", 5f,
-                    "orb_attack_speed", 0.5f, "orb_radius", 1f, "rotation_speed", 90f, "start_distance", 1f, "distance_growth", 0f),
+                    "orb_attack_speed", 0.5f, "orb_radius", 0.5f, "rotation_speed", 90f, "start_distance", 1f, "distance_growth", 0f),
                 Effect<BallAbilityEffect>("OrbitBall", "ball", Attacks.ball, "formula", Formula(0f, 0.5f), "attack_speed", 2f, "lifetime", 5f));
             a["Blessing"] = Controller("Blessing", false, 0f,
                 Effect<BuffAlignmentEffect>("BlessingClerics", "type", Alignment.Type.Cleric, "buff", b.empower),

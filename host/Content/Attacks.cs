@@ -163,14 +163,18 @@ namespace GameHost
             return Make.Set(m, "hit_mask", EnemyMask, "hitbox", hitbox, "lifetime", 7f);
         }
 
-        /// <summary>A field (also the rotating orb): kinematic, trigger hitbox off until Enable, no Animator so Close destroys it at once.</summary>
+        /// <summary>
+        /// A field (also the rotating orb): kinematic, trigger hitbox off until Enable, no Animator so
+        /// Close destroys it at once. The hitbox sits on the "Area" child that SetRadius scales, so
+        /// the field hits what its radius covers.
+        /// </summary>
         static Field MakeField()
         {
             GameObject go = Make.Prefab("Field");
             Kinematic(go);
-            CircleCollider2D hitbox = Trigger(go, 0.5f, enabled: false);
             Field f = go.AddComponent<Field>();
             SpriteRenderer sprite = Make.Child<SpriteRenderer>(go, "Area");
+            CircleCollider2D hitbox = Trigger(sprite.gameObject, 0.5f, enabled: false);
             return Make.Set(f, "hit_mask", EnemyMask, "hitbox", hitbox, "scale_object", sprite.gameObject,
                 "colorEvent", Tint(sprite), "timer", 1f / 3f);
         }

@@ -1,5 +1,6 @@
 // The demo content's unit abilities: AbilityController assets holding effects from the targeted
-// and untargeted families, with the VFX circle where an effect draws one.
+// and untargeted families, with the VFX circle where an effect draws one, and trigger assets
+// (line, object, particles) as persistent listeners on some abilities' use event.
 using System.Collections.Generic;
 using UnityEngine;
 

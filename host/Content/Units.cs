@@ -158,7 +158,7 @@ namespace GameHost
             // ---- more units for more abilities, over tiers 1 to 4
             new Spec { tower = "AOEHitTower", name = "Spikes", tier = 1, alignments = new[] { A.Saboteur }, path_only = true,
                 attack_name = "Spikes", ability_name = "Impale", color = new Color(0.5f, 0.45f, 0.4f),
-                strength = 8f, attack_speed = 0.8f, range = 1.5f,
+                strength = 8f, attack_speed = 0.8f, range = 2f,
                 description = "A trap on the path that enemies walk over; stabs around it for {strength}.",
                 ability_description = "Spikes burst in a line from the trap to the target and stun." },
             new Spec { tower = "MultipleTargetProjectileTower", name = "Stalker", tier = 2, alignments = new[] { A.Ranger, A.Assassin },

@@ -21,8 +21,11 @@ namespace GameHost
         public static Shockwave shockwave { get; private set; }
         /// <summary>The line that BoltEffect instantiates per use.</summary>
         public static LineRenderer bolt_line { get; private set; }
-        /// <summary>The gate that the Conduit bonds stretch between two towers.</summary>
+        /// <summary>The gate between a Conduit and its bonded tower.</summary>
         public static ConduitGate conduit_gate { get; private set; }
+        /// <summary>A one-use line (SpawnLineTrigger) and a particle burst (SpawnParticleEffectTrigger).</summary>
+        public static LineRendererEffect line_effect { get; private set; }
+        public static ParticleSystem particles { get; private set; }
 
         /// <summary>How long the VFX circle lives: its "animation" ends with DestroyAfterAnimation.Destroy.</summary>
         public const float EffectLength = 0.3f;
@@ -39,6 +42,12 @@ namespace GameHost
             shockwave = MakeShockwave();
             bolt_line = MakeLine("Bolt Line");
             conduit_gate = MakeConduitGate();
+            line_effect = Make.Add<LineRendererEffect>(MakeLine("Line Effect").gameObject, "length", 0.3f, "color", Color.white);
+            Make.Set(line_effect, "new_line", line_effect.GetComponent<LineRenderer>());
+            particles = Make.Add<ParticleSystem>(Make.Prefab("Particles"));
+            ParticleSystem.MainModule main = particles.main;
+            main.loop = false;
+            main.duration = 1f;
         }
 
         /// <summary>A child sprite, tinted with the unit's colour by the attack's onColorSet.</summary>
@@ -157,14 +166,18 @@ namespace GameHost
             return Make.Set(m, "hit_mask", EnemyMask, "hitbox", hitbox, "lifetime", 7f);
         }
 
-        /// <summary>A field (also the rotating orb): kinematic, trigger hitbox off until Enable, no Animator so Close destroys it at once.</summary>
+        /// <summary>
+        /// A field (also the rotating orb): kinematic, trigger hitbox off until Enable, no Animator so
+        /// Close destroys it at once. The hitbox sits on the "Area" child that SetRadius scales, so
+        /// the field hits what its radius covers.
+        /// </summary>
         static Field MakeField()
         {
             GameObject go = Make.Prefab("Field");
             Kinematic(go);
-            CircleCollider2D hitbox = Trigger(go, 0.5f, enabled: false);
             Field f = go.AddComponent<Field>();
             SpriteRenderer sprite = Make.Child<SpriteRenderer>(go, "Area");
+            CircleCollider2D hitbox = Trigger(sprite.gameObject, 0.5f, enabled: false);
             return Make.Set(f, "hit_mask", EnemyMask, "hitbox", hitbox, "scale_object", sprite.gameObject,
                 "colorEvent", Tint(sprite), "timer", 1f / 3f);
         }

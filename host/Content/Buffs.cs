@@ -45,7 +45,7 @@ namespace GameHost
         // Unit buffs of units' passives, of their towers while placed (base_active_buff, the Witch's
         // hex on other towers) and of the Merchant bonus.
         public UnitBuffController masonry;      // Bulwark: 1 wall when its tower is placed
-        public UnitBuffController conduit_bond; // Stormcaller: bonds the nearest non-Conduit tower through a gate
+        public UnitBuffController conduit_bond; // Stormcaller, Linker: bonds the nearest non-Conduit tower through a gate
         public UnitBuffController boon;         // Prism: its bonded towers' hits strike again with its strength
         public UnitBuffController quick_draw;   // Hunter: 15% to attack again at once
         public UnitBuffController catalyst;     // Splitter: 25% for an enemy buff it applies to land twice
@@ -74,6 +74,12 @@ namespace GameHost
         public TriggerConduitAttacksOnHit conduit_strike; // Stormcaller: bonded towers attack its target
         public BanishDamageModEffect per_banish; // Stormcaller: +10% a banish this fight
         public DistanceDamageModifier far_shot; // Splitter: +25% beyond 2 tiles
+
+        // The abilities' own: the Stalker's marks, the Mire's field.
+        public TrackBuffEffect track;           // the marked enemies, read by ExplodeTracked and ExecuteTracked
+        public EnemyBuffController tracked;     // timed marker holding the track
+        public ApplyBuff apply_track;           // on-hit mark (MultipleTargetProjectileTower)
+        public EnemyBuffController mired;       // untimed slow, removed when the enemy leaves the field
 
         public static BuffSet Build()
         {
@@ -176,6 +182,12 @@ namespace GameHost
             b.conduit_strike = Make.Asset<TriggerConduitAttacksOnHit>("ConduitStrike");
             b.per_banish = Make.Asset<BanishDamageModEffect>("PerBanish", "per_banish_modifier", new Modifier(0f, 0.1f));
             b.far_shot = Make.Asset<DistanceDamageModifier>("FarShot", "_modifier", new Modifier(0f, 0.25f), "is_close_affected", false, "range", 2f);
+            // ---- the abilities' own
+            b.track = Make.Asset<TrackBuffEffect>("Track");
+            b.tracked = EnemyBuff("Tracked", 6f, true, false, 0, true, b.track);
+            b.apply_track = Make.Asset<ApplyBuff>("ApplyTracked", "buff", b.tracked);
+            b.mired = EnemyBuff("Mired", 0f, false, false, 0, false,
+                Make.Asset<SpeedEnemyBuffEffect>("MiredSpeed", "modifier", new Modifier(0f, -0.5f)));
             return b;
         }
 

@@ -56,6 +56,7 @@ namespace GameHost
             Towers.AddOnHit(towers[typeof(RandomLobTower)], b.lucky_coin);
             Towers.AddOnHit(towers[typeof(ClusterLobTower)], b.mire);
             Towers.AddOnHit(towers[typeof(ChainTower)], b.conduit_strike);
+            Towers.AddOnHit(towers[typeof(MultipleTargetProjectileTower)], b.apply_track);   // the Stalker's marks
         }
 
         /// <summary>Buffs a tower gives its unit while it stands in a fight (base_active_buff), and the Witch's hex on towers.</summary>

@@ -46,6 +46,10 @@ public class OnDeathExplodeBuffEffect : EnemyBuffEffect
 
         private void Explode(Enemy e, Damage d)
         {
+            // The corpse of an enemy hit by a tower that has since been sold does not explode.
+            Tower tower = FightManager.instance.GetTowerIfSpawned(unit);
+            if (tower == null) return;
+
             UnitScalingEffect scaling_effect = GameObject.Instantiate(template.effect);
             scaling_effect.transform.position = e.transform.position;
 
@@ -53,7 +57,7 @@ public class OnDeathExplodeBuffEffect : EnemyBuffEffect
 
             // Damage = max health × factor + strength × factor, e.g. 100×0.2 + 50×0.5 = 45. Crit
             // is rolled once, so every target gets the same result.
-            DamageTemplate dmg = new DamageTemplate(FightManager.instance.GetTowerIfSpawned(unit), e.health.max * template.health_scale_factor + unit.strength * template.strength_scale_factor, Damage.Type.Normal, unit.RollCrit());
+            DamageTemplate dmg = new DamageTemplate(tower, e.health.max * template.health_scale_factor + unit.strength * template.strength_scale_factor, Damage.Type.Normal, unit.RollCrit());
 
             // The radius is scaled by the unit's area of effect.
             List<Enemy> enemies = Utilities.GetEnemiesWithinRange(e.transform.position, template.size * unit.area_of_effect);

@@ -21,6 +21,8 @@ namespace GameHost
         public static Shockwave shockwave { get; private set; }
         /// <summary>The line that BoltEffect instantiates per use.</summary>
         public static LineRenderer bolt_line { get; private set; }
+        /// <summary>A mine that hits every enemy within a tile when one sets it off.</summary>
+        public static AOEMine aoe_mine { get; private set; }
 
         /// <summary>How long the VFX circle lives: its "animation" ends with DestroyAfterAnimation.Destroy.</summary>
         public const float EffectLength = 0.3f;
@@ -36,6 +38,7 @@ namespace GameHost
             field = MakeField();
             shockwave = MakeShockwave();
             bolt_line = MakeLine("Bolt Line");
+            aoe_mine = MakeAOEMine();
         }
 
         /// <summary>A child sprite, tinted with the unit's colour by the attack's onColorSet.</summary>
@@ -188,6 +191,16 @@ namespace GameHost
         public static BoltEffect AddBoltEffect(GameObject tower)
         {
             return Make.Add<BoltEffect>(tower, "line_prefab", bolt_line, "length", 0.25f, "color", Color.white);
+        }
+
+        /// <summary>As the mine, plus the range it hits and the VFX circle it leaves.</summary>
+        static AOEMine MakeAOEMine()
+        {
+            GameObject go = Make.Prefab("AOE Mine");
+            CircleCollider2D hitbox = Trigger(go, 0.35f, enabled: false);
+            AOEMine m = go.AddComponent<AOEMine>();
+            Sprite(go, m);
+            return Make.Set(m, "hit_mask", EnemyMask, "hitbox", hitbox, "lifetime", 7f, "range", 1f, "explosion", explosion);
         }
     }
 

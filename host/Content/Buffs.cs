@@ -42,6 +42,14 @@ namespace GameHost
         public ConditionalDamageModEffect on_crit;   // +50% more on crits
         public ConditionalDamageModEffect spell_power; // +50% on spell (ability) damage
 
+        // Enemy buffs that towers apply by hitting or attacking, scaling with the tower's unit.
+        public EnemyBuffController bleed;       // timed, stacking DOT ticking at the tower's attack speed
+        public EnemyBuffController mark;        // timed marker (TrackBuffEffect) with a visual on the enemy
+        public EnemyBuffController burn;        // timed DOT from the tower's strength
+        public EnemyBuffController corpse;      // timed: an enemy that dies with it explodes
+        public EnemyBuffController curse;       // timed, stacking armor loss from the tower's strength
+        public ApplyBuff apply_bleed, apply_mark, apply_burn, apply_corpse;
+
         public static BuffSet Build()
         {
             var b = new BuffSet();
@@ -101,6 +109,25 @@ namespace GameHost
                 "is_crit_checked", true, "is_crit", true);
             b.spell_power = Make.Asset<ConditionalDamageModEffect>("SpellPower", "child", b.plus_half,
                 "is_source_type", true, "source_type", Damage.SourceType.Spell);
+
+            // ---- enemy buffs applied by towers
+            b.bleed = EnemyBuff("Bleed", 4f, true, true, 5, true,
+                Make.Asset<ASScalingDOTEnemyBuffEffect>("BleedDOT", "strength_scale_factor", 0.1f));
+            GameObject marker = Make.Prefab("Mark Visual");
+            Make.Child<SpriteRenderer>(marker, "Sprite");
+            b.mark = EnemyBuff("Mark", 6f, true, false, 0, false, Make.Asset<TrackBuffEffect>("MarkTrack"));
+            ((List<EnemyBuffEffect>)Make.Get(b.mark, "effects")).Add(Make.Asset<ApplyVisualBuffEffect>("MarkVisual", "visual", marker));
+            b.burn = EnemyBuff("Burn", 3f, true, false, 0, true,
+                Make.Asset<ScalingDOTEnemyBuffEffect>("BurnDOT", "strength_scale_factor", 0.25f, "ticks_per_second", 2));
+            b.corpse = EnemyBuff("Corpse Explosion", 3f, true, false, 0, false,
+                Make.Asset<OnDeathExplodeBuffEffect>("CorpseExplode", "effect", Attacks.explosion, "size", 1f,
+                    "health_scale_factor", 0.2f, "strength_scale_factor", 0.5f));
+            b.curse = EnemyBuff("Curse", 4f, true, true, 5, true,
+                Make.Asset<ScalingReduceArmorEnemyBuffEffect>("CurseArmor", "ratio", 0.5f));
+            b.apply_bleed = Make.Asset<ApplyBuff>("ApplyBleed", "buff", b.bleed);
+            b.apply_mark = Make.Asset<ApplyBuff>("ApplyMark", "buff", b.mark);
+            b.apply_burn = Make.Asset<ApplyBuff>("ApplyBurn", "buff", b.burn);
+            b.apply_corpse = Make.Asset<ApplyBuff>("ApplyCorpse", "buff", b.corpse);
             return b;
         }
 

@@ -45,6 +45,11 @@ namespace GameHost
             Towers.AddOnHit(towers[typeof(RotatingHitboxTower)], b.sting);
             Towers.AddOnHit(towers[typeof(ChainTower)], b.spark_chance);
             Towers.AddOnHit(towers[typeof(ShockwaveTower)], b.apply_shred);
+            Towers.AddOnHit(towers[typeof(RepeatProjectileTower)], b.apply_bleed);
+            Towers.AddOnHit(towers[typeof(MultipleTargetProjectileTower)], b.apply_mark);
+            Towers.AddOnHit(towers[typeof(MineTower)], b.apply_burn);
+            Towers.AddOnHit(towers[typeof(LobTower)], b.apply_corpse);
+            Make.Set(towers[typeof(BuffTower)], "on_attack_buff", b.curse);  // on each attack, to all in range
         }
 
         /// <summary>

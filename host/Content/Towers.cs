@@ -63,7 +63,7 @@ namespace GameHost
                 "range_multiplier", 1f));
             Add(RotatingHitbox());
             Add(Pulse());
-            Add(Root<MineTower>("Mine Tower", "mine", Attacks.mine, "base_mine_count", 1, "mine_count_per_rank", 0,
+            Add(Root<MineTower>("Mine Tower", "mine", Attacks.aoe_mine, "base_mine_count", 1, "mine_count_per_rank", 0,
                 "throw_speed", 7f));
             Add(Root<RotatingOrbTower>("Rotating Orb Tower", "orb", Attacks.field, "orb_projectile", Attacks.projectile,
                 "lifetime", 4f, "orb_attack_speed", 0.5f, "orb_radius", 1f, "rotation_speed", 90f, "start_distance", 1f,
@@ -71,6 +71,10 @@ namespace GameHost
             Add(Buff());
             Add(Root<EnchanterTower>("Enchanter Tower", "nearby_unit_buff", BuffSet.UnitAttackSpeed("Enchanted", 0.25f), "can_buff_self", false));
             Add(Root<WallTower>("Wall Tower"));
+
+            // The smash leaves a VFX circle of its radius at the target.
+            Make.Listen(towers[typeof(AOEHitTower)], "on_attack_enemy", Make.Add<SpawnScalingObjectEffect>(towers[typeof(AOEHitTower)].gameObject,
+                "to_spawn", Attacks.explosion, "is_scale_override", true, "radius", 1f), nameof(SpawnScalingObjectEffect.SpawnEffect));
             return towers;
         }
 

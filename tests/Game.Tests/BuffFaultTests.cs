@@ -85,7 +85,7 @@ public class BuffFaultTests : Session
     [Fact]
     public void Oracle_shots_leave_no_incoming_damage_behind()
     {
-        StartRun();
+        StartRun(7);
         Place(Give("Oracle"), 7, 6);
         Run("wait 3", "click NextWave");
         int most_noted = 0, hits = 0;

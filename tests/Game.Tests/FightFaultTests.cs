@@ -1,5 +1,5 @@
 // The fight faults of issue 5 (../shared/gaps.md H1-H4, M1, M2), one short test each: the host's
-// first fight (the map Crossing; its boss the Spider Queen with seed 1, the Ogre with seed 3)
+// first fight (the map Crossing; its boss the Ogre with seeds 1 and 7)
 // played in process, units given as the shop would give them and placed with the commands, then
 // the fight run with `wait`.
 using System.Collections.Generic;
@@ -25,7 +25,7 @@ public class FightFaultTests : Session
     [InlineData(true)]
     public void A_boss_reaching_the_goal_with_a_shield_or_banish_chance_ends_the_fight(bool banish)
     {
-        StartRun(3);
+        StartRun(7);
         Assert.Equal("Ogre", fight.fight_info.boss.name);
         if (banish) GameManager.player.banish_chance.ApplyModifier(new Modifier(1f, 0f));
         else fight.GainShield(1);

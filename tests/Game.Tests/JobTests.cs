@@ -141,7 +141,7 @@ public class JobTests : Session
     [Fact] // 5
     public void Fight_sends_waves_from_the_entrances_along_the_path_pays_for_them_and_ends_after_the_last()
     {
-        StartRun(3); // the Ogre's fight: with no towers every enemy walks into the goal
+        StartRun(7); // the Ogre's fight: with no towers every enemy walks into the goal
         IMapInfo map = fight.map;
         var entrances = map.GetTilesOfType(Map.Tile.Type.Entrance).Select(t => (Vector2)t.position + Vector2.one / 2).ToList();
         var spawns = new List<(Enemy enemy, Vector2 at)>();
@@ -322,7 +322,7 @@ public class JobTests : Session
     [Fact] // 9
     public void Elite_wave_enemies_carry_their_bonus_and_the_boss_wave_brings_the_hatching_Spider_Queen()
     {
-        StartRun(); // the fifth wave is elite (a shield each), the sixth the Spider Queen's
+        StartRun(517); // the fifth wave is elite (a shield each), the sixth the Spider Queen's
         Assert.Equal("Elite Shield | A plain walker.", Text("Description/text", Run("hover Wave#5", "show")));
         Assert.Equal("Spider Queen", Text("Wave/boss"));
         var spawns = new List<(int wave, Enemy enemy, Vector2 at)>();
@@ -413,7 +413,7 @@ public class JobTests : Session
     [Fact] // 10 and 11
     public void Lost_run_shows_its_stats_and_is_saved_to_the_history_with_each_stage()
     {
-        StartRun(3); // no towers: every enemy takes a life; 15 in the first fight, the rest in the second
+        StartRun(7); // no towers: every enemy takes a life; 17 in the first fight, the rest in the second
         var lost = new List<int>();
         int lives = 20;
         for (int step = 0; step < 2000 && Text("Heading") != "Defeat"; step++)
@@ -457,7 +457,7 @@ public class JobTests : Session
     [Fact] // 12
     public void Popups_show_for_a_tower_an_enemy_an_alignment_and_an_ability_and_a_drag_sets_targeting()
     {
-        StartRun();
+        StartRun(517);
         Run("key G");
         Buy("Archer");
         Run("click Archer", "press 5.5 2.5");

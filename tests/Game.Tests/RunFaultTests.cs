@@ -1,7 +1,7 @@
 // The faults around the run (../shared/gaps.md R1 to R5; a targeted item with no units; a shop
 // upgrade at the last level), one short test each: the host's session played in process as a
 // player would (Game.Boot + Game.Run).
-// Seed 3: the first fight is on Crossing against the Ogre, and the RangerBadge (the targeted item)
+// Seed 3: the first fight is on Crossing against the Warlord, and the RangerBadge (the targeted item)
 // is the third item offered after it.
 using System;
 using System.Collections.Generic;

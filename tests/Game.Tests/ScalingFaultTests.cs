@@ -8,9 +8,9 @@ using Xunit;
 public class ScalingFaultTests : Session
 {
     /// <summary>Boots and sets the unit's passive buff before Start, as its asset would hold it.</summary>
-    void StartRunWithPassive(string unit, UnitBuffController passive)
+    void StartRunWithPassive(string unit, UnitBuffController passive, int seed = 1)
     {
-        Boot();
+        Boot(seed);
         Make.Set(UnitList.GetUnit(unit), "passive_buff", passive);
         Run("click Start", "wait 2");
         Assert.True(Singleton<FightManager>.has_instance && fight.fight_info != null, "the run's first fight is loaded");
@@ -79,7 +79,7 @@ public class ScalingFaultTests : Session
     {
         StartRunWithPassive("Bulwark", BuffSet.UnitBuff("Bounty", 0f, false,
             Make.Asset<OnEnemyDieGainGoldBuffEffect>("BountyGold", "gold", 1),
-            Make.Asset<StatPerBanishBuffEffect>("BanishStrength", "is_strength", true, "per_banish_modifier", new Modifier(1f, 0f))));
+            Make.Asset<StatPerBanishBuffEffect>("BanishStrength", "is_strength", true, "per_banish_modifier", new Modifier(1f, 0f))), 405);
         Unit bulwark = Give("Bulwark");
         float strength = bulwark.strength;
         for (int encounter = 1; encounter <= 2; encounter++)

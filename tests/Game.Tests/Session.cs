@@ -23,8 +23,8 @@ public abstract class Session : IDisposable
     protected static Player player => GameManager.player;
     protected static FightManager fight => Singleton<FightManager>.instance;
 
-    /// <summary>A fresh session, the run history in this test's own folder. Seed 1: the first
-    /// fight is on Crossing against the Spider Queen; seed 3: Crossing against the Ogre.</summary>
+    /// <summary>A fresh session, the run history in this test's own folder. Seeds 1 and 7: the
+    /// first fight is on Crossing against the Ogre; seed 3: the Warlord; seed 517: the Spider Queen.</summary>
     protected void Boot(int seed = 1) => Game.Boot(seed, Path.Combine(data, "save"));
 
     /// <summary>Boots and presses Start: the first fight's shop, before the fight.</summary>

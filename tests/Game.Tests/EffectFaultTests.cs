@@ -74,8 +74,8 @@ public class EffectFaultTests : Session
         NoExceptions();
     }
 
-    // G15: a boss with FreezeUnits stuns and silences a tower when its health falls below half;
-    // the tower thaws when the boss dies.
+    // G15: the Frost Giant (FreezeUnits) stuns and silences a tower when its health falls below
+    // two thirds; the tower thaws when the boss dies.
     [Fact]
     public void A_freezing_boss_thaws_the_tower_when_it_dies()
     {
@@ -85,8 +85,7 @@ public class EffectFaultTests : Session
         Enemy boss = null;
         fight.onEnemySpawn += e => { if (e.tier == Enemy.Tier.Boss) boss = e; };
         Run("click NextWave", "wait 0.5");
-        fight.SpawnEnemy(Game.content.bosses.Single(e => e.name == "Ogre"), new Vector2(0.5f, 1.5f));
-        Make.Add<FreezeUnits>(boss.gameObject, "enemy", boss, "breakpoints", 1);
+        fight.SpawnEnemy(Game.content.bosses.Single(e => e.name == "Frost Giant"), new Vector2(0.5f, 1.5f));
         Run("wait 0.1");
         Hurt(boss, boss.health.max * 0.6f);
         Assert.True(archer.is_stunned && archer.is_silenced, "the Archer is frozen");

@@ -26,6 +26,8 @@ namespace GameHost
         /// <summary>A one-use line (SpawnLineTrigger) and a particle burst (SpawnParticleEffectTrigger).</summary>
         public static LineRendererEffect line_effect { get; private set; }
         public static ParticleSystem particles { get; private set; }
+        /// <summary>A mine that hits every enemy within a tile when one sets it off.</summary>
+        public static AOEMine aoe_mine { get; private set; }
 
         /// <summary>How long the VFX circle lives: its "animation" ends with DestroyAfterAnimation.Destroy.</summary>
         public const float EffectLength = 0.3f;
@@ -48,6 +50,7 @@ namespace GameHost
             ParticleSystem.MainModule main = particles.main;
             main.loop = false;
             main.duration = 1f;
+            aoe_mine = MakeAOEMine();
         }
 
         /// <summary>A child sprite, tinted with the unit's colour by the attack's onColorSet.</summary>
@@ -222,6 +225,16 @@ namespace GameHost
             hitbox.isTrigger = true;
             hitbox.enabled = false;
             return Make.Add<ConduitGate>(go, "hit_mask", EnemyMask, "hitbox", hitbox, "pivot", pivot);
+        }
+
+        /// <summary>As the mine, plus the range it hits and the VFX circle it leaves.</summary>
+        static AOEMine MakeAOEMine()
+        {
+            GameObject go = Make.Prefab("AOE Mine");
+            CircleCollider2D hitbox = Trigger(go, 0.35f, enabled: false);
+            AOEMine m = go.AddComponent<AOEMine>();
+            Sprite(go, m);
+            return Make.Set(m, "hit_mask", EnemyMask, "hitbox", hitbox, "lifetime", 7f, "range", 1f, "explosion", explosion);
         }
     }
 

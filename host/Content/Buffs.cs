@@ -75,11 +75,17 @@ namespace GameHost
         public BanishDamageModEffect per_banish; // Stormcaller: +10% a banish this fight
         public DistanceDamageModifier far_shot; // Splitter: +25% beyond 2 tiles
 
-        // The abilities' own: the Stalker's marks, the Mire's field.
-        public TrackBuffEffect track;           // the marked enemies, read by ExplodeTracked and ExecuteTracked
-        public EnemyBuffController tracked;     // timed marker holding the track
-        public ApplyBuff apply_track;           // on-hit mark (MultipleTargetProjectileTower)
+        // The abilities' own: the Mire's field.
         public EnemyBuffController mired;       // untimed slow, removed when the enemy leaves the field
+
+        // Enemy buffs that towers apply by hitting or attacking, scaling with the tower's unit.
+        public EnemyBuffController bleed;       // timed, stacking DOT ticking at the tower's attack speed
+        public EnemyBuffController mark;        // timed marker with a visual on the enemy (Hunter, Stalker)
+        public TrackBuffEffect track;           // the marked enemies, read by the Stalker's ExplodeTracked and ExecuteTracked
+        public EnemyBuffController burn;        // timed DOT from the tower's strength
+        public EnemyBuffController corpse;      // timed: an enemy that dies with it explodes
+        public EnemyBuffController curse;       // timed, stacking armor loss from the tower's strength
+        public ApplyBuff apply_bleed, apply_mark, apply_burn, apply_corpse;
 
         public static BuffSet Build()
         {
@@ -183,11 +189,28 @@ namespace GameHost
             b.per_banish = Make.Asset<BanishDamageModEffect>("PerBanish", "per_banish_modifier", new Modifier(0f, 0.1f));
             b.far_shot = Make.Asset<DistanceDamageModifier>("FarShot", "_modifier", new Modifier(0f, 0.25f), "is_close_affected", false, "range", 2f);
             // ---- the abilities' own
-            b.track = Make.Asset<TrackBuffEffect>("Track");
-            b.tracked = EnemyBuff("Tracked", 6f, true, false, 0, true, b.track);
-            b.apply_track = Make.Asset<ApplyBuff>("ApplyTracked", "buff", b.tracked);
             b.mired = EnemyBuff("Mired", 0f, false, false, 0, false,
                 Make.Asset<SpeedEnemyBuffEffect>("MiredSpeed", "modifier", new Modifier(0f, -0.5f)));
+
+            // ---- enemy buffs applied by towers
+            b.bleed = EnemyBuff("Bleed", 4f, true, true, 5, true,
+                Make.Asset<ASScalingDOTEnemyBuffEffect>("BleedDOT", "strength_scale_factor", 0.1f));
+            GameObject marker = Make.Prefab("Mark Visual");
+            Make.Child<SpriteRenderer>(marker, "Sprite");
+            b.track = Make.Asset<TrackBuffEffect>("MarkTrack");
+            b.mark = EnemyBuff("Mark", 6f, true, false, 0, false, b.track);
+            ((List<EnemyBuffEffect>)Make.Get(b.mark, "effects")).Add(Make.Asset<ApplyVisualBuffEffect>("MarkVisual", "visual", marker));
+            b.burn = EnemyBuff("Burn", 3f, true, false, 0, true,
+                Make.Asset<ScalingDOTEnemyBuffEffect>("BurnDOT", "strength_scale_factor", 0.25f, "ticks_per_second", 2));
+            b.corpse = EnemyBuff("Corpse Explosion", 3f, true, false, 0, false,
+                Make.Asset<OnDeathExplodeBuffEffect>("CorpseExplode", "effect", Attacks.explosion, "size", 1f,
+                    "health_scale_factor", 0.2f, "strength_scale_factor", 0.5f));
+            b.curse = EnemyBuff("Curse", 4f, true, true, 5, true,
+                Make.Asset<ScalingReduceArmorEnemyBuffEffect>("CurseArmor", "ratio", 0.5f));
+            b.apply_bleed = Make.Asset<ApplyBuff>("ApplyBleed", "buff", b.bleed);
+            b.apply_mark = Make.Asset<ApplyBuff>("ApplyMark", "buff", b.mark);
+            b.apply_burn = Make.Asset<ApplyBuff>("ApplyBurn", "buff", b.burn);
+            b.apply_corpse = Make.Asset<ApplyBuff>("ApplyCorpse", "buff", b.corpse);
             return b;
         }
 

@@ -56,7 +56,11 @@ namespace GameHost
             Towers.AddOnHit(towers[typeof(RandomLobTower)], b.lucky_coin);
             Towers.AddOnHit(towers[typeof(ClusterLobTower)], b.mire);
             Towers.AddOnHit(towers[typeof(ChainTower)], b.conduit_strike);
-            Towers.AddOnHit(towers[typeof(MultipleTargetProjectileTower)], b.apply_track);   // the Stalker's marks
+            Towers.AddOnHit(towers[typeof(RepeatProjectileTower)], b.apply_bleed);
+            Towers.AddOnHit(towers[typeof(MultipleTargetProjectileTower)], b.apply_mark);
+            Towers.AddOnHit(towers[typeof(MineTower)], b.apply_burn);
+            Towers.AddOnHit(towers[typeof(LobTower)], b.apply_corpse);
+            Make.Set(towers[typeof(BuffTower)], "on_attack_buff", b.curse);  // on each attack, to all in range
         }
 
         /// <summary>Buffs a tower gives its unit while it stands in a fight (base_active_buff), and the Witch's hex on towers.</summary>

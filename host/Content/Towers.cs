@@ -66,7 +66,7 @@ namespace GameHost
                 "range_multiplier", 1f));
             Add(RotatingHitbox());
             Add(Pulse());
-            Add(Root<MineTower>("Mine Tower", "mine", Attacks.mine, "base_mine_count", 1, "mine_count_per_rank", 0,
+            Add(Root<MineTower>("Mine Tower", "mine", Attacks.aoe_mine, "base_mine_count", 1, "mine_count_per_rank", 0,
                 "throw_speed", 7f));
             Add(Root<RotatingOrbTower>("Rotating Orb Tower", "orb", Attacks.field, "orb_projectile", Attacks.projectile,
                 "lifetime", 4f, "orb_attack_speed", 0.5f, "orb_radius", 1f, "rotation_speed", 90f, "start_distance", 1f,
@@ -76,6 +76,10 @@ namespace GameHost
             Add(Root<WallTower>("Wall Tower"));
             Visuals(towers);
             path_trap = Targeting<AOEHitTower>("Spike Trap", "radius", 1f, "on_main_target_hit", AbilitySet.OnHits(), "_is_path_only", true);
+
+            // The smash leaves a VFX circle of its radius at the target.
+            Make.Listen(towers[typeof(AOEHitTower)], "on_attack_enemy", Make.Add<SpawnScalingObjectEffect>(towers[typeof(AOEHitTower)].gameObject,
+                "to_spawn", Attacks.explosion, "is_scale_override", true, "radius", 1f), nameof(SpawnScalingObjectEffect.SpawnEffect));
             return towers;
         }
 

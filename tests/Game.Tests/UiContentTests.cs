@@ -1,17 +1,21 @@
 // The fight scene's ranking of the player's units (TrackerStatPanel), driven in process as a
 // player would (Session.cs), asserting on what `show` prints.
+using System;
+using System.Linq;
 using Xunit;
 
 public class UiContentTests : Session
 {
-    /// <summary>The ranking shows the stat and scope, and the units in this order, top first.</summary>
-    static string Ranks(string stat, string scope, params string[] names)
+    /// <summary>The ranking shows the stat and scope, and the player's units top first by that
+    /// figure of their trackers, with its whole part.</summary>
+    static void Ranks(string stat, string scope, Func<Unit, float> figure)
     {
         string show = Show();
         Assert.Equal(stat, Text("Ranking/Stat", show));
         Assert.Equal(scope, Text("Ranking/Scope", show));
-        Assert.Equal(names, Texts("Ranked/tower_name", show));
-        return show;
+        var ranked = player.unit_list.OrderByDescending(figure).ToList();
+        Assert.Equal(ranked.Select(u => u.name), Texts("Ranked/tower_name", show));
+        Assert.Equal(ranked.Select(u => $"{(int)figure(u)}"), Texts("Ranked/count", show));
     }
 
     [Fact]
@@ -26,19 +30,18 @@ public class UiContentTests : Session
 
         // The next fight's scene ranks the units by kills over the whole run; the buttons turn it
         // to damage and back, and to this fight's figures and back.
-        string show = Ranks("kills", "game", "Zapper", "Archer");
-        Assert.Equal(new[] { $"{zapper.tracker.kills.value}", $"{archer.tracker.kills.value}" }, Texts("Ranked/count", show));
+        Ranks("kills", "game", u => u.tracker.kills.value);
         Run("click Ranking/NextStat");
-        Ranks("damage", "game", "Archer", "Zapper");
+        Ranks("damage", "game", u => u.tracker.damage.value);
         Run("click Ranking/PreviousStat");
-        Ranks("kills", "game", "Zapper", "Archer");
+        Ranks("kills", "game", u => u.tracker.kills.value);
 
         Place(zapper, 8, 4);
         Run("click NextWave", "wait 10", "click Ranking/NextStat", "click Ranking/NextScope");
-        show = Ranks("damage", "encounter", "Zapper", "Archer");
-        Assert.Equal("0", Texts("Ranked/count", show)[1]);
+        Ranks("damage", "encounter", u => u.last_fight_tracker.damage.value);
+        Assert.Equal(0f, archer.last_fight_tracker.damage.value);
         Run("click Ranking/PreviousScope");
-        Ranks("damage", "game", "Archer", "Zapper");
+        Ranks("damage", "game", u => u.tracker.damage.value);
         NoExceptions();
     }
 }

@@ -198,8 +198,8 @@ namespace GameHost
             GameObject marker = Make.Prefab("Mark Visual");
             Make.Child<SpriteRenderer>(marker, "Sprite");
             b.track = Make.Asset<TrackBuffEffect>("MarkTrack");
-            b.mark = EnemyBuff("Mark", 6f, true, false, 0, false, b.track);
-            ((List<EnemyBuffEffect>)Make.Get(b.mark, "effects")).Add(Make.Asset<ApplyVisualBuffEffect>("MarkVisual", "visual", marker));
+            b.mark = EnemyBuff("Mark", 6f, true, false, 0, false, b.track,
+                Make.Asset<ApplyVisualBuffEffect>("MarkVisual", "visual", marker));
             b.burn = EnemyBuff("Burn", 3f, true, false, 0, true,
                 Make.Asset<ScalingDOTEnemyBuffEffect>("BurnDOT", "strength_scale_factor", 0.25f, "ticks_per_second", 2));
             b.corpse = EnemyBuff("Corpse Explosion", 3f, true, false, 0, false,
@@ -222,9 +222,9 @@ namespace GameHost
 
         /// <summary>An enemy buff: timed when duration > 0 (× the source's buff_duration), else until removed.</summary>
         public static EnemyBuffController EnemyBuff(string name, float duration, bool unique, bool stack,
-            int max_stacks, bool refresh, EnemyBuffEffect effect) =>
+            int max_stacks, bool refresh, params EnemyBuffEffect[] effects) =>
             Make.Asset<EnemyBuffController>(name,
-                "effects", new List<EnemyBuffEffect> { effect },
+                "effects", new List<EnemyBuffEffect>(effects),
                 "_duration", duration,
                 "is_unique", unique,
                 "can_stack", stack,

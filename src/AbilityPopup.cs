@@ -29,8 +29,7 @@ public class AbilityPopup : MonoBehaviour
         ability_name.text = "Ability";
         description.text = ability.description;
 
-        // Ranks are stored from zero but shown from one, so unlock_rank 0 reads as Rank 1.
-        rank_unlock.text = "Unlocked at Rank " + (ability.unlock_rank + 1);
+        rank_unlock.text = "Unlocked at Rank " + ability.unlock_rank;
 
         targeted.text = ability.is_targeted ? "Targeted" : "Untargeted";
 

@@ -60,4 +60,9 @@ public class ResourceStat : Stat
     /// A ResourceStat reads as its current amount; (float)(Stat)health reads as max.
     /// </summary>
     public static implicit operator float(ResourceStat stat) { return stat.value; }
+
+    public override string ToString()
+    {
+        return value.ToString();
+    }
 }

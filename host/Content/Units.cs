@@ -215,10 +215,10 @@ namespace GameHost
                 strength = 18f, strength_velocity = 6f, strength_acceleration = 2f, range = 3.5f,
                 description = "Sends a rolling orb that hits all it touches for {strength}.",
                 ability_description = "Every tower gets a circling orb; a ball hits around this one.", unlock_rank = 2, cooldown = 12f },
-            new Spec { tower = "ChainTower", name = "Exiler", tier = 4, alignments = new[] { A.Sorcerer, A.Wither },
-                attack_name = "Chain", ability_name = "Exile", color = new Color(0.4f, 0.1f, 0.5f),
+            new Spec { tower = "ArcLaserTower", name = "Exiler", tier = 4, alignments = new[] { A.Sorcerer, A.Wither },
+                attack_name = "Laser arc", ability_name = "Exile", color = new Color(0.4f, 0.1f, 0.5f),
                 strength = 14f, strength_velocity = 5f, strength_acceleration = 2f,
-                description = "Lightning jumps between enemies for {strength} damage.",
+                description = "Sweeps lasers across an arc for {strength} damage and may banish.",
                 ability_description = "Hits a circle harder for every banish this fight, then banishes it.", unlock_rank = 2, cooldown = 12f },
         };
 

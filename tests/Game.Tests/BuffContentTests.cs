@@ -19,4 +19,19 @@ public class BuffContentTests : Session
         Assert.Equal(16f * 1.15f, reaper.strength.value, 3);
         NoExceptions();
     }
+
+    // The Stormcaller's hits make the towers bonded to it attack the same enemy: the Exiler, out
+    // of its own reach of the path, lands only those bonus attacks, and the fight goes on.
+    [Fact]
+    public void A_bonded_Exiler_attacks_what_the_Stormcaller_hits()
+    {
+        StartRun();
+        Unit stormcaller = Give("Stormcaller"), exiler = Give("Exiler");
+        Place(exiler, 2, 7);
+        Place(stormcaller, 5, 6);
+        Assert.Contains(exiler, stormcaller.bonds);
+        Run("click NextWave", "wait 10");
+        Assert.True(exiler.last_fight_tracker.damage.value > 0f, "the Exiler's bonus attacks hit");
+        NoExceptions();
+    }
 }

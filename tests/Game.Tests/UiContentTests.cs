@@ -1,7 +1,8 @@
-// The fight scene's ranking of the player's units (TrackerStatPanel), driven in process as a
-// player would (Session.cs), asserting on what `show` prints.
+// The fight scene's ranking of the player's units (TrackerStatPanel) and its popups, driven in
+// process as a player would (Session.cs), asserting on what `show` prints.
 using System;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class UiContentTests : Session
@@ -42,6 +43,33 @@ public class UiContentTests : Session
         Assert.Equal(0f, archer.last_fight_tracker.damage.value);
         Run("click Ranking/PreviousScope");
         Ranks("damage", "game", u => u.tracker.damage.value);
+        NoExceptions();
+    }
+
+    // The enemy popup gives the health an enemy has left, and the ability popup the rank at which
+    // the ability's button first takes a click.
+    [Fact]
+    public void Popups_show_an_enemys_health_left_and_the_rank_that_unlocks_an_ability()
+    {
+        StartRun();
+        Run("key G", "click UpgradeShop", "click UpgradeShop");
+        Unit seer = Buy("Seer");
+        Place(seer, 5, 2);
+        Run("click NextWave", "wait 4");
+        Enemy enemy = UnityEngine.Object.FindObjectsOfType<Enemy>().First(e => !e.health.IsFull());
+        Vector2 at = enemy.transform.position;
+        string show = Run(FormattableString.Invariant($"point {at.x} {at.y}"), "wait 0.05", "show");
+        Assert.Equal("Health " + enemy.health.value, Text("EnemyPopup/health", show));
+        show = Run("hover Seer/Ability", "wait 5", "show");   // past the cooldown begun on placing
+        Assert.Equal("Unlocked at Rank 2", Text("AbilityPopup/rank_unlock", show));
+        Assert.Equal(("Lv. 1", "Seer  [disabled]"), (Text("Unit/level_label", show), Text("Ability/text", show)));
+
+        Buy("Seer");
+        Buy("Seer");
+        NextFight();
+        Place(seer, 5, 2);
+        show = Run("click NextWave", "wait 9", "show");
+        Assert.Equal(("Lv. 2", "Seer"), (Text("Unit/level_label", show), Text("Ability/text", show)));
         NoExceptions();
     }
 }

@@ -219,7 +219,7 @@ public class FightUIManager : MonoBehaviour
         var source = (Vector2)Singleton<FightManager>.instance.GetTowerIfSpawned(unit).transform.position;
         highlight_object.HighlightPosition(source, ability.cast_range);
 
-        while (!Input.GetKeyDown(KeyCode.Escape) || !Input.GetKeyDown(KeyCode.Escape))
+        while (!Input.GetKeyDown(KeyCode.Space) && !Input.GetKeyDown(KeyCode.Escape))
         {
             var position = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
             // Targets beyond cast range are pulled back onto the range circle along the line from
@@ -250,6 +250,8 @@ public class FightUIManager : MonoBehaviour
         if(targeting_routine != null)
         {
             StopCoroutine(targeting_routine);
+            // A stopped ability routine never reaches its own cleanup.
+            ability_highlight_object.gameObject.SetActive(false);
         }
         targeting_routine = StartCoroutine(UnitPlacementRoutine(button.unit));
     }
@@ -259,6 +261,8 @@ public class FightUIManager : MonoBehaviour
         if(targeting_routine != null)
         {
             StopCoroutine(targeting_routine);
+            // A stopped ability routine never reaches its own cleanup.
+            ability_highlight_object.gameObject.SetActive(false);
         }
         targeting_routine = StartCoroutine(WallPlacementRoutine());
     }
@@ -325,6 +329,7 @@ public class FightUIManager : MonoBehaviour
 
     void OnDestroy()
     {
+        GameManager.player.onLiveLost -= UpdateLives;
         GameManager.player.units.onUnitAdded -= AddUnitButton;
         GameManager.player.units.onUnitRemoved -= RemoveUnitButton;
     }

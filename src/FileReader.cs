@@ -31,12 +31,13 @@ public class FileReader : MonoBehaviour
         try
         {
             var bf = new BinaryFormatter();
+            bf.Binder = new HistoryBinder();
             history = (GameHistory)bf.Deserialize(s);
         }
         catch (SerializationException e)
         {
             Debug.Log("Failed to deserialize. Reason: " + e.Message);
-            throw;
+            return;
         }
         finally
         {
@@ -51,6 +52,21 @@ public class FileReader : MonoBehaviour
             });
     }
 
+    /// <summary>
+    /// Lets a replay file make only the history's own types; any other type fails the read.
+    /// </summary>
+    private class HistoryBinder : SerializationBinder
+    {
+        static readonly Type[] history_types = { typeof(GameHistory), typeof(StageStat), typeof(UnitStat), typeof(List<StageStat>), typeof(List<UnitStat>), typeof(StageStat[]), typeof(UnitStat[]) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            var type = history_types.FirstOrDefault(t => t.FullName == typeName);
+            if (type == null)
+                throw new SerializationException("Not a replay type: " + typeName);
+            return type;
+        }
+    }
 }
 
 

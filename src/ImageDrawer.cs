@@ -49,9 +49,9 @@ public class ImageDrawer : Singleton<ImageDrawer> {
                 for (int k = 0; k < texture.height; k++) {
                     Color current = texture.GetPixel(j, k);
                     Color.RGBToHSV(current, out float h, out float s, out float v);
-                    // Lowers saturation by darken and applies at once rather than queuing; a
-                    // result below zero is left to HSVToRGB to handle.
-                    texture.SetPixel(j, k, Color.HSVToRGB(h, s - darken, v));
+                    // Lowers brightness by darken, not below black, and applies at once rather
+                    // than queuing.
+                    texture.SetPixel(j, k, Color.HSVToRGB(h, s, Mathf.Max(0, v - darken)));
                 }
             }
 

@@ -66,7 +66,7 @@ public class ObjectHoverManager : Singleton<ObjectHoverManager>
             // Hover is cleared while highlighted is still the old value, since SetHover returns
             // early once a highlight exists.
             SetHover(null);
-            if (highlighted)
+            if (is_highlighted)
                 ClearHover(highlighted);
 
             highlighted = highlight;
@@ -227,7 +227,8 @@ public class ObjectHoverManager : Singleton<ObjectHoverManager>
         if (highlighted != null)
             return;
 
-        if (hovered)
+        // A destroyed hover compares equal to null but still has its circle and listener to clear.
+        if ((object)hovered != null)
             ClearHover(hovered);
 
         hovered = new_hover;

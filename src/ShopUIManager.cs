@@ -186,7 +186,7 @@ public class ShopUIManager : MonoBehaviour
 		buttons.Remove(unit);
 	}
 
-	void OnDisable()
+	void OnDestroy()
 	{
 		// Unsubscribes only while the GameManager still exists, so teardown does not touch a
 		// destroyed singleton.

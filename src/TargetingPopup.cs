@@ -81,6 +81,7 @@ public class TargetingPopup : Singleton<TargetingPopup>
         child_transform.gameObject.SetActive(false);
         if (is_canceled)
         {
+            last_image.enabled = false;
             current = null;
             return;
         }

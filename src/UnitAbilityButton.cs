@@ -60,7 +60,8 @@ public class UnitAbilityButton : MonoBehaviour, IPointerClickHandler
         text.text = unit.name;
 		button.interactable = unit.ability.IsAvailable();
         border.enabled = unit.ability.mode == CastMode.Auto;
-        // Subscribed on every call, so each Load adds another OnPlaced handler.
+        // Unsubscribed first, so a button loaded again keeps one OnPlaced handler.
+        Singleton<FightManager>.instance.onUnitPlaced -= OnPlaced;
         Singleton<FightManager>.instance.onUnitPlaced += OnPlaced;
         this.on_click = on_click;
 	}

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using GameHost;
 using UnityEngine;
 using Xunit;
@@ -440,9 +441,13 @@ public class JobTests : Session
         // The run is saved, and listed on the Stats screen in a later session.
         string[] saved = Directory.GetFiles(Path.Combine(data, "save", "Replays"), "*.rep");
         Assert.Single(saved);
+        // A corrupt file and one that holds no run, newer than it, are passed over.
+        File.WriteAllText(Path.Combine(data, "save", "Replays", "corrupt.rep"), "not a run");
+        using (var other = File.Create(Path.Combine(data, "save", "Replays", "other.rep")))
+            new BinaryFormatter().Serialize(other, new List<string> { "not a run" });
         Boot();
         show = Run("click Stats", "wait 2", "show");
-        Assert.Equal(Path.GetFileNameWithoutExtension(saved[0]), Text("Run/title", show));
+        Assert.Equal(new[] { Path.GetFileNameWithoutExtension(saved[0]) }, Texts("Run/title", show));
         Assert.Equal("Stages Completed: 1", Text("Run/stages", show));
         // Choosing it shows its totals and a button for each stage; a stage shows its own stats.
         show = Run("click Run", "wait 0.1", "show");

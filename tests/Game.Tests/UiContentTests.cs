@@ -1,8 +1,11 @@
-// The fight scene's ranking of the player's units (TrackerStatPanel) and its popups, driven in
-// process as a player would (Session.cs), asserting on what `show` prints.
+// The fight scene's ranking of the player's units (TrackerStatPanel), its popups, range circle,
+// targeting wheel and ability aiming, driven in process as a player would (Session.cs).
 using System;
 using System.Linq;
+using System.Reflection;
+using GameHost;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class UiContentTests : Session
@@ -70,6 +73,56 @@ public class UiContentTests : Session
         Place(seer, 5, 2);
         show = Run("click NextWave", "wait 9", "show");
         Assert.Equal(("Lv. 2", "Seer"), (Text("Unit/level_label", show), Text("Ability/text", show)));
+        NoExceptions();
+    }
+
+    // A tower removed while it is hovered or highlighted takes the range circle with it; a
+    // targeting wheel cancelled with Escape leaves no sector lit for the next drag.
+    [Fact]
+    public void A_removed_tower_hides_its_range_and_a_cancelled_wheel_leaves_no_sector_lit()
+    {
+        StartRun();
+        Unit zapper = Give("Zapper"), seer = Give("Seer"), archer = Give("Archer");
+        Place(zapper, 5, 2);
+        Run("point 5.5 2.5", "wait 0.1");
+        Assert.NotNull(Game.Find("TowerRange"));
+        fight.RemoveTower(zapper);
+        Run("wait 0.1");
+        Assert.Null(Game.Find("TowerRange"));
+        Place(seer, 5, 2);
+        Run("press 5.5 2.5", "point 0.5 7.5", "wait 0.1");
+        Assert.NotNull(Game.Find("TowerRange"));
+        fight.RemoveTower(seer);
+        Run("wait 0.1");
+        Assert.Null(Game.Find("TowerRange"));
+
+        Place(archer, 5, 2);
+        Run("press 0.5 7.5", "point 5.1 2.9", "wait 0.1");   // up and left of it: the Armored sector
+        Host.PressKey(KeyCode.Escape);
+        Host.Click(1);
+        Run("wait 0.1", "point 0.5 7.5", "rdrag 5.5 2.5 5.5 0.5");
+        Assert.Equal(TargetCollector.Priority.LowestHealth, ((ITargetTower)fight.GetTowerIfSpawned(archer)).targeting_priority);
+        var sectors = (Image[])typeof(TargetingPopup).GetField("images", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UnityEngine.Object.FindObjectOfType<TargetingPopup>());
+        Assert.DoesNotContain(sectors, i => i.enabled);
+        NoExceptions();
+    }
+
+    // Taking a unit's button to place it ends the aiming of an ability and hides its circle; the
+    // fight screen that the player has left hears no more of the lives.
+    [Fact]
+    public void Placing_ends_ability_aiming_and_a_left_fight_screen_hears_no_lives()
+    {
+        StartRun();
+        Unit archer = Give("Archer"), mire = Give("Mire");
+        Place(mire, 9, 2);
+        Run("key Space", "wait 0.5", "click Mire/Ability");
+        Assert.NotNull(Game.Find("AbilityHighlight"));
+        Run("click Archer", "wait 0.1");
+        Assert.Null(Game.Find("AbilityHighlight"));
+
+        NextFight();
+        var lives = (System.Delegate)typeof(Player).GetField("onLiveLost", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
+        Assert.All(lives.GetInvocationList(), d => Assert.True(!(d.Target is UnityEngine.Object o) || o != null, d.Method.Name + " of a destroyed object"));
         NoExceptions();
     }
 }

@@ -50,13 +50,15 @@ public class BoongiverBuffEffect : UnitBuffEffect
         }
 
         /// <summary>
-        /// Duplicate bond events for the same unit are ignored.
+        /// Duplicate bond events for the same unit are ignored, and so is a unit with no tower on
+        /// the board (one being sold has already left it).
         /// </summary>
         private void OnBondFormed(Unit from, Unit other)
         {
-            if (!applied.Contains(other))
+            Tower tower = Singleton<FightManager>.instance.GetTowerIfSpawned(other);
+            if (tower && !applied.Contains(other))
             {
-                Singleton<FightManager>.instance.GetTowerIfSpawned(other).AddOnHitAttack(on_hit);
+                tower.AddOnHitAttack(on_hit);
                 applied.Add(other);
             }
         }
@@ -64,7 +66,8 @@ public class BoongiverBuffEffect : UnitBuffEffect
         {
             if (applied.Contains(other))
             {
-                Singleton<FightManager>.instance.GetTowerIfSpawned(other).RemoveOnHitAttack(on_hit);
+                Tower tower = Singleton<FightManager>.instance.GetTowerIfSpawned(other);
+                if (tower) tower.RemoveOnHitAttack(on_hit);
                 applied.Remove(other);
             }
         }

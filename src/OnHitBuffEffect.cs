@@ -18,10 +18,11 @@ public class OnHitBuffEffect : UnitBuffEffect {
         }
 
         public override void Remove(Unit affected, IUnitBuffSource source, IUnitBuffInfo info) {
-            // At teardown the FightManager may be destroyed, so removal is skipped.
+            // At teardown the FightManager may be destroyed, and a sold unit has no tower, so
+            // removal is skipped.
             if (FightManager.has_instance) {
                 var tower = FightManager.instance.GetTowerIfSpawned(affected);
-                tower.RemoveOnHitAttack(template.on_hit);
+                if (tower) tower.RemoveOnHitAttack(template.on_hit);
             }
         }
     }

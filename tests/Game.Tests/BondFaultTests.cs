@@ -1,6 +1,7 @@
 // The Conduit bond faults of ../shared/gaps.md (G8, G12): bonds formed by a Conduit bearer's
 // NonConduit buff on the first fight's towers, with the ConduitGate prefab, the Conduit alignment
-// entry and the buffs that the demo content lacks built here as the host builds its content.
+// entry and the buffs that the demo content lacks built here as the host builds its content; and
+// the Prism's Boon on a bond the content's Conduit bonus forms (issue 23).
 using System.Collections.Generic;
 using GameHost;
 using UnityEngine;
@@ -92,6 +93,21 @@ public class BondFaultTests : Session
         Run("click NextWave", "wait 10");
         Assert.Contains((float)archer.strength, dealt);
         Assert.Contains((float)zapper.strength, dealt);   // the Boongiver's extra hit
+        NoExceptions();
+    }
+
+    // Issue 23, find 35: the Stormcaller, placed beside the Prism, bonds it (Conduit 2) and
+    // carries the Prism's Boon; sold, it leaves the bond and the Boon without a fault.
+    [Fact]
+    public void A_sold_tower_bonded_to_the_Prism_leaves_its_boon_cleanly()
+    {
+        StartRun();
+        Unit prism = Give("Prism"), stormcaller = Give("Stormcaller");
+        Place(prism, 5, 3);
+        Place(stormcaller, 5, 2);
+        Assert.Contains(stormcaller, prism.bonds);
+        Run("rclick Stormcaller", "wait 0.1");
+        Assert.Empty(prism.bonds);
         NoExceptions();
     }
 }

@@ -34,4 +34,19 @@ public class BuffContentTests : Session
         Assert.True(exiler.last_fight_tracker.damage.value > 0f, "the Exiler's bonus attacks hit");
         NoExceptions();
     }
+
+    // Issue 23, find 28: the Reaper's Venom Edge (poison on hit for 6 s) ends without a fault on
+    // a Reaper sold before it runs out.
+    [Fact]
+    public void Venom_Edge_ends_cleanly_on_a_Reaper_sold_first()
+    {
+        StartRun();
+        Unit reaper = Give("Reaper");
+        reaper.IncrementUnit(2);   // rank 2 unlocks its ability
+        Place(reaper, 5, 2);
+        Run("click NextWave", "wait 8.5", "click Reaper/Ability", "wait 0.1");
+        Assert.True(reaper.ability.is_on_cooldown, "Venom Edge is cast");
+        Run("rclick Reaper", "wait 7");
+        NoExceptions();
+    }
 }

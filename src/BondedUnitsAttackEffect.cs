@@ -15,7 +15,9 @@ public class BondedUnitsAttackEffect : TargetedAbilityEffect
         List<Tower> towers = new List<Tower>();
         foreach (Unit unit in info.unit.bonds)
         {
-            towers.Add(Singleton<FightManager>.instance.GetTowerIfSpawned(unit));
+            // A bonded unit with no tower on the board makes no attack.
+            Tower tower = Singleton<FightManager>.instance.GetTowerIfSpawned(unit);
+            if (tower) towers.Add(tower);
         }
 
         if (is_single_attack)

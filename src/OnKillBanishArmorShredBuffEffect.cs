@@ -24,11 +24,11 @@ public class OnKillBanishArmorShredBuffEffect : UnitBuffEffect {
 
         private void OnKill(Enemy killed, Unit killed_by) {
             var clear = Instantiate(template.effect, killed.transform.position, Quaternion.identity);
-            // The visual radius scales with the killer's area of effect, but the hit search below
-            // uses the bare radius.
+            // The radius scales with the killer's area of effect, for the visual and the hit search
+            // alike.
             clear.Set(killed_by.color, 0.2f, template.radius * killed_by.area_of_effect, 0.2f);
 
-            foreach (Enemy enemy in Utilities.GetEnemiesWithinRange(killed.transform.position, template.radius)) {
+            foreach (Enemy enemy in Utilities.GetEnemiesWithinRange(killed.transform.position, template.radius * killed_by.area_of_effect)) {
                 // Each enemy rolls on its own; banish_chance 0.25 banishes about one in four.
                 if (Random.Range(0f, 1f) < template.banish_chance) {
                     FightManager.instance.Banish(enemy);

@@ -1,6 +1,9 @@
 // Faults met while playing the unit buffs, on-hits, damage modifiers and game bonuses that the
 // demo content carries (unit passives, tower buffs, alignment bonuses), one short test each.
+using System.Collections.Generic;
+using System.Linq;
 using GameHost;
+using UnityEngine;
 using Xunit;
 
 public class BuffContentTests : Session
@@ -47,6 +50,26 @@ public class BuffContentTests : Session
         Run("click NextWave", "wait 8.5", "click Reaper/Ability", "wait 0.1");
         Assert.True(reaper.ability.is_on_cooldown, "Venom Edge is cast");
         Run("rclick Reaper", "wait 7");
+        NoExceptions();
+    }
+
+    // Issue 23, find 33: the Orbweaver's Oblivion shreds the armor of the enemies within its blast
+    // as shown, 1 tile times its area of effect: at 2, a grunt 1.5 tiles from the kill.
+    [Fact]
+    public void Oblivion_shreds_within_the_blast_its_area_of_effect_shows()
+    {
+        StartRun();
+        Unit orbweaver = Give("Orbweaver");
+        Tower tower = Place(orbweaver, 11, 0);
+        orbweaver.area_of_effect.ApplyModifier(new Modifier(1f, 0f));
+        Run("key Space", "wait 0.5");
+        var grunts = new List<Enemy>();
+        fight.onEnemySpawn += grunts.Add;
+        for (int i = 0; i < 2; i++) fight.SpawnEnemy(Game.content.enemies.First(e => e.info.name == "Grunt"), new Vector2(1.5f, 5.5f));
+        grunts[1].transform.position = grunts[0].transform.position + new Vector3(1.5f, 0f, 0f);
+        float armor = grunts[1].armor;
+        grunts[0].Execute(new Damage(tower, grunts[0], 0f, Damage.Type.True));
+        Assert.Equal(armor - 2f, (float)grunts[1].armor, 3);
         NoExceptions();
     }
 }

@@ -113,4 +113,21 @@ public class EffectFaultTests : Session
         Assert.True(archer.ability.is_on_cooldown, "the cast puts the ability on cooldown");
         NoExceptions();
     }
+
+    // Issue 23, find 23: a BondedAttack cast on an enemy while the caster is bonded to a unit
+    // with no tower on the board passes over that unit.
+    [Fact]
+    public void A_bonded_attack_passes_over_a_bonded_unit_with_no_tower()
+    {
+        StartRun();
+        Unit archer = Give("Archer"), zapper = Give("Zapper");
+        SetAbility(archer, true, 1f, Make.Asset<BondedUnitsAttackEffect>("BondedAll", "is_single_attack", false));
+        Place(archer, 1, 6);
+        Run("click NextWave", "wait 8.5");
+        archer.FormBond(zapper);
+        fight.SpawnEnemy(Game.content.enemies.First(e => e.info.name == "Grunt"), new Vector2(1.5f, 4.5f));
+        Run("click Archer/Ability", "press 1.5 4.5");
+        Assert.True(archer.ability.is_on_cooldown, "the cast puts the ability on cooldown");
+        NoExceptions();
+    }
 }

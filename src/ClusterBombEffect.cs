@@ -44,7 +44,7 @@ public class ClusterBombEffect : AbilityEffect
     private void OnSecondaryExplode(AbilityInstance info, Vector2 position, float radius, int count)
     {
         UnitScalingEffect visuals = Instantiate(effect, position, Quaternion.identity);
-        visuals.SetRadius(info.unit, radius);
+        visuals.SetUnscaledRadius(info.unit, radius);
 
         if (count < 0) return;
         SpawnSecondaries(info, position, radius, count);
@@ -61,10 +61,10 @@ public class ClusterBombEffect : AbilityEffect
             // 180 and 270 degrees.
             Quaternion rotation = Quaternion.Euler(0, 0, i * (360f / number_of_secondary));
             Lob lob = Instantiate(secondary_lob, position, rotation);
-            float radius_copy = secondary_radius;
+            float radius_copy = radius;
             lob.SetUnit(info.unit);
             lob.Launch(position + (Vector2)(rotation * (Vector2.up * spread_distance)), (Enemy enemy) => DamageEnemy(damage, enemy), radius_copy, 0.5f);
-            lob.onExplode += (Vector2 p) => OnSecondaryExplode(info, p, secondary_radius, count - 1);
+            lob.onExplode += (Vector2 p) => OnSecondaryExplode(info, p, radius, count - 1);
         }
     }
 

@@ -1,6 +1,7 @@
-// The content faults G4, G11, G15 and G16 of ../shared/gaps.md, one short test each: the host's
-// first fight on Crossing played in process, the effect, ability or enemy behaviour the demo lacks
-// built in the test with GameHost.Make and given to a unit or enemy as the game would hold it.
+// The content faults G4, G11, G15 and G16 of ../shared/gaps.md and finds 23 and 24 of issue 23,
+// one short test each: the host's first fight on Crossing played in process, the effect, ability
+// or enemy behaviour the demo lacks built in the test with GameHost.Make and given to a unit or
+// enemy as the game would hold it.
 using System.Collections.Generic;
 using System.Linq;
 using GameHost;
@@ -128,6 +129,31 @@ public class EffectFaultTests : Session
         fight.SpawnEnemy(Game.content.enemies.First(e => e.info.name == "Grunt"), new Vector2(1.5f, 4.5f));
         Run("click Archer/Ability", "press 1.5 4.5");
         Assert.True(archer.ability.is_on_cooldown, "the cast puts the ability on cooldown");
+        NoExceptions();
+    }
+
+    // Issue 23, find 24: the Demolisher's ClusterBomb scatters bombs whose blasts grow with its
+    // area of effect, down the chain: at 1.5 (main blast 2.25 tiles, bombs 0.9), a second-ring
+    // bomb landing 2 tiles north of the tower hits an Ogre (of radius 0.45) held 3.15 tiles north.
+    [Fact]
+    public void Cluster_bomb_blasts_grow_with_the_area_of_effect_down_the_chain()
+    {
+        StartRun();
+        Unit demolisher = Give("Demolisher");
+        demolisher.IncrementUnit(2);   // rank 2 unlocks its ability
+        demolisher.area_of_effect.ApplyModifier(new Modifier(0.5f, 0f));
+        Place(demolisher, 9, 2);
+        Run("key Space", "wait 8.5");
+        fight.GainShield(1000);
+        Enemy ogre = null;
+        fight.onEnemySpawn += e => ogre ??= e;
+        fight.SpawnEnemy(Game.content.bosses.Single(e => e.name == "Ogre"), new Vector2(9.5f, 5.65f));
+        ogre.speed.ApplyModifier(new Modifier(0f, -1f));
+        ogre.transform.position = new Vector3(9.5f, 5.65f, 0f);
+        int hits = 0;
+        demolisher.onDamageDealt += d => { if (d.target == ogre && d.source is AbilityInstance) hits++; };
+        Run("click Demolisher/Ability", "wait 2");
+        Assert.Equal(1, hits);
         NoExceptions();
     }
 }

@@ -68,7 +68,9 @@ public class BondWithConduitEffect : OnTowerCreatedBuffEffect {
             if (!tower.is_active || !other.is_active) return;
             if (a == other.unit && b == tower.unit) {
                 DestroyGate();
-                // After losing the partner, it looks again for the nearest free Conduit.
+                // After losing the partner, it stops listening to it and looks again for the
+                // nearest free Conduit.
+                other.unit.onBondCleared -= CheckDestroyGate;
                 FindBond();
             }
         }

@@ -29,9 +29,10 @@ public class BuffTargetCollector : MonoBehaviour
             // Objects on the Enemy layer that have no enemy registered are ignored.
             if (enemy == null) return;
             enemies.Add(enemy);
-            onEnter?.Invoke(enemy);
-            // Covers enemies removed while inside, which never send a trigger exit.
+            // Covers enemies removed while inside, which never send a trigger exit; subscribed
+            // before onEnter, whose handlers may remove the enemy.
             enemy.onRemove += RemoveEnemy;
+            onEnter?.Invoke(enemy);
         }
     }
 

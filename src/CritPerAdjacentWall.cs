@@ -62,6 +62,8 @@ public class CritPerAdjacentWall : UnitBuffEffect
         {
             affected.crit_chance.RemoveModifier(chance_per_wall);
             affected.crit_damage.RemoveModifier(damage_per_wall);
+            // At teardown the FightManager may already be gone.
+            if (Singleton<FightManager>.has_instance) Singleton<FightManager>.instance.onWallPlaced -= CheckWall;
         }
 
         void UpdateModifiers()

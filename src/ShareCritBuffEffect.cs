@@ -41,6 +41,7 @@ public class ShareCritBuffEffect : UnitBuffEffect {
             if (is_event) {
                 source.unit.crit_chance.on_changed -= UpdateChance;
                 source.unit.crit_damage.on_changed -= UpdateDamage;
+                is_event = false;
             }
         }
 

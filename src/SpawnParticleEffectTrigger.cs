@@ -45,7 +45,7 @@ public class SpawnParticleEffectTrigger : ScriptableObject
         if (info.duration == 0)
         {
             main.loop = true;
-            info.onRemove += ()=> Destroy(particles);
+            info.onRemove += ()=> Destroy(particles.gameObject);
         }
         else
             main.duration = info.duration;

@@ -59,6 +59,11 @@ public class TrackBuffEffect : EnemyBuffEffect
 
     public class TrackBuffInstance : Instance<TrackBuffEffect>
     {
+        /// <summary>
+        /// Whether this instance's enemy is counted, so that only a counted one is taken off.
+        /// </summary>
+        private bool is_counted;
+
         public TrackBuffInstance(TrackBuffEffect effect) : base(effect)
         {
         }
@@ -68,6 +73,7 @@ public class TrackBuffEffect : EnemyBuffEffect
             // An inactive enemy is neither counted nor subscribed.
             if (enemy.is_active)
             {
+                is_counted = true;
                 template.AddEnemy(enemy);
                 enemy.onDie += OnDie;
             }
@@ -76,12 +82,14 @@ public class TrackBuffEffect : EnemyBuffEffect
         public override void Remove(IEnemyBuffSource source, Enemy enemy, IEnemyBuffInfo info)
         {
             enemy.onDie -= OnDie;
-            template.RemoveEnemy(enemy);
+            if (is_counted) template.RemoveEnemy(enemy);
+            is_counted = false;
         }
 
         private void OnDie(Enemy enemy, Damage damage)
         {
-            template.RemoveEnemy(enemy);
+            if (is_counted) template.RemoveEnemy(enemy);
+            is_counted = false;
         }
     }
 }

@@ -32,7 +32,8 @@ public class ArcLaserTower : EnemyTargetTower
     protected override void Attack()
 	{
         DamageTemplate dmg = new DamageTemplate(this, strength * strength_ratio, Damage.Type.Normal, RollCrit());
-		float start = (-arc) / 2;
+		// A single laser points straight at the target.
+		float start = laser_count > 1 ? (-arc) / 2 : 0;
 		// Example: arc 60, four lasers give offsets -30, -10, 10, 30.
 		float step = arc / (laser_count - 1);
 		float current_angle = Vector2.SignedAngle(Vector2.up, current_target.transform.position - transform.position);

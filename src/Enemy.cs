@@ -201,12 +201,11 @@ public class Enemy : MonoBehaviour, IEnemyInfo {
 	}
 
 	/// <summary>
-	/// A focused enemy always sorts first. If both are focused, x wins, so the order is not
-	/// symmetric.
+	/// A focused enemy always sorts first. If both are focused, neither goes first.
 	/// </summary>
 	private static int EnemyFocus(Enemy a, Enemy b) {
 		if(a.is_focused) {
-			return -1;
+			return b.is_focused ? 0 : -1;
 		} else if(b.is_focused) {
 			return 1;
 		}
@@ -225,7 +224,7 @@ public class Enemy : MonoBehaviour, IEnemyInfo {
 			}
 
 			if(x.pathfinder.distance_to_goal == y.pathfinder.distance_to_goal) {
-				return (int)Mathf.Sign(x.pathfinder.distance_to_target - y.pathfinder.distance_to_target);
+				return x.pathfinder.distance_to_target.CompareTo(y.pathfinder.distance_to_target);
 			}
 			return x.pathfinder.distance_to_goal - y.pathfinder.distance_to_goal;
 		}
@@ -241,7 +240,7 @@ public class Enemy : MonoBehaviour, IEnemyInfo {
 			}
 
 			if(x.pathfinder.distance_to_goal == y.pathfinder.distance_to_goal) {
-				return (int)Mathf.Sign(x.pathfinder.distance_to_target - y.pathfinder.distance_to_target);
+				return x.pathfinder.distance_to_target.CompareTo(y.pathfinder.distance_to_target);
 			}
 			return y.pathfinder.distance_to_goal - x.pathfinder.distance_to_goal;
 		}
@@ -256,7 +255,7 @@ public class Enemy : MonoBehaviour, IEnemyInfo {
 
 			if(Mathf.Approximately(x.health.percent, y.health.percent)) {
 				if(x.pathfinder.distance_to_goal == y.pathfinder.distance_to_goal) {
-					return (int)Mathf.Sign(x.pathfinder.distance_to_target - y.pathfinder.distance_to_target);
+					return x.pathfinder.distance_to_target.CompareTo(y.pathfinder.distance_to_target);
 				}
 				return x.pathfinder.distance_to_goal - y.pathfinder.distance_to_goal;
 			}
@@ -275,7 +274,7 @@ public class Enemy : MonoBehaviour, IEnemyInfo {
 
 			if(Mathf.Approximately(x.armor, y.armor)) {
 				if(x.pathfinder.distance_to_goal == y.pathfinder.distance_to_goal) {
-					return (int)Mathf.Sign(x.pathfinder.distance_to_target - y.pathfinder.distance_to_target);
+					return x.pathfinder.distance_to_target.CompareTo(y.pathfinder.distance_to_target);
 				}
 				return x.pathfinder.distance_to_goal - y.pathfinder.distance_to_goal;
 			}
@@ -292,7 +291,7 @@ public class Enemy : MonoBehaviour, IEnemyInfo {
 
 			if(x.tier == y.tier) {
 				if(x.pathfinder.distance_to_goal == y.pathfinder.distance_to_goal) {
-					return (int)Mathf.Sign(x.pathfinder.distance_to_target - y.pathfinder.distance_to_target);
+					return x.pathfinder.distance_to_target.CompareTo(y.pathfinder.distance_to_target);
 				}
 				return x.pathfinder.distance_to_goal - y.pathfinder.distance_to_goal;
 			}
@@ -312,7 +311,7 @@ public class Enemy : MonoBehaviour, IEnemyInfo {
 
 			if(Mathf.Approximately(x.health.percent, y.health.percent)) {
 				if(x.pathfinder.distance_to_goal == y.pathfinder.distance_to_goal) {
-					return (int)Mathf.Sign(x.pathfinder.distance_to_target - y.pathfinder.distance_to_target);
+					return x.pathfinder.distance_to_target.CompareTo(y.pathfinder.distance_to_target);
 				}
 				return x.pathfinder.distance_to_goal - y.pathfinder.distance_to_goal;
 			}

@@ -86,6 +86,8 @@ public class Field : Attack, IAOEAttack
     {
         if (!enemy) return;
         enemies.Remove(enemy);
+        // Forgets the due time, so an enemy that comes back is hit as on first contact.
+        next_hit.Remove(enemy);
         on_leave?.Invoke(enemy);
         onFieldExitGeneral?.Invoke(this, enemy);
     }

@@ -440,7 +440,7 @@ public class FightManager : Singleton<FightManager>
             }
             else { 
                 GameManager.player.LoseLife(1);
-                ChangeEnemyCount(-1);
+                if (enemy.tier != Enemy.Tier.Special) ChangeEnemyCount(-1);
                 foreach (var collider in enemy.GetComponentsInChildren<Collider2D>())
                 {
                     if (Utilities.IsInLayerMask(collider, enemy_layer_mask))

@@ -80,7 +80,7 @@ public class Map : ScriptableObject, IMapInfo {
 
     /// <summary>
     /// Searches growing squares (3x3, 5x5, ...) centred on the position and returns the nearest
-    /// tile that has a route to a goal.
+    /// tile that has a route to a goal, or null once a square covers the map without one.
     /// </summary>
     public Tile GetClosestPath(Vector2 position) {
         int range = 3;
@@ -106,7 +106,7 @@ public class Map : ScriptableObject, IMapInfo {
                 }
             }
             range += 2;
-        } while(candidates.Count > 0);
+        } while(candidates.Count < tiles.Count);
         
         return null;
     }

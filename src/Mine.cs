@@ -28,8 +28,8 @@ public class Mine : Attack
 
     protected virtual void Explode(Enemy enemy)
     {
-        // Mines that are not armed ignore contacts.
-        if (!is_armed) { return; }
+        // Mines that are not armed, or have already exploded, ignore contacts.
+        if (!is_armed || is_exploded) { return; }
 
         TriggerAttack(enemy);
 
@@ -79,6 +79,7 @@ public class Mine : Attack
 
     private void OnDestroy()
     {
-        source.onCleared -= SellUnit;
+        // A mine destroyed before Arm has no source.
+        if (source) source.onCleared -= SellUnit;
     }
 }

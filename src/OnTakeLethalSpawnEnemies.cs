@@ -8,9 +8,11 @@ public class OnTakeLethalSpawnEnemies : MonoBehaviour
     [SerializeField] private Transform[] spawn_points;
 
     private void OnEnable() {
-        // Subscribed in OnEnable with no matching unsubscribe, so each re-enable adds another
-        // handler.
         enemy.onTakeDamage += Check;
+    }
+
+    private void OnDisable() {
+        enemy.onTakeDamage -= Check;
     }
 
     private void Check(Enemy enemy, Damage damage) {

@@ -32,7 +32,10 @@ public class RepeatProjectileTower : ProjectileTower
     {
         DamageEnemy(damage, enemy);
         if (!enemy.is_active) return;
-        // A limit of zero or less means repeats continue for as long as the enemy stays active.
+        // A repeat that the falloff leaves with no damage is not fired.
+        if (damage_falloff * count >= 1f) return;
+        // A limit of zero or less means repeats continue for as long as the enemy stays active and
+        // the falloff leaves them damage.
         if (max_repeititions > 0)
         {
             // With a limit of 3, count runs 0 through 3 before stopping, so up to four repeats

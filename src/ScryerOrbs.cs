@@ -29,7 +29,7 @@ public class ScryerOrbs : AbilityEffect
 
         List<Enemy> enemies = Singleton<FightManager>.instance.GetEnemies();
         // Sorting by ascending armour puts the weakest-armoured enemies at the front of the list.
-        enemies.Sort((Enemy a, Enemy b) => (int)(a.armor - b.armor));
+        enemies.Sort((Enemy a, Enemy b) => ((float)a.armor).CompareTo((float)b.armor));
 
         // One crit decision covers every orb in this cast.
         bool crit = is_crit_forced || info.unit.RollCrit();

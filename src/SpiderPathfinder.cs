@@ -46,7 +46,9 @@ public class SpiderPathfinder : Pathfinder {
 	}
 
 	public void FindRandomPathTarget() {
-		SetTarget(FindTarget());
+		// With no tile to go to, the current target is kept.
+		MapTile target = FindTarget();
+		if(target != null) SetTarget(target);
 	}
 
 	public void SetTarget(Vector2 position) {
@@ -93,7 +95,7 @@ public class SpiderPathfinder : Pathfinder {
 		map = Singleton<FightManager>.instance.map;
 		// A current tile must exist before FindTarget so a null result still leaves a target.
 		current_target = map.GetClosestTile(transform.position);
-		SetTarget(FindTarget());
+		SetTarget(FindTarget() ?? current_target);
 	}
 
 	private void FindTile(Vector2 position) {

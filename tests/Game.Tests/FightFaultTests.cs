@@ -1,9 +1,11 @@
-// The fight faults of issue 5 (../shared/gaps.md H1-H4, M1, M2), one short test each: the host's
-// first fight (the map Crossing; its boss the Ogre with seeds 1 and 7)
+// The fight faults of issue 5 (../shared/gaps.md H1-H4, M1, M2) and of issue 22 (by their
+// numbers there), one short test each: the host's first fight (the map Crossing; its boss the
+// Ogre with seeds 1 and 7)
 // played in process, units given as the shop would give them and placed with the commands, then
 // the fight run with `wait`.
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using GameHost;
 using UnityEngine;
 using Xunit;
@@ -129,5 +131,50 @@ public class FightFaultTests : Session
         Place(archer, 5, 3);
         Run("wait 0.1");
         NoExceptions();
+    }
+
+    // 5: every targeting order ties an enemy of the first wave with itself.
+    [Fact]
+    public void Targeting_orders_tie_an_enemy_with_itself()
+    {
+        StartRun();
+        Run("key Space", "wait 1");
+        Enemy enemy = fight.GetEnemies().First();
+        var orders = new IComparer<Enemy>[] { new Enemy.DistanceComparer(), new Enemy.FurthestDistanceComparer(),
+            new Enemy.HighestHealthDistanceComparer(), new Enemy.LowestHealthDistanceComparer(),
+            new Enemy.HighestArmorDistanceComparer(), new Enemy.HighestTierDistanceComparer() };
+        Assert.All(orders, order => Assert.Equal(0, order.Compare(enemy, enemy)));
+    }
+
+    // 7: a special enemy (here a Grunt made special) that walks into the goal with no shield left
+    // costs a life and leaves the count of the enemies remaining as it was.
+    [Fact]
+    public void A_special_enemy_reaching_the_goal_leaves_the_enemy_count()
+    {
+        StartRun();
+        Run("key Space", "wait 0.5");
+        string remaining = Text("Status/Enemies");
+        Enemy grunt = Game.content.enemies.First(e => e.info.name == "Grunt");
+        Make.Set(grunt, "_tier", Enemy.Tier.Special);
+        fight.SpawnEnemy(grunt, new Vector2(10.5f, 5.5f));
+        Make.Set(grunt, "_tier", Enemy.Tier.Normal);
+        Run("wait 1.5");
+        Assert.Equal(19, player.lives);
+        Assert.Equal(remaining, Text("Status/Enemies"));
+        NoExceptions();
+    }
+
+    // 10: on a map where no tile has a route to a goal, the search for the closest path ends.
+    [Fact]
+    public void The_closest_path_search_ends_on_a_map_without_a_route()
+    {
+        Boot();
+        Map map;
+        using (UnityEngine.Host.Building())
+            map = Maps.Parse("NoGoal", "E.P", "...");
+        map.Init();
+        Task<Map.Tile> search = Task.Run(() => map.GetClosestPath(new Vector2(0.5f, 0.5f)));
+        Assert.True(search.Wait(5000), "the search ends");
+        Assert.Null(search.Result);
     }
 }

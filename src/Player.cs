@@ -9,7 +9,7 @@ using UnityEngine;
 public class Player : MonoBehaviour {
 	public delegate void GoldChange(int gold_change, int silver_change, int current_gold, int current_silver);
 	public delegate void BonusChange(int count);
-	public delegate void LiveLost(int amount, bool is_alive);
+	public delegate void LiveLost(int lives_remaining, bool is_alive);
 
 	public event GoldChange onGoldChanged;
 	public event BonusChange onBonusChange;
@@ -288,9 +288,9 @@ public class Player : MonoBehaviour {
 	/// and 3 silver, and any further decimals are dropped.
 	/// </summary>
 	public void EarnIncome() {
-		int combined_coins = (int)income;
-		int extra_coins = (int)(((float)income % 1) * 10);
-		AddGold(combined_coins, extra_coins);
+		int income_gold = (int)income;
+		int income_silver = (int)(((float)income % 1) * 10);
+		AddGold(income_gold, income_silver);
 	}
 
 	/// <summary>

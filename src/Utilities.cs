@@ -161,9 +161,9 @@ public static class Utilities
         {
             i--;
             int swap_target = UnityEngine.Random.Range(0, i + 1);
-            T current_elment = list[swap_target];
+            T target_element = list[swap_target];
             list[swap_target] = list[i];
-            list[i] = current_elment;
+            list[i] = target_element;
         }
         return list;
     }

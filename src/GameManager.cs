@@ -347,8 +347,7 @@ public class GameManager : Singleton<GameManager>
 
             // Shop works on instantiated copies, so per-run changes never touch the UnitList
             // originals.
-            Unit copy = Instantiate(unit);
-            copies.Add(copy);
+            copies.Add(Instantiate(unit));
         }
         shop_distribution.SetUnits(copies);
         shop_distribution.ResetLevel();

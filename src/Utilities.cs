@@ -76,8 +76,7 @@ public static class Utilities
     {
         // The sequence is enumerated twice (Count, then ElementAt), so it must yield the same
         // items both times.
-        int random_index = UnityEngine.Random.Range(0, enumerable.Count());
-        return enumerable.ElementAt(random_index);
+        return enumerable.ElementAt(UnityEngine.Random.Range(0, enumerable.Count()));
     }
 
     public static List<Enemy> GetEnemiesWithinRange(Vector2 position, float radius)

@@ -76,8 +76,7 @@ public static class Utilities
     {
         // The sequence is enumerated twice (Count, then ElementAt), so it must yield the same
         // items both times.
-        int random_index = UnityEngine.Random.Range(0, enumerable.Count());
-        return enumerable.ElementAt(random_index);
+        return enumerable.ElementAt(UnityEngine.Random.Range(0, enumerable.Count()));
     }
 
     public static List<Enemy> GetEnemiesWithinRange(Vector2 position, float radius)
@@ -161,9 +160,9 @@ public static class Utilities
         {
             i--;
             int swap_target = UnityEngine.Random.Range(0, i + 1);
-            T current_elment = list[swap_target];
+            T target_element = list[swap_target];
             list[swap_target] = list[i];
-            list[i] = current_elment;
+            list[i] = target_element;
         }
         return list;
     }

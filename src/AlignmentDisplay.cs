@@ -14,7 +14,7 @@ public abstract class AlignmentDisplay : MonoBehaviour
     [SerializeField]
     protected ColorEvent onColor;
 
-    protected abstract void DisplayAlignment(Alignment type);
+    protected abstract void DisplayAlignment(Alignment alignment);
     public void DisplayAlignment(Alignment.Type type)
     {
         // Throws if the type has no entry in the alignments asset.

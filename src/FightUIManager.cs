@@ -56,16 +56,16 @@ public class FightUIManager : MonoBehaviour
     /// </summary>
     Dictionary<Unit, TrackerUnitButton> buttons;
 
-    public void UpdateWallsButton(int i)
+    public void UpdateWallsButton(int walls)
     {
         // Zero walls in stock shows the price of a new wall instead of a count.
-        if (i == 0)
+        if (walls == 0)
         {
             walls_text.text = $"{Singleton<FightManager>.instance.wall_cost}G";
         }
         else
         {
-            walls_text.text = $"{i}";
+            walls_text.text = $"{walls}";
         }
     }
 

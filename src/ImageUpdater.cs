@@ -22,11 +22,11 @@ public class ImageUpdater : MonoBehaviour {
             for (int j = 0; j < Singleton<ImageDrawer>.instance.height; j++) {
                 // Image i, j is created in the same loop order as the drawer's sprite indices,
                 // with each listener bound to its own image.
-                Image spri = Instantiate(prefab, this.transform);
-                images[i, j] = spri;
+                Image image = Instantiate(prefab, this.transform);
+                images[i, j] = image;
 
-                Singleton<ImageDrawer>.instance.AddListener(i, j, sprite => spri.sprite = sprite);
-                spri.sprite = Singleton<ImageDrawer>.instance.GetSprite(i, j);
+                Singleton<ImageDrawer>.instance.AddListener(i, j, sprite => image.sprite = sprite);
+                image.sprite = Singleton<ImageDrawer>.instance.GetSprite(i, j);
             }
         }
     }

@@ -10,10 +10,10 @@ public class StatusPanelUI : MonoBehaviour
     private TextMeshProUGUI enemy_count_text;
 
 
-    public void UpdateWaveText(FightSpawnInfo info, Wave wave, int i)
+    public void UpdateWaveText(FightSpawnInfo info, Wave wave, int wave_index)
     {
-        // i is zero-based, so the first wave reads "Wave 1/N".
-        status_text.text = "Wave " + (i + 1) + "/" + info.wave_count;
+        // wave_index is zero-based, so the first wave reads "Wave 1/N".
+        status_text.text = "Wave " + (wave_index + 1) + "/" + info.wave_count;
     }
 
     public void UpdateEnemyCount(int count)

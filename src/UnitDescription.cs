@@ -17,10 +17,10 @@ public class UnitDescription
     string tokenized_description;
 
     
-    public UnitDescription(Unit target, string _description)
+    public UnitDescription(Unit target, string description)
     {
         this.target = target;
-        this._description = _description;
+        _description = description;
         LoadCalls();
         GenerateDescription();
     }

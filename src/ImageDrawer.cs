@@ -112,7 +112,7 @@ public class ImageDrawer : Singleton<ImageDrawer> {
     protected override void OnAwake() {
         base.OnAwake();
         // blocks must be above zero; a 1920x1080 screen with 8 blocks gives tiles of 240x135.
-        size = new Vector2Int((int)Screen.width / blocks, (int)Screen.height / blocks);
+        size = new Vector2Int(Screen.width / blocks, Screen.height / blocks);
 
         updated = new HashSet<SpriteTexture>();
         sprites = new SpriteTexture[blocks, blocks];

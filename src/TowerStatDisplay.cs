@@ -28,7 +28,7 @@ public class TowerStatDisplay : MonoBehaviour
         xp.text = $"XP {stat.xp}";
         rank.text = $"Rank {stat.rank}";
         damage_slider.Set(stat.damage_dealt/damage_max, $"{(int)stat.damage_dealt}");
-        kills_slider.Set(((float)(stat.enemies_slain))/kills_max, $"{(int)stat.enemies_slain}");
+        kills_slider.Set(((float)(stat.enemies_slain))/kills_max, $"{stat.enemies_slain}");
         background.color = color;
     }
 }

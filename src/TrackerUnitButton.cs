@@ -212,7 +212,7 @@ public class TrackerUnitButton : UnitButton
         }
         else
         {
-            this.slider.SetFill(count/(float)max);
+            this.slider.SetFill(count/max);
         }
     }
 

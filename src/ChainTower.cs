@@ -20,38 +20,38 @@ public class ChainTower : EnemyTargetTower
 
 	protected override void Attack()
 	{
-		List<Enemy> list = new List<Enemy>();
+		List<Enemy> attacked = new List<Enemy>();
         DamageTemplate base_dmg = new DamageTemplate(this, strength, Damage.Type.Normal, RollCrit());
 		Attack(base_dmg, current_target);
-		list.Add(current_target);
+		attacked.Add(current_target);
 		// With a positive jump_range each hop starts from the last enemy hit; otherwise the hops
 		// go to random enemies anywhere.
 		if (jump_range > 0)
 		{
 			// Holds enemies already hit so no hop returns to one.
-			HashSet<Enemy> hashSet = new HashSet<Enemy>();
-			hashSet.Add(current_target);
+			HashSet<Enemy> already_hit = new HashSet<Enemy>();
+			already_hit.Add(current_target);
 			Enemy enemy = current_target;
 			for (int i = 0; i < chain_count; i++)
 			{
-				List<Enemy> enemiesWithinRange = Utilities.GetEnemiesWithinRange(enemy.transform.position, jump_range);
-				Utilities.Shuffle(enemiesWithinRange);
-				bool flag = false;
-				foreach (Enemy item in enemiesWithinRange)
+				List<Enemy> enemies_within_range = Utilities.GetEnemiesWithinRange(enemy.transform.position, jump_range);
+				Utilities.Shuffle(enemies_within_range);
+				bool has_jumped = false;
+				foreach (Enemy item in enemies_within_range)
 				{
-					if (hashSet.Contains(item))
+					if (already_hit.Contains(item))
 					{
 						continue;
 					}
-					flag = true;
+					has_jumped = true;
 					enemy = item;
 					Attack(base_dmg, item);
-					hashSet.Add(item);
-					list.Add(item);
+					already_hit.Add(item);
+					attacked.Add(item);
 					break;
 				}
 				// The chain ends early once no unhit enemy is close enough.
-				if (!flag)
+				if (!has_jumped)
 				{
 					break;
 				}
@@ -66,22 +66,22 @@ public class ChainTower : EnemyTargetTower
 				// The enemy just hit is removed before each new shuffle.
 				enemies.Remove(e);
 				Utilities.Shuffle(enemies);
-				bool flag2 = false;
-				foreach (Enemy e2 in enemies)
+				bool has_jumped = false;
+				foreach (Enemy next in enemies)
 				{
-					flag2 = true;
-					e = e2;
-					Attack(base_dmg, e2);
-					list.Add(e2);
+					has_jumped = true;
+					e = next;
+					Attack(base_dmg, next);
+					attacked.Add(next);
 					break;
 				}
-				if (!flag2)
+				if (!has_jumped)
 				{
 					break;
 				}
 			}
 		}
-        onAttackEnemies?.Invoke(this, list);
+        onAttackEnemies?.Invoke(this, attacked);
 	}
 
 	private void Attack(DamageTemplate template, Enemy target)

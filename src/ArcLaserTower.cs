@@ -49,10 +49,10 @@ public class ArcLaserTower : EnemyTargetTower
     {
 		// Each laser reaches range * range_ratio along its angle.
 		Vector2 end = transform.position + Quaternion.Euler(0, 0, arc)*(Vector2.up*range*range_ratio);
-        var inButWhichOrder = Physics2D.LinecastAll(transform.position, end, layer_mask);
-        for (int i = 0; i < inButWhichOrder.Length; i++)
+        var hits = Physics2D.LinecastAll(transform.position, end, layer_mask);
+        for (int i = 0; i < hits.Length; i++)
 		{
-			Enemy enemy = FightManager.GetEnemy(inButWhichOrder[i].collider);
+			Enemy enemy = FightManager.GetEnemy(hits[i].collider);
 			// Hits with no enemy or an inactive one are skipped, so the laser goes on to the next
 			// hit.
 			if (enemy == null || !enemy.is_active)
@@ -62,7 +62,7 @@ public class ArcLaserTower : EnemyTargetTower
             Damage dmg = template.GetDamage(enemy);
             dmg.DealDamage();
             TriggerOnHit(enemy, this, dmg);
-            onLaser?.Invoke(transform.position, inButWhichOrder[i].point);
+            onLaser?.Invoke(transform.position, hits[i].point);
             // Stops at the first valid enemy; the visual ends at the hit point.
             return;
 		}

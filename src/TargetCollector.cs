@@ -121,8 +121,7 @@ public class TargetCollector : MonoBehaviour
         // Sorts in place, so targets[0] is the best match and the rest of the list stays ordered
         // for GetTargets.
         targets.Sort(new Enemy.DistanceComparer());
-        Enemy result = targets[0];
-        return result;
+        return targets[0];
     }
 
     public Enemy GetFurthestTarget()
@@ -133,8 +132,7 @@ public class TargetCollector : MonoBehaviour
             return null;
         }
         targets.Sort(new Enemy.FurthestDistanceComparer());
-        Enemy result = targets[0];
-        return result;
+        return targets[0];
     }
 
     public Enemy GetHighestHealth()
@@ -145,8 +143,7 @@ public class TargetCollector : MonoBehaviour
 			return null;
 		}
 		targets.Sort(new Enemy.HighestHealthDistanceComparer());
-		Enemy result = targets[0];
-		return result;
+		return targets[0];
 	}
 
     public Enemy GetLowestHealth()
@@ -157,8 +154,7 @@ public class TargetCollector : MonoBehaviour
             return null;
         }
         targets.Sort(new Enemy.LowestHealthDistanceComparer());
-        Enemy result = targets[0];
-        return result;
+        return targets[0];
     }
 
     public Enemy HighestArmor()
@@ -169,8 +165,7 @@ public class TargetCollector : MonoBehaviour
 			return null;
 		}
 		targets.Sort(new Enemy.HighestArmorDistanceComparer());
-		Enemy result = targets[0];
-		return result;
+		return targets[0];
 
 	}
 
@@ -182,8 +177,7 @@ public class TargetCollector : MonoBehaviour
 			return null;
 		}
 		targets.Sort(new Enemy.HighestTierDistanceComparer());
-		Enemy result = targets[0];
-		return result;
+		return targets[0];
 	}
 
 	/// <summary>

@@ -47,31 +47,31 @@ public class TargetCollector : MonoBehaviour
 
 		// Each index must match the Priority value cast to int; a value with no branch here leaves
 		// a null delegate.
-		int num = Enum.GetValues(typeof(Priority)).Length;
-		targeting_methods = new Func<Enemy>[num];
-		for (int i = 0; i < num; i++)
+		int priority_count = Enum.GetValues(typeof(Priority)).Length;
+		targeting_methods = new Func<Enemy>[priority_count];
+		for (int i = 0; i < priority_count; i++)
 		{
-			if (i == 0)
+			if (i == (int)Priority.Closest)
 			{
 				targeting_methods[i] = GetClosestTarget;
 			}
-			else if (i == 1)
+			else if (i == (int)Priority.HighestHealth)
 			{
 				targeting_methods[i] = GetHighestHealth;
 			}
-			else if (i == 2)
+			else if (i == (int)Priority.LowestHealth)
 			{
 				targeting_methods[i] = GetLowestHealth;
 			}
-			else if (i == 3)
+			else if (i == (int)Priority.Furthest)
 			{
 				targeting_methods[i] = GetFurthestTarget;
 			}
-			else if (i == 4)
+			else if (i == (int)Priority.Armored)
 			{
 				targeting_methods[i] = HighestArmor;
 			}
-            else if (i == 5)
+            else if (i == (int)Priority.Tier)
             {
                 targeting_methods[i] = HighestTier;
             }

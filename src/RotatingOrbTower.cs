@@ -53,8 +53,7 @@ public class RotatingOrbTower : Tower
                 // Distance moves by distance_growth per second but is clamped to no less than
                 // start_distance, so with positive growth it stays at start_distance.
                 distance = Mathf.Max(distance - distance_growth * Time.deltaTime, start_distance);
-                Vector2 target = angle.GetUnitVector() * distance + source;
-                orb.transform.position = target;
+                orb.transform.position = angle.GetUnitVector() * distance + source;
                 angle += rotation_speed * Time.deltaTime;
                 // Keeps the angle in the range 0 to 360 so it does not grow without limit.
                 while (angle >= 360f)

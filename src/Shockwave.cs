@@ -54,8 +54,7 @@ public class Shockwave : Attack
     {
         // Normalizing keeps the travel speed independent of the length of the direction passed to
         // Launch.
-        var vector = direction.normalized * speed * Time.fixedDeltaTime;
-        transform.position += vector;
+        transform.position += direction.normalized * speed * Time.fixedDeltaTime;
 
         if (Time.time > time_out)
         {

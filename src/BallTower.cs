@@ -17,10 +17,10 @@ public class BallTower : EnemyTargetTower
 	{
 		if ((bool)current_target)
 		{
-			Ball ball = Instantiate(projectile, base.transform.position, Quaternion.FromToRotation(Vector3.up, current_target.transform.position - base.transform.position));
+			Ball ball = Instantiate(projectile, transform.position, Quaternion.FromToRotation(Vector3.up, current_target.transform.position - transform.position));
             ball.SetRadius(unit.area_of_effect);
 			ball.SetUnit(unit);
-			Vector2 normalized_dir = ((Vector2)(current_target.transform.position - base.transform.position)).normalized;
+			Vector2 normalized_dir = ((Vector2)(current_target.transform.position - transform.position)).normalized;
             // The crit is rolled once at launch and shared by every enemy the ball hits.
             DamageTemplate incoming_damage = new DamageTemplate(this, strength, Damage.Type.Normal, RollCrit());
             ball.Launch((Enemy e)=>DamageEnemy(incoming_damage, e), normalized_dir, attack_speed_multiplier*attack_speed);

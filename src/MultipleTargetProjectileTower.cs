@@ -24,7 +24,7 @@ public class MultipleTargetProjectileTower : ProjectileTower
         {
             for (int i = 0; i < targets.Count && targets_remaining > 0; i++)
             {
-                Projectile projectile = Instantiate(this.projectile, base.transform.position, Quaternion.FromToRotation(Vector3.up, targets[i].transform.position - base.transform.position));
+                Projectile projectile = Instantiate(this.projectile, transform.position, Quaternion.FromToRotation(Vector3.up, targets[i].transform.position - transform.position));
                 // Spreads launch angles across -45 to 45 degrees; because targets_remaining
                 // shrinks as the loop runs, the fraction grows unevenly rather than evenly across
                 // the volley.

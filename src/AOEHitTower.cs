@@ -17,14 +17,14 @@ public class AOEHitTower : EnemyTargetTower
 	{
         DamageTemplate base_dmg = new DamageTemplate(this, strength, Damage.Type.Normal, RollCrit());
 		// The radius is scaled by the area_of_effect stat.
-		foreach (Enemy item in Utilities.GetEnemiesWithinRange(current_target.transform.position, radius * area_of_effect))
+		foreach (Enemy enemy in Utilities.GetEnemiesWithinRange(current_target.transform.position, radius * area_of_effect))
 		{
-            Damage dmg = base_dmg.GetDamage(item);
+            Damage dmg = base_dmg.GetDamage(enemy);
             dmg.DealDamage();
-            TriggerOnHit(item, this, dmg);
+            TriggerOnHit(enemy, this, dmg);
             // The extra effects apply only to the enemy that was targeted, not to the others
             // caught in the area.
-            if (item == current_target)
+            if (enemy == current_target)
                 on_main_target_hit.Trigger(current_target, this, dmg);
 		}
 	}

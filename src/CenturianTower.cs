@@ -21,10 +21,10 @@ public class CenturianTower : ProjectileTower
         {
             // Reset so that counting again on activation does not add to an old total.
             adjacent_count = 0;
-            foreach (Tower item in Singleton<FightManager>.instance.towers)
+            foreach (Tower tower in Singleton<FightManager>.instance.towers)
             {
-                if (item == this) continue;
-                CheckTower(item);
+                if (tower == this) continue;
+                CheckTower(tower);
             }
             Singleton<FightManager>.instance.onTowerPlaced += CheckTower;
         }

@@ -37,17 +37,17 @@ public class ChainTower : EnemyTargetTower
 				List<Enemy> enemies_within_range = Utilities.GetEnemiesWithinRange(enemy.transform.position, jump_range);
 				Utilities.Shuffle(enemies_within_range);
 				bool has_jumped = false;
-				foreach (Enemy item in enemies_within_range)
+				foreach (Enemy next in enemies_within_range)
 				{
-					if (already_hit.Contains(item))
+					if (already_hit.Contains(next))
 					{
 						continue;
 					}
 					has_jumped = true;
-					enemy = item;
-					Attack(base_dmg, item);
-					already_hit.Add(item);
-					attacked.Add(item);
+					enemy = next;
+					Attack(base_dmg, next);
+					already_hit.Add(next);
+					attacked.Add(next);
 					break;
 				}
 				// The chain ends early once no unhit enemy is close enough.

@@ -34,9 +34,9 @@ public class EnchanterTower : Tower
         {
             // Holds buff ids so the buffs can be removed on deactivation.
             applied_buffs = new List<int>();
-            foreach (Tower item in Singleton<FightManager>.instance.towers)
+            foreach (Tower tower in Singleton<FightManager>.instance.towers)
             {
-               TryApplyBuff(item);
+               TryApplyBuff(tower);
             }
             // Towers placed later are also checked.
             Singleton<FightManager>.instance.onTowerPlaced += TryApplyBuff;

@@ -101,8 +101,8 @@ public class Enemy : MonoBehaviour, IEnemyInfo {
 	/// <summary>
 	/// Removing an unknown id does nothing.
 	/// </summary>
-	public void RemoveStun(int stun_count) {
-		active_stuns.Remove(stun_count);
+	public void RemoveStun(int id) {
+		active_stuns.Remove(id);
 	}
 
 	public void AddShield(int count) {
@@ -120,8 +120,8 @@ public class Enemy : MonoBehaviour, IEnemyInfo {
 		return false;
 	}
 
-	public void RemoveShield(int i) {
-		shields -= i;
+	public void RemoveShield(int count) {
+		shields -= count;
 
 		// Clamped so removal never leaves negative shields.
 		if(shields < 0) {
@@ -156,11 +156,11 @@ public class Enemy : MonoBehaviour, IEnemyInfo {
 		}
 	}
 
-	public void Execute(Damage attacker) {
+	public void Execute(Damage damage) {
 		// Bosses cannot be executed.
 		if(tier == Tier.Boss) return;
 
-		if(!is_dead) Die(attacker);
+		if(!is_dead) Die(damage);
 	}
 
 	private void Die(Damage source) {

@@ -50,11 +50,11 @@ public class IncomingDamageTracker
 
     public string DebugList()
     {
-        string toReturn = "";
+        string list = "";
         foreach (Damage d in incoming_damage_list)
         {
-            toReturn += d.source + " : " + d.target + " : " + d.was_damage_dealt + " : " + d.damage + System.Environment.NewLine;
+            list += d.source + " : " + d.target + " : " + d.was_damage_dealt + " : " + d.damage + System.Environment.NewLine;
         }
-        return toReturn;
+        return list;
     }
 }

@@ -26,7 +26,7 @@ public class AOEExplodeTracked : AbilityEffect
 
         foreach (Explosion explosion in explosions)
         {
-            Explode(info, explosion.position, explosion.damage);
+            Explode(info, explosion.position, explosion.max_health);
         }
     }
 
@@ -55,11 +55,11 @@ public class AOEExplodeTracked : AbilityEffect
 
     private class Explosion
     {
-        public float damage;
+        public float max_health;
         public Vector2 position;
-        public Explosion(float damage, Vector2 position)
+        public Explosion(float max_health, Vector2 position)
         {
-            this.damage = damage;
+            this.max_health = max_health;
             this.position = position;
         }
     }

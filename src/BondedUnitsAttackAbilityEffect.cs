@@ -9,15 +9,14 @@ public class BondedUnitsAttackAbilityEffect : AbilityEffect
 
 	public override void DoEffect(AbilityInstance info)
 	{
-		IEnumerable<Unit> bonds = info.unit.bonds;
-		foreach (Unit bond in bonds)
+		foreach (Unit bond in info.unit.bonds)
 		{
-			Tower towerIfSpawned = Singleton<FightManager>.instance.GetTowerIfSpawned(bond);
+			Tower tower = Singleton<FightManager>.instance.GetTowerIfSpawned(bond);
 			// Bonded units with no spawned tower are skipped, so only units on the battlefield
 			// attack.
-			if ((bool)towerIfSpawned)
+			if ((bool)tower)
 			{
-				towerIfSpawned.TriggerBonusAttack(count);
+				tower.TriggerBonusAttack(count);
 			}
 		}
 	}

@@ -61,9 +61,8 @@ public class ClusterBombEffect : AbilityEffect
             // 180 and 270 degrees.
             Quaternion rotation = Quaternion.Euler(0, 0, i * (360f / number_of_secondary));
             Lob lob = Instantiate(secondary_lob, position, rotation);
-            float radius_copy = radius;
             lob.SetUnit(info.unit);
-            lob.Launch(position + (Vector2)(rotation * (Vector2.up * spread_distance)), (Enemy enemy) => DamageEnemy(damage, enemy), radius_copy, 0.5f);
+            lob.Launch(position + (Vector2)(rotation * (Vector2.up * spread_distance)), (Enemy enemy) => DamageEnemy(damage, enemy), radius, 0.5f);
             lob.onExplode += (Vector2 p) => OnSecondaryExplode(info, p, radius, count - 1);
         }
     }

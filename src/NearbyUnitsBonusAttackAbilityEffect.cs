@@ -10,8 +10,6 @@ public class NearbyUnitsBonusAttackAbilityEffect : AbilityEffect
 {
     public override void DoEffect(AbilityInstance info)
     {
-        Tower tower = Singleton<FightManager>.instance.GetTowerIfSpawned(info.unit);
-
         foreach (Tower target in Utilities.GetTowersWithinRange(info.position, info.unit.range))
         {
             target.TriggerBonusAttack(1);

@@ -16,13 +16,13 @@ public class SpikeAttakAbilityEffect : AbilityEffect
     public override void DoEffect(AbilityInstance info)
     {
         // A single crit roll is shared by every enemy in the line.
-        DamageTemplate dmg = new DamageTemplate(info, damage.Get(info.unit.strength), Damage.Type.Normal, info.unit.RollCrit());
+        DamageTemplate template = new DamageTemplate(info, damage.Get(info.unit.strength), Damage.Type.Normal, info.unit.RollCrit());
         Tower tower = Singleton<FightManager>.instance.GetTowerIfSpawned(info.unit);
         List<Enemy> enemies = Utilities.GetEnemiesWithinRectangle(tower.transform.position, info.position, info.unit_modified_effect_range);
 
         foreach (Enemy target in enemies)
         {
-            Damage damage = dmg.GetDamage(target);
+            Damage damage = template.GetDamage(target);
             damage.DealDamage();
             // On-hit effects fire after the damage has been dealt, so they can see its result.
             on_hit_effects.Trigger(target, info, damage);

@@ -285,9 +285,9 @@ public class EnemyBuffController : ScriptableObject
             SetStacks(stack_count + 1);
         }
 
-        public void AddStack(int i)
+        public void AddStack(int count)
         {
-            SetStacks(stack_count + i);
+            SetStacks(stack_count + count);
         }
 
         public void RemoveStack()
@@ -295,17 +295,17 @@ public class EnemyBuffController : ScriptableObject
             SetStacks(stack_count - 1);
         }
 
-        public void RemoveStack(int i)
+        public void RemoveStack(int count)
         {
-            SetStacks(stack_count - i);
+            SetStacks(stack_count - count);
         }
 
         /// <summary>
         /// No clamping is applied; every effect recomputes from the new count.
         /// </summary>
-        public void SetStacks(int i)
+        public void SetStacks(int count)
         {
-            stack_count = i;
+            stack_count = count;
 
             foreach(EnemyBuffEffect.Instance e in effects)
             {

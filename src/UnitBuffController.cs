@@ -91,25 +91,25 @@ public class UnitBuffController : ScriptableObject, ISerializationCallbackReceiv
         {
             SetStacks(stack_count + 1);
         }
-        public void AddStack(int i)
+        public void AddStack(int count)
         {
-            SetStacks(stack_count + i);
+            SetStacks(stack_count + count);
         }
         public void RemoveStack()
         {
             SetStacks(stack_count - 1);
         }
-        public void RemoveStack(int i)
+        public void RemoveStack(int count)
         {
-            SetStacks(stack_count - i);
+            SetStacks(stack_count - count);
         }
         /// <summary>
         /// No clamping here. Effects rescale linearly, so zero or negative stacks scale their
         /// modifiers to zero or below.
         /// </summary>
-        public void SetStacks(int i)
+        public void SetStacks(int count)
         {
-            stack_count = i;
+            stack_count = count;
             foreach (var effect in effects)
             {
                 effect.RecalculateStacks(this);

@@ -19,6 +19,6 @@ public class SpeedChangePartitionEffect : HealthBlockEffect
 	protected override void DoEffect()
 	{
 		// Example: buff 0.1, 5 partitions, 3 remaining gives base_speed * 1.2.
-		enemy.speed.ChangeBase(base_speed * (1f + buff * (partitions - remaining_paritions)));
+		enemy.speed.ChangeBase(base_speed * (1f + buff * (partitions - remaining_partitions)));
 	}
 }

@@ -16,14 +16,14 @@ public class OnKillUseFireMagicMissleBuffEffect : UnitBuffEffect {
         public override void Apply(Unit affected, IUnitBuffSource source, IUnitBuffInfo info) {
             // The missiles come from the buff source's tower, not the unit that makes the kill.
             this.source = FightManager.instance.GetTowerIfSpawned(source.unit);
-            affected.onKill += OnAbilityUse;
+            affected.onKill += OnKill;
         }
 
         public override void Remove(Unit affected, IUnitBuffSource source, IUnitBuffInfo info) {
-            affected.onKill -= OnAbilityUse;
+            affected.onKill -= OnKill;
         }
 
-        private void OnAbilityUse(Enemy killed, Unit killer) {
+        private void OnKill(Enemy killed, Unit killer) {
             var in_range = Utilities.GetEnemiesWithinRange(this.source.position, this.source.range);
             // Walks backwards so RemoveAt does not shift entries that have not been checked yet;
             // drops enemies that pending damage will already kill.

@@ -14,18 +14,18 @@ public class ShareCritBuffEffect : UnitBuffEffect {
         /// <summary>
         /// Keeps the stat change handlers from being subscribed more than once if Apply runs again.
         /// </summary>
-        private bool is_event;
+        private bool is_subscribed;
         public ShareCritBuffInstance(ShareCritBuffEffect effect) : base(effect) {
-            is_event = false;
+            is_subscribed = false;
         }
 
         public override void Apply(Unit affected, IUnitBuffSource source, IUnitBuffInfo info) {
             chance_base_modifier = new Modifier(source.unit.crit_chance, 0);
             damage_base_modifier = new Modifier(source.unit.crit_damage, 0);
-            if (!is_event) {
+            if (!is_subscribed) {
                 source.unit.crit_chance.on_changed += UpdateChance;
                 source.unit.crit_damage.on_changed += UpdateDamage;
-                is_event = true;
+                is_subscribed = true;
             }
 
             // ratio 0.5 passes on half of the source's values.
@@ -38,10 +38,10 @@ public class ShareCritBuffEffect : UnitBuffEffect {
         public override void Remove(Unit affected, IUnitBuffSource source, IUnitBuffInfo info) {
             affected.crit_chance.RemoveModifier(chance_base_modifier);
             affected.crit_damage.RemoveModifier(damage_base_modifier);
-            if (is_event) {
+            if (is_subscribed) {
                 source.unit.crit_chance.on_changed -= UpdateChance;
                 source.unit.crit_damage.on_changed -= UpdateDamage;
-                is_event = false;
+                is_subscribed = false;
             }
         }
 

@@ -66,18 +66,18 @@ public class BuffTower : Tower
 
 	private void Enter(Enemy enemy)
 	{
-		if ((bool)in_range_buff)
+		if (in_range_buff)
 		{
-			ApplyBuff(enemy, in_range_buff, out int num);
+			ApplyBuff(enemy, in_range_buff, out int id);
 			// If the enemy became inactive while the buff was applied, the buff is removed at once
 			// and no id is kept.
 			if (enemy.is_active)
 			{
-				buff_ids.Add(enemy, num);
+				buff_ids.Add(enemy, id);
 			}
 			else
 			{
-				in_range_buff.Remove(num);
+				in_range_buff.Remove(id);
 			}
 		}
 	}
@@ -87,8 +87,7 @@ public class BuffTower : Tower
 		// Enemies that were never recorded are ignored.
 		if (in_range_buff && buff_ids.ContainsKey(enemy))
 		{
-			int id = buff_ids[enemy];
-			in_range_buff.Remove(id);
+			in_range_buff.Remove(buff_ids[enemy]);
 			buff_ids.Remove(enemy);
 		}
 	}

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [CreateAssetMenu(menuName = "Buffs/Effects/Unit/OTC/AddExtraBuffStack", 
-    order = -11)]
+    order = OnTowerCreatedBuffEffect.order)]
 public class AddExtraStackBuffEffect : OnTowerCreatedBuffEffect {
     [SerializeField] private float chance;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [CreateAssetMenu(menuName = "Buffs/Effects/Unit/OnEnemyDie/GainGold", 
-    order = -9)]
+    order = OnEnemyDieBuffEffect.order)]
 public class OnEnemyDieGainGoldBuffEffect : OnEnemyDieBuffEffect {
     [SerializeField] private int gold;
     [SerializeField] private int silver;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [CreateAssetMenu(menuName = "Buffs/Effects/Unit/OTC/ResetAttack", 
-    order = -11)]
+    order = OnTowerCreatedBuffEffect.order)]
 public class ResetAttackTimerBuffEffect : OnTowerCreatedBuffEffect {
     [SerializeField] private float chance;
 

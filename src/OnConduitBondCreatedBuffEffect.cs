@@ -14,7 +14,7 @@ public abstract class OnConduitBondCreatedBuffEffect : UnitBuffEffect
         protected Unit unit;
         List<Unit> bond_list;
 
-        public OnConduitBondCreatedInstance(T instance) : base(instance)
+        public OnConduitBondCreatedInstance(T effect) : base(effect)
         {
             bond_list = new List<Unit>();
         }

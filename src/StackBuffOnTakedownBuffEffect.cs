@@ -51,10 +51,10 @@ public class StackBuffOnTakedownBuffEffect : UnitBuffEffect
             ClearBuffs();
         }
 
-        private void OnKill(Enemy enemy, Unit u)
+        private void OnKill(Enemy enemy, Unit killer)
         {
             // The killer acts as both target and source of the stacked buff.
-            buffs.Add(template.buff.Apply(u, u));
+            buffs.Add(template.buff.Apply(killer, killer));
         }
 
         private void ClearBuffs(FightInfo info)

@@ -13,7 +13,7 @@ public interface IDamageSource
     Stat crit_damage { get; }
 
     /// <summary>
-    /// Returns an int whose meaning is left to the implementer.
+    /// Returns the id of the buff applied.
     /// </summary>
     int ApplyBuff(Enemy enemy, EnemyBuffController buff);
     void NoteDamageDealt(Damage damage);

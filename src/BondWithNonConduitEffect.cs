@@ -16,33 +16,33 @@ public class BondWithNonConduitEffect : OnTowerCreatedBuffEffect {
         public BondWithNonConduitInstance(BondWithNonConduitEffect effect) : base(effect) { }
 
         protected override void ApplyTower(Tower tower) {
-            Tower other = null;
+            Tower choice = null;
             float distance = float.MaxValue;
-            foreach (Tower other_ in FightManager.instance.towers) {
+            foreach (Tower other in FightManager.instance.towers) {
                 // The tower itself is a candidate here whenever it is not a Conduit.
-                if (!other_.unit.alignments.IsAlignment(Alignment.Type.Conduit)) {
-                    float d = Vector2.Distance(other_.transform.position, tower.transform.position);
-                    if (other == null) {
-                        other = other_;
+                if (!other.unit.alignments.IsAlignment(Alignment.Type.Conduit)) {
+                    float d = Vector2.Distance(other.transform.position, tower.transform.position);
+                    if (choice == null) {
+                        choice = other;
                         distance = d;
                     }
                     else if (distance > d) {
-                        other = other_;
+                        choice = other;
                         distance = d;
                     }
                 }
             }
 
-            if (other != null) {
-                this.other = other;
+            if (choice != null) {
+                this.other = choice;
                 tower.unit.FormBond(this.other.unit);
                 this.other.unit.FormBond(tower.unit);
                 gate = Instantiate(template.conduit_gate);
-                gate.Enable(OnHit, tower.position, other.position);
-                other.unit.onBondCleared += CheckDestroyGate;
+                gate.Enable(OnHit, tower.position, choice.position);
+                choice.unit.onBondCleared += CheckDestroyGate;
                 // The partner is a Conduit only while bonded; the Conduit alignment is taken away
                 // again at the end of the fight.
-                other.unit.alignments.AddAlignment(Alignment.Type.Conduit);
+                choice.unit.alignments.AddAlignment(Alignment.Type.Conduit);
                 FightManager.instance.onFightCompleted += (FightInfo a) => RemoveTower(tower);
             }
         }

@@ -37,8 +37,6 @@ public class OnAbilityUseFireMagicMissleBuffEffect : UnitBuffEffect
 
         void OnAbilityUse(Unit user)
         {
-            Tower tower = Singleton<FightManager>.instance.GetTowerIfSpawned(user);
-
             List<Enemy> enemies = Utilities.GetEnemiesWithinRange(this.source.position, this.source.range);
 
             // Skips enemies whose noted incoming damage is already lethal, so missiles are not

@@ -62,11 +62,11 @@ public class BondWithConduitEffect : OnTowerCreatedBuffEffect {
             DestroyGate();
         }
 
-        private void CheckDestroyGate(Unit a, Unit b) {
+        private void CheckDestroyGate(Unit from, Unit to) {
             // Ignores bond changes while either tower is inactive, which keeps it from rebonding
             // during teardown.
             if (!tower.is_active || !other.is_active) return;
-            if (a == other.unit && b == tower.unit) {
+            if (from == other.unit && to == tower.unit) {
                 DestroyGate();
                 // After losing the partner, it stops listening to it and looks again for the
                 // nearest free Conduit.

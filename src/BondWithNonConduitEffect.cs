@@ -58,8 +58,8 @@ public class BondWithNonConduitEffect : OnTowerCreatedBuffEffect {
             DestroyGate();
         }
 
-        private void CheckDestroyGate(Unit a, Unit b) {
-            if(a == other.unit && b == tower.unit) {
+        private void CheckDestroyGate(Unit from, Unit to) {
+            if(from == other.unit && to == tower.unit) {
                 DestroyGate();
             }
         }

@@ -241,22 +241,22 @@ public class UnitBuffController : ScriptableObject, ISerializationCallbackReceiv
             // event gets false to say nothing new was created.
             if (unique_buffs.ContainsKey(affected))
             {
-                var other = unique_buffs[affected];
+                var existing = unique_buffs[affected];
                 // A max_stacks of zero or less means the stack count has no limit.
-                if (can_stack && (max_stacks > other.stack_count || max_stacks <= 0))
+                if (can_stack && (max_stacks > existing.stack_count || max_stacks <= 0))
                 {
-                    other.AddStack();
+                    existing.AddStack();
                     if (is_timed_buff && refreshes_on_new_stack)
                     {
-                        other.Refresh();
+                        existing.Refresh();
                     }
                 }
                 else if (is_timed_buff)
                 {
-                    other.Refresh();
+                    existing.Refresh();
                 }
-                onApply?.Invoke(other, false);
-                return other.id;
+                onApply?.Invoke(existing, false);
+                return existing.id;
             }
             buff = new UnitBuff(next_id++, this, affected, source);
             // Keyed by unit, so a unit can hold only one instance of a unique buff.

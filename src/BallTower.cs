@@ -15,7 +15,7 @@ public class BallTower : EnemyTargetTower
 
     protected override void Attack()
 	{
-		if ((bool)current_target)
+		if (current_target)
 		{
 			Ball ball = Instantiate(projectile, transform.position, Quaternion.FromToRotation(Vector3.up, current_target.transform.position - transform.position));
             ball.SetRadius(unit.area_of_effect);

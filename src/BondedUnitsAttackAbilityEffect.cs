@@ -14,7 +14,7 @@ public class BondedUnitsAttackAbilityEffect : AbilityEffect
 			Tower tower = Singleton<FightManager>.instance.GetTowerIfSpawned(bond);
 			// Bonded units with no spawned tower are skipped, so only units on the battlefield
 			// attack.
-			if ((bool)tower)
+			if (tower)
 			{
 				tower.TriggerBonusAttack(count);
 			}

@@ -77,7 +77,7 @@ public class FightManager : Singleton<FightManager>
     public void RemoveTower(Unit unit)
     {
         var tower = GetTowerIfSpawned(unit);
-        if ((bool)tower)
+        if (tower)
         {
             var tile = map.GetTile(tower.position);
 

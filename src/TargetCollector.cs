@@ -274,9 +274,9 @@ public class TargetCollector : MonoBehaviour
 	{
 		for (int i = possible_targets.Count - 1; i >= 0; i--)
 		{
-			// The bool cast is Unity's null check, which skips enemies whose objects are already
+			// Unity's null check skips enemies whose objects are already
 			// destroyed.
-			if ((bool)possible_targets[i])
+			if (possible_targets[i])
 			{
 				possible_targets[i].onRemove -= RemoveEnemy;
 			}
